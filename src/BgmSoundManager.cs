@@ -122,15 +122,15 @@ public class BgmSoundManager : SceneSingleton<BgmSoundManager>
     }
     
     /// <summary>
-    /// Does nothing if the requested track is already the stored default; otherwise stores it and
-    /// plays it.
+    /// Does nothing if the requested track is already the stored default and still playing;
+    /// otherwise stores it and plays it.
     /// </summary>
     public void ChangeBGM(BgmSoundManager.EBgm _b)
     {
         int count = (int)_b;
         AudioClip _targetAudio = bgmList[count];
 
-        if (storedBGM != _targetAudio)
+        if (storedBGM != _targetAudio || currentBGM == null)
         {
             setDefaultBGM(_b);
             playBGMWithType(_b);

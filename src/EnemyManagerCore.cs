@@ -319,6 +319,7 @@ public class EnemyManagerCore : MonoBehaviour {
             var tile = SceneSingleton< EnemyTileManager >.Instance.curCore.GetEnemyTile( another_location );
         }
 
+        targetTile.SetEnemy( enemy );
         enemy.SetTile( targetTile );
 
         var rootOrgLocalPos = enemy.Root.localPosition;

@@ -366,6 +366,7 @@ public class GameManager : SceneSingleton<GameManager>
 		// or loads one.
 		Turn = rawStageData.enemyAttackTurn;
 		Attack_Count = rawStageData.missileCount;
+		stageData = new StageData { Index = rawStageData.index, MaxBlockValue = rawStageData.maxValue };
 
 		if (rawStageData.index >= 10000)
 		{

@@ -252,7 +252,7 @@ public class GameSceneFlowManager : SceneSingleton<GameSceneFlowManager>
                 {
 
                     // Reset problem
-                    if( stageSelect.state == UI_StageSelect.eStageSelectState.TutorialStage )
+                    if( stageSelect.state == UI_StageSelect.eStageSelectState.Tutorial )
                     {
                         stageSelect.SetTutorialStage();
                     }

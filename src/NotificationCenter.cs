@@ -53,7 +53,7 @@ public class NotificationCenter : SceneSingleton<NotificationCenter> {
 	/// <param name='sender'>
 	/// Still want receive sender message when null message
 	/// </param>
-	public void AddObserver(Observer observer, string message, GameObject sender) {
+	public void AddObserver(Observer observer, string message, GameObject sender = null) {
 		// A non-empty message always wins: the observer goes into the message table only, so a
 		// sender given alongside it plays no part in which notifications reach it.
 		Observing observing = null;

@@ -31,7 +31,7 @@ public class UI_ModeSelect : BaseObject
         PopupBase popupBase = (PopupBase)notification.userInfo["popup"];
         if ((popupBase is Popup_Option) || (popupBase is Popup_Subscription_Full))
         {
-            if (Singleton<FlowManager>.Instance.Current_Flow == eFlow.Main)
+            if (Singleton<FlowManager>.Instance.Current_Flow == eFlow.ModeSelect)
             {
                 // Fades the panel out over 0.55 s and only deactivates it when the fade completes,
                 // so it stays visible while fading.
@@ -51,7 +51,7 @@ public class UI_ModeSelect : BaseObject
         PopupBase popupBase = (PopupBase)notification.userInfo["popup"];
         if ((popupBase is Popup_Option) || (popupBase is Popup_Subscription_Full))
         {
-            if (Singleton<FlowManager>.Instance.Current_Flow == eFlow.Main)
+            if (Singleton<FlowManager>.Instance.Current_Flow == eFlow.ModeSelect)
             {
                 // Must be activated before the fade-in, otherwise the panel would be raised to
                 // alpha 1 while still hidden.

@@ -71,7 +71,7 @@ public class UI_Turn : MonoBehaviour
     /// </summary>
     private IEnumerator Punch()
     {
-        if (SceneSingleton<GameManager>.Instance.CurrentGameMode == eGameMode.OriginMode)
+        if (SceneSingleton<GameManager>.Instance.CurrentGameMode == eGameMode.Normal)
         {
             // Once the final turn has been shown with game over pending, later updates are
             // ignored; dontSet is never cleared here.

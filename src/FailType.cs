@@ -1,0 +1,9 @@
+/// <summary>
+/// Why a stage was lost.
+/// </summary>
+public enum FailType
+{
+	LineOver,
+	MissileEmpty,
+	Kill,
+}

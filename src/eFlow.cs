@@ -1,0 +1,12 @@
+/// <summary>
+/// Where the player is in the menus. ModeSelect is the default (0), so a first launch can use the
+/// mode buttons.
+/// </summary>
+public enum eFlow
+{
+	ModeSelect = 0,
+	Main,
+	PressToStart,
+	StageSelect,
+	InGame,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kind of stage being played.
+/// </summary>
+public enum eGameMode
+{
+	Normal,
+	PracticeMode,
+	OriginMode,
+}

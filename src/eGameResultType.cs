@@ -1,0 +1,10 @@
+/// <summary>
+/// Result shown by the game result popup.
+/// </summary>
+public enum eGameResultType
+{
+	NormalWin,
+	PerfactWin,
+	LineOverFail,
+	MissileEmptyFail,
+}

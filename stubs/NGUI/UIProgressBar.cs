@@ -1,0 +1,13 @@
+// Stand-in for NGUI (not available here): a progress bar keeping its 0..1 value.
+using UnityEngine;
+
+public class UIProgressBar : MonoBehaviour
+{
+	[SerializeField] protected float mValue = 1f;
+
+	public float value
+	{
+		get { return mValue; }
+		set { mValue = Mathf.Clamp01(value); }
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for Unity's UnityEngine.Behaviour (engine not available here): a component that can be enabled and disabled.
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                Engine.EnabledChanged(this);
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return m_Enabled && !destroyed && gameObject != null && gameObject.activeInHierarchy; } }
+    }
+}

@@ -1,0 +1,52 @@
+// Stand-in for Unity's UnityEngine (engine not available here): LayerMask with the built-in layer names.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        static readonly Dictionary<string, int> layers = new Dictionary<string, int>
+        {
+            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }
+        };
+        static int nextUserLayer = 8;
+
+        [SerializeField] int m_Mask;
+
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+
+        // Built-in names keep Unity's numbers; any other name gets a stable user layer from 8 on.
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            lock (layers)
+            {
+                int id;
+                if (!layers.TryGetValue(layerName, out id))
+                {
+                    if (nextUserLayer > 31) return -1;
+                    id = nextUserLayer++;
+                    layers[layerName] = id;
+                }
+                return id;
+            }
+        }
+
+        public static string LayerToName(int layer)
+        {
+            lock (layers)
+                foreach (var kv in layers) if (kv.Value == layer) return kv.Key;
+            return "";
+        }
+
+        public static int GetMask(params string[] names)
+        {
+            int mask = 0;
+            foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
+            return mask;
+        }
+
+        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+        public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
+    }
+}

@@ -1,0 +1,52 @@
+// Stand-in for Unity's UnityEngine (engine not available here): Random, a seedable xorshift128 generator.
+using System;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static uint s0, s1, s2, s3;
+
+        static Random() { InitState(0); }
+
+        public static void InitState(int seed)
+        {
+            s0 = (uint)seed;
+            s1 = s0 * 1812433253u + 1u;
+            s2 = s1 * 1812433253u + 1u;
+            s3 = s2 * 1812433253u + 1u;
+        }
+
+        static uint Next()
+        {
+            uint t = s0 ^ (s0 << 11);
+            s0 = s1; s1 = s2; s2 = s3;
+            s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
+            return s3;
+        }
+
+        // In [0, 1], both ends inclusive.
+        public static float value { get { return (Next() & 0x7FFFFFu) / 8388607f; } }
+
+        // Float range: both ends inclusive.
+        public static float Range(float min, float max) { return min + (max - min) * value; }
+
+        // Int range: min inclusive, max exclusive (returns min when equal).
+        public static int Range(int min, int max)
+        {
+            if (min == max) return min;
+            if (min < max) return (int)(min + (long)(Next() % (ulong)((long)max - min)));
+            return (int)(min - (long)(Next() % (ulong)((long)min - max)));
+        }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                float ang = Range(0f, Mathf.PI * 2f);
+                float r = Mathf.Sqrt(value);
+                return new Vector2(Mathf.Cos(ang) * r, Mathf.Sin(ang) * r);
+            }
+        }
+    }
+}

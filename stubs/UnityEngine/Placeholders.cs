@@ -1,0 +1,259 @@
+// Stand-in for the missing Unity scene and prefab files (engine not available here). When the stand-in builds a scene
+// root, a prefab placeholder or a Resources prefab, every serialized reference that is null gets a blank placeholder:
+//  - prefab references (field name contains "prefab", or the field sits under an inspector [Header] whose text contains
+//    "prefab", or its type is a popup window: type name starts or ends with "Popup") get a detached template object,
+//    outside every scene (not found, not updated), carrying that component; templates are filled the same way;
+//  - a game component type already present in the scope (the scene being built, or the prefab's own hierarchy) is linked;
+//    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
+//    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
+//  - other Component / GameObject references get a blank child object (named after the field) carrying that type;
+//  - asset references (AudioClip, Font, ...) get a blank asset; asset arrays/lists get 64 blank assets;
+//  - arrays of components/GameObjects get 8 blank children (the code indexes them without a loop); lists of them stay empty;
+//  - [Serializable] class fields get a new instance (filled too); null arrays/lists become empty; strings stay as they are.
+// Depth is limited to 4. Stand-in library components only get their own [SerializeField] fields filled. Components added
+// by code at run time are never filled (as in Unity).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        const int MaxDepth = 4, AssetCount = 64, ObjectArrayCount = 8;
+        static readonly Assembly Stubs = typeof(Object).Assembly;
+        static readonly HashSet<Type> spawnedTypes = new HashSet<Type>();
+        static readonly Queue<KeyValuePair<GameObject, int>> templates = new Queue<KeyValuePair<GameObject, int>>();
+        static readonly string[] Messages = { "Awake", "Start", "Update", "LateUpdate", "OnEnable", "OnDisable", "OnDestroy" };
+
+        sealed class Scope
+        {
+            public Engine.SceneData scene;
+            public GameObject prefabRoot;
+        }
+
+        internal static void Reset() { spawnedTypes.Clear(); templates.Clear(); }
+
+        /// <summary>Creates the scene's root objects, fills them (prefab references first), then activates them.</summary>
+        internal static void BuildScene(Engine.SceneData s, Type[] roots)
+        {
+            List<GameObject> made = new List<GameObject>();
+            foreach (Type t in roots)
+            {
+                GameObject go = new GameObject(t.Name, s);
+                Engine.AddComponent(go, t, true);
+                made.Add(go);
+            }
+            Scope scope = new Scope { scene = s };
+            foreach (GameObject go in made) FillObject(go, scope, 0, true);
+            foreach (GameObject go in made) FillObject(go, scope, 0, false);
+            FillTemplates(s);
+            s.ready = true;
+            foreach (GameObject go in made)
+                if (!go.destroyed && go.activeInHierarchy) Engine.Activate(go);
+        }
+
+        /// <summary>A Resources prefab with no file: a template carrying the script named like the path's last segment.</summary>
+        internal static GameObject MakeResourcePrefab(Type script, string name)
+        {
+            GameObject tpl = MakeTemplate(script, name, 1);
+            FillTemplates(Engine.activeScene);
+            return tpl;
+        }
+
+        static void FillTemplates(Engine.SceneData s)
+        {
+            while (templates.Count > 0)
+            {
+                KeyValuePair<GameObject, int> t = templates.Dequeue();
+                if (t.Value >= MaxDepth) continue;
+                Scope scope = new Scope { scene = s, prefabRoot = t.Key };
+                FillObject(t.Key, scope, t.Value, true);
+                FillObject(t.Key, scope, t.Value, false);
+            }
+        }
+
+        static GameObject MakeTemplate(Type t, string name, int depth)
+        {
+            GameObject tpl = new GameObject(name, (Engine.SceneData)null);
+            if (t != typeof(GameObject) && t != typeof(Transform))
+            {
+                Engine.AddComponent(tpl, t, true);
+                if (IsGameType(t)) spawnedTypes.Add(t);
+            }
+            templates.Enqueue(new KeyValuePair<GameObject, int>(tpl, depth));
+            return tpl;
+        }
+
+        static void FillObject(GameObject go, Scope scope, int depth, bool prefabPass)
+        {
+            foreach (Component c in go.components.ToArray())
+                if (!(c is Transform) && !c.destroyed) FillFields(c, c.GetType(), go, scope, depth, prefabPass);
+        }
+
+        static void FillFields(object target, Type ownerType, GameObject owner, Scope scope, int depth, bool prefabPass)
+        {
+            string header = null;
+            Type declaring = null;
+            foreach (FieldInfo f in SerializedFields.Of(target.GetType()))
+            {
+                if (f.DeclaringType != declaring) { declaring = f.DeclaringType; header = null; }
+                HeaderAttribute h = f.GetCustomAttribute<HeaderAttribute>();
+                if (h != null) header = h.header;
+                if (f.DeclaringType.Assembly == Stubs && !f.IsDefined(typeof(SerializeField), false)) continue;
+                bool prefab = IsPrefabField(f, header);
+                if (prefab != prefabPass) continue;
+                try { FillField(target, f, ownerType, owner, scope, depth, prefab); }
+                catch (Exception e) { Host.LogException(e); }
+            }
+        }
+
+        static bool IsPrefabField(FieldInfo f, string header)
+        {
+            Type t = SerializedFields.ElementType(f.FieldType) ?? f.FieldType;
+            if (!IsSceneRef(t)) return false;
+            if (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) return true;
+            if (header != null && header.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) return true;
+            return IsGameType(t) && (t.Name.StartsWith("Popup", StringComparison.Ordinal) || t.Name.EndsWith("Popup", StringComparison.Ordinal));
+        }
+
+        static bool IsGameType(Type t) { return t.Assembly != Stubs; }
+
+        static bool IsSceneRef(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
+
+        static bool IsAsset(Type t)
+        {
+            return typeof(Object).IsAssignableFrom(t) && !IsSceneRef(t) && !t.IsAbstract && t != typeof(Object)
+                && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+        }
+
+        static void FillField(object target, FieldInfo f, Type ownerType, GameObject owner, Scope scope, int depth, bool prefab)
+        {
+            Type ft = f.FieldType;
+            object val = f.GetValue(target);
+            Type et = SerializedFields.ElementType(ft);
+            if (et != null)
+            {
+                int count = val == null ? 0 : ((ICollection)val).Count;
+                if (count > 0) return;
+                int n = IsAsset(et) ? AssetCount : ft.IsArray && IsSceneRef(et) ? ObjectArrayCount : 0;
+                List<object> items = new List<object>();
+                for (int i = 0; i < n; i++)
+                {
+                    object item = IsAsset(et) ? MakeAsset(et, f.Name + i) : MakeRef(et, f.Name + i, ownerType, owner, scope, depth, prefab);
+                    if (item == null) { items.Clear(); break; }
+                    items.Add(item);
+                }
+                if (items.Count == 0 && val != null) return;
+                IList coll;
+                if (ft.IsArray) coll = Array.CreateInstance(et, items.Count);
+                else coll = (IList)Activator.CreateInstance(ft);
+                for (int i = 0; i < items.Count; i++)
+                {
+                    if (ft.IsArray) coll[i] = items[i];
+                    else coll.Add(items[i]);
+                }
+                f.SetValue(target, coll);
+                return;
+            }
+            if (ft == typeof(string) || ft.IsValueType) return;
+            if (val != null)
+            {
+                if (!(val is Object) && SerializedFields.IsSerializableClass(val.GetType()) && depth < MaxDepth && !prefab)
+                    FillFields(val, ownerType, owner, scope, depth + 1, false);
+                return;
+            }
+            if (IsSceneRef(ft)) f.SetValue(target, MakeRef(ft, f.Name, ownerType, owner, scope, depth, prefab));
+            else if (IsAsset(ft)) f.SetValue(target, MakeAsset(ft, f.Name));
+            else if (SerializedFields.IsSerializableClass(ft) && depth < MaxDepth)
+            {
+                object inst;
+                try { inst = Activator.CreateInstance(ft, true); }
+                catch (MissingMethodException) { inst = RuntimeHelpers.GetUninitializedObject(ft); }
+                f.SetValue(target, inst);
+                FillFields(inst, ownerType, owner, scope, depth + 1, false);
+            }
+        }
+
+        static Object MakeAsset(Type t, string name)
+        {
+            Object a = (Object)Activator.CreateInstance(t, true);
+            a.name = name;
+            return a;
+        }
+
+        static object MakeRef(Type t, string name, Type ownerType, GameObject owner, Scope scope, int depth, bool prefab)
+        {
+            bool isGo = t == typeof(GameObject);
+            if (!isGo && (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour))) return null;
+            if (prefab)
+            {
+                GameObject tpl = MakeTemplate(t, name, depth + 1);
+                return isGo ? tpl : (object)tpl.GetComponent(t);
+            }
+            if (!isGo && t != typeof(Transform) && IsGameType(t))
+            {
+                if (ownerType != null && (t.IsAssignableFrom(ownerType) || ownerType.IsAssignableFrom(t))) return null;
+                Component existing = FindInScope(t, scope);
+                if (existing != null) return existing;
+                if (IsSpawned(t)) return null;
+                if (scope.prefabRoot != null && OnSceneRoot(t, scope.scene)) return null;
+            }
+            if (depth >= MaxDepth) return null;
+            GameObject child = new GameObject(name, (Engine.SceneData)null);
+            child.transform.SetParentRaw(owner.transform);
+            object result = isGo ? child : t == typeof(Transform) ? child.transform : (object)Engine.AddComponent(child, t, true);
+            FillObject(child, scope, depth + 1, true);
+            FillObject(child, scope, depth + 1, false);
+            return result;
+        }
+
+        /// <summary>A type carried by a prefab placeholder, or a subclass of one that has behaviour of its own.</summary>
+        static bool IsSpawned(Type t)
+        {
+            foreach (Type p in spawnedTypes)
+                if (t == p || (t.IsSubclassOf(p) && DeclaresMessages(p))) return true;
+            return false;
+        }
+
+        static bool DeclaresMessages(Type t)
+        {
+            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (Array.IndexOf(Messages, m.Name) >= 0) return true;
+            return false;
+        }
+
+        static Component FindInScope(Type t, Scope scope)
+        {
+            if (scope.prefabRoot != null) return FindBelow(scope.prefabRoot, t);
+            foreach (GameObject go in Engine.ObjectsOfScene(scope.scene))
+            {
+                Component c = go.GetComponent(t);
+                if (c != null) return c;
+            }
+            return null;
+        }
+
+        /// <summary>Whether a root object of the scene (a scene-wide manager) carries this type.</summary>
+        static bool OnSceneRoot(Type t, Engine.SceneData scene)
+        {
+            foreach (GameObject go in Engine.ObjectsOfScene(scene))
+                if (go.transform.parent == null && go.GetComponent(t) != null) return true;
+            return false;
+        }
+
+        static Component FindBelow(GameObject go, Type t)
+        {
+            Component c = go.GetComponent(t);
+            if (c != null) return c;
+            foreach (Transform child in go.transform.ChildList())
+            {
+                c = FindBelow(child.gameObject, t);
+                if (c != null) return c;
+            }
+            return null;
+        }
+    }
+}

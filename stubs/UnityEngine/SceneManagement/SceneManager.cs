@@ -1,0 +1,29 @@
+// Stand-in for Unity's UnityEngine.SceneManagement.SceneManager (engine not available here): loads the scenes registered
+// through UnityEngine.Host.RegisterScene. LoadScene applies at the end of the current frame; LoadSceneAsync over the next one.
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        public static int sceneCountInBuildSettings { get { return Engine.registered.Count; } }
+
+        public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
+
+        public static void LoadScene(string sceneName) { Engine.RequestLoad(Engine.FindRegistered(sceneName, -1), sceneName, null); }
+
+        public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(Engine.FindRegistered(null, sceneBuildIndex), "#" + sceneBuildIndex, null); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            AsyncOperation op = new AsyncOperation();
+            Engine.RequestLoad(Engine.FindRegistered(sceneName, -1), sceneName, op);
+            return op;
+        }
+
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+        {
+            AsyncOperation op = new AsyncOperation();
+            Engine.RequestLoad(Engine.FindRegistered(null, sceneBuildIndex), "#" + sceneBuildIndex, op);
+            return op;
+        }
+    }
+}
