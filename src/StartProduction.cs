@@ -29,6 +29,10 @@ public class StartProduction : MonoBehaviour
 		PlaySound(EGameSceneSound.Intro_End);
 		yield return new WaitForSeconds(introEndDelay);
 
+		// Hiding stops this coroutine only at its next yield, and there is none after it, so play
+		// still begins below.
+		gameObject.SetActive(false);
+
 		// Play begins only if nothing reset the stage meanwhile (a reset puts the state back to
 		// PressToStart).
 		GameManager gameManager = SceneSingleton<GameManager>.Instance;
@@ -36,8 +40,6 @@ public class StartProduction : MonoBehaviour
 		{
 			gameManager.GameStart();
 		}
-
-		gameObject.SetActive(false);
 	}
 
 	private void PlaySound(EGameSceneSound sound)

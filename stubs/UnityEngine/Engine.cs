@@ -20,7 +20,7 @@ namespace UnityEngine
         {
             public string name;
             public int buildIndex;
-            public Type[] roots;
+            public Type[][] roots;   // one entry a root object: its component types (the first names it)
         }
 
         sealed class InvokeEntry
@@ -379,11 +379,11 @@ namespace UnityEngine
             return null;
         }
 
-        internal static void Register(string name, Type[] roots)
+        internal static void Register(string name, Type[][] roots)
         {
             Registration r = FindRegistered(name, -1);
             if (r == null) registered.Add(r = new Registration { name = name, buildIndex = registered.Count });
-            r.roots = roots ?? new Type[0];
+            r.roots = roots ?? new Type[0][];
         }
 
         internal static void RequestLoad(Registration reg, string label, AsyncOperation op)

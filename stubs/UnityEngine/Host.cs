@@ -13,7 +13,26 @@ namespace UnityEngine
 
         /// <summary>Each root script becomes a root GameObject named after the type, carrying that component; placeholders
         /// fill its serialized fields when the scene is built. Build index = registration order (re-registering replaces the list).</summary>
-        public static void RegisterScene(string sceneName, params Type[] rootScripts) { Engine.Register(sceneName, rootScripts); }
+        public static void RegisterScene(string sceneName, params Type[] rootScripts)
+        {
+            Type[][] roots = new Type[rootScripts == null ? 0 : rootScripts.Length][];
+            for (int i = 0; i < roots.Length; i++) roots[i] = new[] { rootScripts[i] };
+            Engine.Register(sceneName, roots);
+        }
+
+        /// <summary>As above; an element is a Type (a root object carrying that component) or a Type[] (one root object
+        /// carrying several components, named after the first, as a scene object with several scripts).</summary>
+        public static void RegisterScene(string sceneName, params object[] roots)
+        {
+            List<Type[]> list = new List<Type[]>();
+            foreach (object o in roots ?? new object[0])
+            {
+                if (o is Type t) list.Add(new[] { t });
+                else if (o is Type[] ts) list.Add(ts);
+                else throw new ArgumentException("a root is a Type or a Type[]: " + o);
+            }
+            Engine.Register(sceneName, list.ToArray());
+        }
 
         /// <summary>Destroys every object (incl. DontDestroyOnLoad ones) without messages, clears time, input, logs and the
         /// loaded scenes (registrations are kept), and re-reads the data folder setting (GAME_DATA_DIR).</summary>

@@ -2,11 +2,13 @@
 // root, a prefab placeholder or a Resources prefab, every serialized reference that is null gets a blank placeholder:
 //  - prefab references (field name contains "prefab", or the field sits under an inspector [Header] whose text contains
 //    "prefab", or its type is a popup window: type name starts or ends with "Popup") get a detached template object,
-//    outside every scene (not found, not updated), carrying that component; templates are filled the same way;
+//    outside every scene (not found, not updated), carrying that component; templates are filled the same way; a field
+//    `xPrefab` declared as a base class carries the game type named X (PascalCase of x) when that type derives from it;
 //  - a game component type already present in the scope (the scene being built, or the prefab's own hierarchy) is linked;
 //    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
 //    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
-//  - other Component / GameObject references get a blank child object (named after the field) carrying that type;
+//  - other Component / GameObject references get a blank child object (named after the field) carrying that type (a
+//    UILocalize also gets the UILabel it localizes);
 //  - asset references (AudioClip, Font, ...) get a blank asset; asset arrays/lists get 64 blank assets;
 //  - arrays of components/GameObjects get 8 blank children (the code indexes them without a loop); lists of them stay empty;
 //  - [Serializable] class fields get a new instance (filled too); null arrays/lists become empty; strings stay as they are.
@@ -37,13 +39,15 @@ namespace UnityEngine
         internal static void Reset() { spawnedTypes.Clear(); templates.Clear(); }
 
         /// <summary>Creates the scene's root objects, fills them (prefab references first), then activates them.</summary>
-        internal static void BuildScene(Engine.SceneData s, Type[] roots)
+        internal static void BuildScene(Engine.SceneData s, Type[][] roots)
         {
             List<GameObject> made = new List<GameObject>();
-            foreach (Type t in roots)
+            foreach (Type[] types in roots)
             {
-                GameObject go = new GameObject(t.Name, s);
-                Engine.AddComponent(go, t, true);
+                if (types.Length == 0) continue;
+                GameObject go = new GameObject(types[0].Name, s);
+                foreach (Type t in types)
+                    if (go.GetComponent(t) == null) Engine.AddComponent(go, t, true);
                 made.Add(go);
             }
             Scope scope = new Scope { scene = s };
@@ -121,6 +125,23 @@ namespace UnityEngine
 
         static bool IsGameType(Type t) { return t.Assembly != Stubs; }
 
+        /// <summary>A prefab field `xPrefab` declared as a base class holds the prefab of the game type named X (PascalCase
+        /// of x) when that type derives from the declared one, as the prefab's script would be; otherwise the declared type.</summary>
+        static Type PrefabType(FieldInfo f, Type declared)
+        {
+            const string Suffix = "Prefab";
+            string n = f.Name.TrimStart('_');
+            if (!n.EndsWith(Suffix, StringComparison.Ordinal) || n.Length == Suffix.Length || declared == typeof(GameObject)) return declared;
+            string x = n.Substring(0, n.Length - Suffix.Length);
+            if (x.StartsWith("m_", StringComparison.Ordinal)) x = x.Substring(2);
+            if (x.Length == 0) return declared;
+            string pascal = char.ToUpperInvariant(x[0]) + x.Substring(1);
+            foreach (Assembly a in new[] { f.DeclaringType.Assembly, declared.Assembly })
+                foreach (Type t in a.GetTypes())
+                    if (t.Name == pascal && t != declared && !t.IsAbstract && declared.IsAssignableFrom(t)) return t;
+            return declared;
+        }
+
         static bool IsSceneRef(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
 
         static bool IsAsset(Type t)
@@ -142,7 +163,7 @@ namespace UnityEngine
                 List<object> items = new List<object>();
                 for (int i = 0; i < n; i++)
                 {
-                    object item = IsAsset(et) ? MakeAsset(et, f.Name + i) : MakeRef(et, f.Name + i, ownerType, owner, scope, depth, prefab);
+                    object item = IsAsset(et) ? MakeAsset(et, f.Name + i) : MakeRef(prefab ? PrefabType(f, et) : et, f.Name + i, ownerType, owner, scope, depth, prefab);
                     if (item == null) { items.Clear(); break; }
                     items.Add(item);
                 }
@@ -165,7 +186,7 @@ namespace UnityEngine
                     FillFields(val, ownerType, owner, scope, depth + 1, false);
                 return;
             }
-            if (IsSceneRef(ft)) f.SetValue(target, MakeRef(ft, f.Name, ownerType, owner, scope, depth, prefab));
+            if (IsSceneRef(ft)) f.SetValue(target, MakeRef(prefab ? PrefabType(f, ft) : ft, f.Name, ownerType, owner, scope, depth, prefab));
             else if (IsAsset(ft)) f.SetValue(target, MakeAsset(ft, f.Name));
             else if (SerializedFields.IsSerializableClass(ft) && depth < MaxDepth)
             {
@@ -205,6 +226,8 @@ namespace UnityEngine
             GameObject child = new GameObject(name, (Engine.SceneData)null);
             child.transform.SetParentRaw(owner.transform);
             object result = isGo ? child : t == typeof(Transform) ? child.transform : (object)Engine.AddComponent(child, t, true);
+            if (typeof(UILocalize).IsAssignableFrom(t) && child.GetComponent(typeof(UIWidget)) == null)
+                Engine.AddComponent(child, typeof(UILabel), true);
             FillObject(child, scope, depth + 1, true);
             FillObject(child, scope, depth + 1, false);
             return result;

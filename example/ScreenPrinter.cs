@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// What the screen shows, as text: the scene, the open popups, the visible labels and sprites (grouped by object
+/// name, in creation order), and in Game the board and the enemy grid. Errors logged since the last print follow.
+/// </summary>
+public static class ScreenPrinter
+{
+	static readonly string[] HelperObjects = { "[DOTween]", "UnityPurchasing (stand-in)", "AdNetwork (stand-in)" };
+	const int MaxErrors = 5;
+	static int logRead;
+
+	/// <summary>Errors before this log position are not shown again.</summary>
+	public static void MarkLogRead(int position) { logRead = position; }
+
+	public static string Print()
+	{
+		StringBuilder sb = new StringBuilder();
+		List<GameObject> shown = Host.AllObjects.Where(go => go != null && go.activeInHierarchy && !IsHelper(go)).ToList();
+
+		sb.Append("== scene: ").Append(Host.ActiveSceneName)
+			.Append("  t=").Append(Time.time.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
+
+		List<string> popups = shown.Select(go => go.GetComponent<PopupBase>()).Where(p => p != null)
+			.Select(p => p.GetType().Name).ToList();
+		sb.Append("popups: ").Append(popups.Count == 0 ? "-" : string.Join(", ", popups)).Append('\n');
+
+		List<string> panels = shown.Select(go => go.GetComponent<UIPanel>()).Where(p => p != null && p.enabled && p.finalAlpha > 0.001f)
+			.Select(p => p.gameObject.name).ToList();
+		sb.Append("panels: ").Append(panels.Count == 0 ? "-" : string.Join(", ", panels)).Append('\n');
+
+		Grouped(sb, "labels", shown.SelectMany(go => go.GetComponents<UILabel>())
+			.Where(l => l.enabled && l.isVisible && !string.IsNullOrWhiteSpace(l.text))
+			.Select(l => new KeyValuePair<string, string>(l.gameObject.name, OneLine(l.text))));
+		Grouped(sb, "sprites", shown.SelectMany(go => go.GetComponents<UISprite>())
+			.Where(s => s.enabled && s.isVisible && !string.IsNullOrWhiteSpace(s.spriteName))
+			.Select(s => new KeyValuePair<string, string>(s.gameObject.name, s.spriteName)));
+
+		if (Host.ActiveSceneName == "Game")
+		{
+			Board(sb);
+			Enemies(sb);
+		}
+
+		IReadOnlyList<string> log = Host.Log;
+		if (logRead > log.Count) logRead = 0;
+		List<string> errors = new List<string>();
+		for (int i = logRead; i < log.Count; i++)
+			if (log[i].StartsWith("[Exception]") || log[i].StartsWith("[Error]")) errors.Add(log[i]);
+		logRead = log.Count;
+		foreach (string e in errors.Take(MaxErrors)) sb.Append("! ").Append(FirstLine(e)).Append('\n');
+		if (errors.Count > MaxErrors) sb.Append("! (").Append(errors.Count - MaxErrors).Append(" more)\n");
+		return sb.ToString();
+	}
+
+	static bool IsHelper(GameObject go)
+	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+			if (Array.IndexOf(HelperObjects, t.gameObject.name) >= 0) return true;
+		return false;
+	}
+
+	/// <summary>"name: a | b | c", one line an object name, in order of first appearance.</summary>
+	static void Grouped(StringBuilder sb, string title, IEnumerable<KeyValuePair<string, string>> items)
+	{
+		List<string> order = new List<string>();
+		Dictionary<string, List<string>> byName = new Dictionary<string, List<string>>();
+		foreach (KeyValuePair<string, string> kv in items)
+		{
+			if (!byName.TryGetValue(kv.Key, out List<string> list)) { byName[kv.Key] = list = new List<string>(); order.Add(kv.Key); }
+			list.Add(kv.Value);
+		}
+		sb.Append(title).Append(':').Append(order.Count == 0 ? " -" : "").Append('\n');
+		foreach (string name in order)
+		{
+			List<string> values = byName[name];
+			IEnumerable<string> compact = values.GroupBy(v => v).Select(g => g.Count() > 1 && values.Count > 3 ? g.Key + " x" + g.Count() : string.Join(" | ", g));
+			sb.Append("  ").Append(name).Append(": ").Append(string.Join(" | ", compact)).Append('\n');
+		}
+	}
+
+	static void Board(StringBuilder sb)
+	{
+		TileManager tm = SceneSingleton<TileManager>.Instance;
+		if (tm == null || tm.tileDict.Count == 0) return;
+		sb.Append("board:\n");
+		for (int y = tm.TILE_COUNT_Y - 1; y >= 0; y--)
+		{
+			sb.Append(' ');
+			for (int x = 0; x < tm.TILE_COUNT_X; x++)
+			{
+				tm.tileDict.TryGetValue(new Vector2(x, y), out Tile tile);
+				Block b = tile == null ? null : tile.CurrentBlock;
+				string cell = b == null ? "." : b.Num.ToString(CultureInfo.InvariantCulture) + (b.IsSwampInfection ? "~" : "");
+				sb.Append(cell.PadLeft(6));
+			}
+			sb.Append('\n');
+		}
+	}
+
+	/// <summary>The enemy grid from the highest row holding an enemy or a special tile down to row 0 (the board's edge);
+	/// empty cells show their tile type (m move, t teleport, v value-up) or '.'.</summary>
+	static void Enemies(StringBuilder sb)
+	{
+		EnemyTileManager etm = SceneSingleton<EnemyTileManager>.Instance;
+		EnemyTileManagerCore core = etm == null ? null : etm.curCore;
+		if (core == null || core.enemyTileDict.Count == 0) return;
+		int top = -1, width = core.ENEMY_COUNT_X;
+		foreach (KeyValuePair<Vector2, EnemyTile> kv in core.enemyTileDict)
+			if (kv.Value != null && (!kv.Value.IsEmpty || kv.Value.Current_Type != EnemyTile.TileType.Normal))
+				top = Math.Max(top, (int)kv.Key.y);
+		sb.Append("enemies:").Append(top < 0 ? " -" : "").Append('\n');
+		for (int y = top; y >= 0; y--)
+		{
+			sb.Append((y.ToString(CultureInfo.InvariantCulture) + ":").PadLeft(4));
+			for (int x = 0; x < width; x++)
+			{
+				core.enemyTileDict.TryGetValue(new Vector2(x, y), out EnemyTile t);
+				string cell = ".";
+				if (t != null && t.CurrentEnemy != null) cell = t.CurrentEnemy.Value.ToString(CultureInfo.InvariantCulture);
+				else if (t != null && t.Current_Type == EnemyTile.TileType.Move) cell = "m";
+				else if (t != null && t.Current_Type == EnemyTile.TileType.Teleport) cell = "t";
+				else if (t != null && t.Current_Type == EnemyTile.TileType.ValueUp) cell = "v";
+				sb.Append(cell.PadLeft(6));
+			}
+			sb.Append('\n');
+		}
+	}
+
+	static string OneLine(string s) { return s.Replace("\r", "").Replace("\n", "\\n"); }
+
+	/// <summary>The message and the first stack frame in the game's code.</summary>
+	static string FirstLine(string s)
+	{
+		string[] lines = s.Replace("\r", "").Split('\n');
+		string l = lines[0];
+		if (l.Length > 160) l = l.Substring(0, 160) + "...";
+		string at = lines.Skip(1).Select(x => x.Trim()).FirstOrDefault(x => x.StartsWith("at ") && x.Contains("/src/"));
+		if (at != null) l += " (" + at.Substring(at.LastIndexOf('/') + 1) + ")";
+		return l;
+	}
+}
