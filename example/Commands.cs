@@ -14,8 +14,14 @@ public static class Commands
 	const float AfterInput = 1f;
 	const float SwipeDistance = 120f;
 
+	/// <summary>The app is in the background (left with pause, or a tapped link opened the browser): it runs no frames
+	/// and takes no touch until resume.</summary>
+	static bool away;
+
+	public static void Reset() { away = false; }
+
 	public const string Help =
-		"click Type.Method [arg] | stage N | press Name | release Name | drag Name dx dy | swipe up|down|left|right | " +
+		"click Type.Method [arg] | stage N | tap Name | press Name | release Name | drag Name dx dy | swipe up|down|left|right | " +
 		"hold S | back | pause | resume | wait N | screen | quit";
 
 	/// <summary>Runs one command; returns null, or an error message (nothing run).</summary>
@@ -24,6 +30,8 @@ public static class Commands
 		string[] p = (line ?? "").Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		if (p.Length == 0 || p[0].StartsWith("#")) return null;
 		string cmd = p[0].ToLowerInvariant();
+		if (away && cmd != "resume" && cmd != "screen" && cmd != "quit" && cmd != "help")
+			return "the app is in the background: resume first";
 		try
 		{
 			switch (cmd)
@@ -31,6 +39,7 @@ public static class Commands
 				case "click": return p.Length >= 2 ? Click(p[1], p.Skip(2).ToArray()) : "usage: click Type.Method [arg]";
 				case "stage": return p.Length == 2 ? Stage(p[1]) : "usage: stage N";
 				case "press": return p.Length == 2 ? Touch(p[1], go => UICamera.Press(go, true)) : "usage: press Name";
+				case "tap": return p.Length == 2 ? Touch(p[1], go => UICamera.Click(go)) : "usage: tap Name";
 				case "release": return p.Length == 2 ? Touch(p[1], go => { UICamera.DragEnd(go); UICamera.Press(go, false); }) : "usage: release Name";
 				case "drag":
 					if (p.Length != 4) return "usage: drag Name dx dy";
@@ -39,8 +48,8 @@ public static class Commands
 				case "swipe": return p.Length == 2 ? Swipe(p[1]) : "usage: swipe up|down|left|right";
 				case "hold": return p.Length == 2 ? Hold(ParseFloat(p[1])) : "usage: hold S";
 				case "back": Host.PressKey(KeyCode.Escape); Host.RunSeconds(AfterInput); return null;
-				case "pause": Host.SetApplicationPause(true); Host.RunSeconds(AfterInput); return null;
-				case "resume": Host.SetApplicationPause(false); Host.RunSeconds(AfterInput); return null;
+				case "pause": Leave(); return null;
+				case "resume": away = false; Host.SetApplicationPause(false); Host.RunSeconds(AfterInput); return null;
 				case "wait": if (p.Length != 2) return "usage: wait N"; Host.RunSeconds(ParseFloat(p[1])); return null;
 				case "screen": case "quit": return null;
 				case "help": return Help;
@@ -48,6 +57,7 @@ public static class Commands
 			}
 		}
 		catch (FormatException e) { return e.Message; }
+		catch (InvalidCastException e) { return e.Message; }
 	}
 
 	static float ParseFloat(string s) { return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture); }
@@ -82,8 +92,7 @@ public static class Commands
 				.FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
 		if (m == null) return "no method " + type.Name + "." + methodName + " taking " + args.Length + " argument(s)";
 		object[] values = m.GetParameters().Select((pi, i) => Convert(args[i], pi.ParameterType)).ToArray();
-		Invoke(c, m, values);
-		Host.RunSeconds(AfterInput);
+		if (Invoke(c, m, values)) Host.RunSeconds(AfterInput);
 		return null;
 	}
 
@@ -92,14 +101,32 @@ public static class Commands
 		if (t == typeof(string)) return s;
 		if (t.IsEnum) return Enum.Parse(t, s, true);
 		if (t == typeof(bool)) return bool.Parse(s);
+		if (t == typeof(Vector2))
+		{
+			// A gesture's delta, "x,y" (e.g. a swipe on the stage pages: click UI_StageSelect.OnSwipe -200,0)
+			string[] xy = s.Split(',');
+			if (xy.Length != 2) throw new FormatException("a Vector2 is written x,y");
+			return new Vector2(ParseFloat(xy[0]), ParseFloat(xy[1]));
+		}
 		return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>A button's handler runs inside NGUI's event dispatch: an exception is logged and the frame goes on.</summary>
-	static void Invoke(object target, MethodInfo m, object[] args)
+	/// <summary>A button's handler runs inside NGUI's event dispatch: an exception is logged and the frame goes on.
+	/// A handler that opened a link sends the device to the browser (false: the app is left).</summary>
+	static bool Invoke(object target, MethodInfo m, object[] args)
 	{
+		int urls = Host.OpenedUrls.Count;
 		try { m.Invoke(target, args); }
 		catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+		if (Host.OpenedUrls.Count == urls) return true;
+		Leave();
+		return false;
+	}
+
+	static void Leave()
+	{
+		away = true;
+		Host.SetApplicationPause(true);
 	}
 
 	/// <summary>The stage button whose number label reads N, on the open stage select; its binding is OnClick_Button.</summary>
@@ -111,9 +138,11 @@ public static class Commands
 			if (b == null || !b.enabled) continue;
 			UILabel label = go.GetComponentsInChildren<UILabel>(false).FirstOrDefault(l => l.text == number);
 			if (label == null) continue;
+			// NGUI's touch only reaches a button through an enabled collider.
+			Collider2D collider = go.GetComponent<Collider2D>();
+			if (collider != null && !collider.enabled) { Host.RunSeconds(AfterInput); return null; }
 			MethodInfo m = typeof(StageButton).GetMethod("OnClick_Button", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			Invoke(b, m, new object[0]);
-			Host.RunSeconds(AfterInput);
+			if (Invoke(b, m, new object[0])) Host.RunSeconds(AfterInput);
 			return null;
 		}
 		return "no stage button " + number + " on screen";

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 
@@ -80,11 +82,33 @@ public static class ExampleHost
 	public static void Boot()
 	{
 		Host.Reset();
+		ResetStatics();
+		Commands.Reset();
 		Host.RegisterScene("Main", MainRoots);
 		Host.RegisterScene("Game", GameRoots);
 		Host.LoadScene("Main");
 		Host.RunSeconds(2f);
 		ScreenPrinter.MarkLogRead(0);
+	}
+
+	static List<FieldInfo> madeOnDemand;
+
+	/// <summary>A launch is a new process: the game's static fields that start empty (cached singletons, the store
+	/// connection, pools) are empty again, also when a test launches twice in one process. They are found at the first
+	/// launch, before any game code runs.</summary>
+	static void ResetStatics()
+	{
+		if (madeOnDemand == null)
+		{
+			madeOnDemand = new List<FieldInfo>();
+			foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+			{
+				if (t.ContainsGenericParameters) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly && !f.FieldType.IsValueType && f.GetValue(null) == null) madeOnDemand.Add(f);
+			}
+		}
+		foreach (FieldInfo f in madeOnDemand) f.SetValue(null, null);
 	}
 
 	/// <summary>Executes one typed command, runs frames, returns the screen.</summary>

@@ -41,6 +41,8 @@ public static class ScreenPrinter
 			.Where(s => s.enabled && s.isVisible && !string.IsNullOrWhiteSpace(s.spriteName))
 			.Select(s => new KeyValuePair<string, string>(s.gameObject.name, s.spriteName)));
 
+		StageButtons(sb, shown);
+
 		if (Host.ActiveSceneName == "Game")
 		{
 			Board(sb);
@@ -82,6 +84,32 @@ public static class ScreenPrinter
 			IEnumerable<string> compact = values.GroupBy(v => v).Select(g => g.Count() > 1 && values.Count > 3 ? g.Key + " x" + g.Count() : string.Join(" | ", g));
 			sb.Append("  ").Append(name).Append(": ").Append(string.Join(" | ", compact)).Append('\n');
 		}
+	}
+
+	/// <summary>Stage select, one entry a button of the page on screen (its page's centre within the window), in order: its
+	/// number, then what shows on it (its check or star mark, its state icon) and "locked" when it takes no touch.</summary>
+	static void StageButtons(StringBuilder sb, List<GameObject> shown)
+	{
+		List<string> items = new List<string>();
+		foreach (GameObject go in shown)
+		{
+			if (go.GetComponent<StageButton>() == null) continue;
+			Transform page = go.transform.parent, select = page;
+			while (select != null && select.GetComponent<UI_StageSelect>() == null) select = select.parent;
+			if (select != null && Math.Abs(select.InverseTransformPoint(page.position).x) >= Utility.WindowSize.x / 2f) continue;
+			List<string> parts = go.GetComponentsInChildren<UILabel>(false).Where(l => l.enabled && l.isVisible)
+				.Select(l => OneLine(l.text)).ToList();
+			foreach (UISprite s in go.GetComponentsInChildren<UISprite>(false))
+			{
+				if (!s.enabled || !s.isVisible) continue;
+				if (s.gameObject.name == "check" || s.gameObject.name == "star") parts.Add(s.gameObject.name);
+				else if (s.gameObject != go && !string.IsNullOrEmpty(s.spriteName)) parts.Add(s.spriteName);
+			}
+			Collider2D c = go.GetComponent<Collider2D>();
+			if (c != null && !c.enabled) parts.Add("locked");
+			items.Add(string.Join(" ", parts));
+		}
+		if (items.Count > 0) sb.Append("stages: ").Append(string.Join(" | ", items)).Append('\n');
 	}
 
 	static void Board(StringBuilder sb)

@@ -3,7 +3,8 @@ using DG.Tweening;
 
 /// <summary>
 /// Popup whose content (popupObject, or the popup itself when unset) grows from small to full
-/// size when created and shrinks back before the popup is destroyed.
+/// size when created and shrinks back before the popup is destroyed. The content is drawn in its
+/// own UIPanel (one is added when it lacks it), whose alpha subclasses fade.
 /// </summary>
 public class ScalingPopupBase : PopupBase
 {
@@ -22,6 +23,10 @@ public class ScalingPopupBase : PopupBase
 	/// </summary>
 	protected new void Awake()
 	{
+		if (popupObject != null && popupObject.GetComponent<UIPanel>() == null)
+		{
+			popupObject.AddComponent<UIPanel>();
+		}
 		base.Awake();
 		Appear();
 	}

@@ -75,6 +75,7 @@ public class UI_LanguageSelect : MonoBehaviour
 		for (int i = 0; i < languageList.Count; ++i)
 		{
 			GameObject go = NGUITools.AddChild(gameObject, buttonPrefab.gameObject);
+			go.name = languageList[i];
 			go.transform.localPosition = new Vector3(0f, top - i * buttonSpacing);
 
 			LanguageSelectButton button = go.GetComponent<LanguageSelectButton>();

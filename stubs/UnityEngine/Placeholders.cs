@@ -4,6 +4,7 @@
 //    "prefab", or its type is a popup window: type name starts or ends with "Popup") get a detached template object,
 //    outside every scene (not found, not updated), carrying that component; templates are filled the same way; a field
 //    `xPrefab` declared as a base class carries the game type named X (PascalCase of x) when that type derives from it;
+//    the prefab of a button script (it declares an OnClick… handler; not a popup window) also carries a BoxCollider2D;
 //  - a game component type already present in the scope (the scene being built, or the prefab's own hierarchy) is linked;
 //    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
 //    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
@@ -86,6 +87,7 @@ namespace UnityEngine
             {
                 Engine.AddComponent(tpl, t, true);
                 if (IsGameType(t)) spawnedTypes.Add(t);
+                if (IsButton(t) && tpl.GetComponent(typeof(Collider2D)) == null) Engine.AddComponent(tpl, typeof(BoxCollider2D), true);
             }
             templates.Enqueue(new KeyValuePair<GameObject, int>(tpl, depth));
             return tpl;
@@ -124,6 +126,16 @@ namespace UnityEngine
         }
 
         static bool IsGameType(Type t) { return t.Assembly != Stubs; }
+
+        /// <summary>A game script that takes taps (declares an OnClick… handler) and is not a popup window: its prefab is an
+        /// NGUI button, which needs a collider to be touched.</summary>
+        static bool IsButton(Type t)
+        {
+            if (!IsGameType(t) || t.Name.StartsWith("Popup", StringComparison.Ordinal) || t.Name.EndsWith("Popup", StringComparison.Ordinal)) return false;
+            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (m.Name.StartsWith("OnClick", StringComparison.Ordinal)) return true;
+            return false;
+        }
 
         /// <summary>A prefab field `xPrefab` declared as a base class holds the prefab of the game type named X (PascalCase
         /// of x) when that type derives from the declared one, as the prefab's script would be; otherwise the declared type.</summary>

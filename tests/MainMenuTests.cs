@@ -1,0 +1,422 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using AdNetworkStandIn;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>
+/// The Main scene's jobs as a player drives them from the example: board size and tutorial select, back, playing a
+/// stage, gated stages, stage pages, infinite mode, coming soon, subscription, options and the back key.
+/// </summary>
+public class MainMenuTests : GameTest
+{
+	const string Week = "invaders2048.subscription.week";
+
+	/// <summary>The stage buttons on the page shown ("stages:" line of the screen).</summary>
+	static string Stages(string screen)
+	{
+		string line = screen.Split('\n').FirstOrDefault(l => l.StartsWith("stages: "));
+		return line == null ? null : line.Substring("stages: ".Length);
+	}
+
+	/// <summary>A new player's launch shows the full subscription popup once; most jobs start after closing it.</summary>
+	static string CloseLaunchPopup() { return Run("click Popup_Subscription_Full.OnClick_Close"); }
+
+	/// <summary>Started again on the same device (same data folder).</summary>
+	static void Relaunch() { ExampleHost.Boot(); }
+
+	static bool MusicPlaying()
+	{
+		return Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip != null && a.clip.name.StartsWith("bgmList"));
+	}
+
+	[Fact]
+	public void BoardSizeShowsEachStageOfThatSizeWithItsSavedState()
+	{
+		UserDataManager.Instance.AddSuccessStageIndex(1, eStageSuccessType.Normal);
+		UserDataManager.Instance.AddSuccessStageIndex(2, eStageSuccessType.Perfact);
+		Relaunch();
+
+		string screen = Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
+		Assert.Contains("stageCoordLabelPrefab(Clone): 4x4", screen);
+		Assert.Equal("1 check | 2 star | 3 icon_ads | 4 icon_membership", Stages(screen));
+		Assert.Equal(eFlow.StageSelect, FlowManager.Instance.Current_Flow);
+
+		// A mode button pressed outside mode select is ignored.
+		screen = Run("click GameSceneFlowManager.OnClick_Stage5x5Mode");
+		Assert.Contains("4x4", screen);
+		Assert.Equal("1 check | 2 star | 3 icon_ads | 4 icon_membership", Stages(screen));
+
+		Run("click GameSceneFlowManager.OnClick_BackButton");
+		screen = Run("click GameSceneFlowManager.OnClick_Stage5x5Mode");
+		Assert.Contains("stageCoordLabelPrefab(Clone): 5x5", screen);
+		Assert.Equal("1 | 2 icon_facebook | 3", Stages(screen));
+
+		Run("click GameSceneFlowManager.OnClick_BackButton");
+		Assert.Equal("1 | 2 | 3", Stages(Run("click GameSceneFlowManager.OnClick_Stage6x6Mode")));
+	}
+
+	[Fact]
+	public void TutorialSelectFollowsSavedTutorialProgress()
+	{
+		CloseLaunchPopup();
+		string screen = Run("click GameSceneFlowManager.OnClick_TutorialMode");
+		Assert.Contains("stageCoordLabelPrefab(Clone): Tutorial", screen);
+		Assert.Equal("1 | 2 locked | 3 locked | 4 locked | 5 locked", Stages(screen));
+
+		// A locked tutorial takes no touch.
+		screen = Run("stage 2");
+		Assert.Contains("== scene: Main", screen);
+		Assert.Equal(eFlow.StageSelect, FlowManager.Instance.Current_Flow);
+		Assert.Equal(0, UserDataManager.Instance.LAST_SELECT_STAGE_INDEX);
+
+		UserDataManager.Instance.CurTutorial = eTutorialType.Step3_LineMatch;
+		Relaunch();
+		screen = Run("click GameSceneFlowManager.OnClick_TutorialMode");
+		Assert.Equal("1 star | 2 star | 3 | 4 locked | 5 locked", Stages(screen));
+	}
+
+	[Fact]
+	public void BackFromStageSelectReturnsToModeSelect()
+	{
+		CloseLaunchPopup();
+		Run("click GameSceneFlowManager.OnClick_Stage6x6Mode");
+		string screen = Run("click GameSceneFlowManager.OnClick_BackButton");
+
+		Assert.Equal(eFlow.ModeSelect, FlowManager.Instance.Current_Flow);
+		Assert.Null(Stages(screen));
+		Assert.Contains("Invaders2048Logo: English", screen);
+		Assert.DoesNotContain(Host.AllObjects, go => go != null && go.GetComponent<StageButton>() != null);
+
+		// Mode select is the top: back there does nothing; the mode buttons work again.
+		Run("click GameSceneFlowManager.OnClick_BackButton");
+		Assert.Equal(eFlow.ModeSelect, FlowManager.Instance.Current_Flow);
+		Assert.Equal("1 | 2 | 3", Stages(Run("click GameSceneFlowManager.OnClick_Stage6x6Mode")));
+	}
+
+	[Fact]
+	public void StageButtonStartsThatStageAndLeavingReturnsToItsGrid()
+	{
+		CloseLaunchPopup();
+		Run("click GameSceneFlowManager.OnClick_Stage5x5Mode");
+		string screen = Run("stage 3");
+
+		Assert.Contains("== scene: Game", screen);
+		Assert.Contains("stageLabel: Stage 3", screen);
+		Assert.Equal(103, UserDataManager.Instance.LAST_SELECT_STAGE_INDEX);
+		Assert.Equal(103, SceneSingleton<GameManager>.Instance.rawStageData.index);
+		Assert.Equal(eGameState.PressToStart, SceneSingleton<GameManager>.Instance.CurrentState);
+
+		screen = Run("click PressToStart_BackButton.OnClickButton");
+		Assert.Contains("== scene: Main", screen);
+		Assert.Contains("stageCoordLabelPrefab(Clone): 5x5", screen);
+		Assert.Equal("1 | 2 icon_facebook | 3", Stages(screen));
+		Assert.Equal(eFlow.StageSelect, FlowManager.Instance.Current_Flow);
+	}
+
+	[Fact]
+	public void SubscriptionStageOpensThePopupAndAdStageUnlocksAfterTheAd()
+	{
+		CloseLaunchPopup();
+		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
+		string screen = Run("stage 4");
+		Assert.Contains("popups: Popup_Subscription\n", screen);
+		Assert.Contains("== scene: Main", screen);
+		Assert.Equal(4, UserDataManager.Instance.LAST_SELECT_STAGE_INDEX);
+		Run("click Popup_Subscription.OnClick_Close");
+
+		Run("stage 3");
+		screen = Run("wait 2");
+		Assert.Contains("StageUnlockVideo", AdNetwork.Shown);
+		Assert.Contains(3, UserDataManager.Instance.UnlockStageIndexList);
+		Assert.Contains("stageLabel: Stage 3", screen);
+
+		screen = Run("click PressToStart_BackButton.OnClickButton");
+		Assert.Equal("1 | 2 | 3 | 4 icon_membership", Stages(screen));
+		Relaunch();
+		Assert.Equal("1 | 2 | 3 | 4 icon_membership", Stages(Run("click GameSceneFlowManager.OnClick_Stage4x4Mode")));
+	}
+
+	[Fact]
+	public void AdStageWithNoAdReadySaysSoAndStaysLocked()
+	{
+		CloseLaunchPopup();
+		AdNetwork.Fill = false;
+		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
+		Run("stage 3");
+		string screen = Run("wait 1");
+
+		Assert.Contains("popups: Popup_Message", screen);
+		Assert.Contains("No ads are ready right now", screen);
+		Assert.Contains("== scene: Main", screen);
+		Assert.DoesNotContain(3, UserDataManager.Instance.UnlockStageIndexList);
+		Assert.Empty(AdNetwork.Shown);
+
+		screen = Run("click Popup_Message.OnClick_OK");
+		Assert.Contains("popups: -", screen);
+		Assert.Equal("1 | 2 | 3 icon_ads | 4 icon_membership", Stages(screen));
+	}
+
+	[Fact]
+	public void LinkStageOpensItsUrlAndUnlocksOnReturnToTheApp()
+	{
+		CloseLaunchPopup();
+		// Coming back to the app without having followed a link unlocks nothing.
+		Run("pause");
+		Run("resume");
+		Assert.Empty(UserDataManager.Instance.UnlockStageIndexList);
+
+		Run("click GameSceneFlowManager.OnClick_Stage5x5Mode");
+		Run("stage 2");
+		Assert.Equal(new[] { "https://example.com/free" }, Host.OpenedUrls);
+		Assert.StartsWith("? the app is in the background", Run("wait 1"));
+		Assert.Empty(UserDataManager.Instance.UnlockStageIndexList);
+
+		string screen = Run("resume");
+		Assert.Equal(new[] { 102 }, UserDataManager.Instance.UnlockStageIndexList);
+		Run("wait 1");
+		Assert.Contains("stageLabel: Stage 2", Screen());
+
+		Relaunch();
+		Assert.Equal("1 | 2 | 3", Stages(Run("click GameSceneFlowManager.OnClick_Stage5x5Mode")));
+	}
+
+	/// <summary>More 6x6 stages (4..30), as more stage files would give: pages of 25 and 5.</summary>
+	static void AddSixBySixStages()
+	{
+		GameDataManager data = GameDataManager.Instance;
+		RawStageData first = data.GetRawStageDataByIndex(201);
+		var byIndex = (Dictionary<int, RawStageData>)typeof(GameDataManager)
+			.GetField("rawStageByIndexDict", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(data);
+		for (int stage = 4; stage <= 30; stage++)
+		{
+			RawStageData s = new RawStageData
+			{
+				index = 200 + stage, stage = stage, tileCountX = 6, tileCountY = 6, maxValue = first.maxValue,
+				enemyAttackTurn = first.enemyAttackTurn, startBlockCount = first.startBlockCount,
+				missileCount = first.missileCount, enemyList = first.enemyList,
+			};
+			data.rawStageByCoordNStage[new Vector2(6, 6)].Add(stage, s);
+			byIndex.Add(s.index, s);
+		}
+	}
+
+	[Fact]
+	public void SwipeMovesBetweenStagePagesStoppingAtBothEnds()
+	{
+		CloseLaunchPopup();
+		AddSixBySixStages();
+		string page1 = string.Join(" | ", Enumerable.Range(1, 25));
+		Assert.Equal(page1, Stages(Run("click GameSceneFlowManager.OnClick_Stage6x6Mode")));
+
+		Assert.Equal(page1, Stages(Run("click UI_StageSelect.OnSwipe 200,0")));
+		Assert.Equal("26 | 27 | 28 | 29 | 30", Stages(Run("click UI_StageSelect.OnSwipe -200,0")));
+		Assert.Equal("26 | 27 | 28 | 29 | 30", Stages(Run("click UI_StageSelect.OnSwipe -200,0")));
+
+		// Leaving a stage of page 2 comes back to page 2.
+		Assert.Contains("stageLabel: Stage 27", Run("stage 27"));
+		string screen = Run("click PressToStart_BackButton.OnClickButton");
+		Assert.Equal("26 | 27 | 28 | 29 | 30", Stages(screen));
+		Assert.Equal(page1, Stages(Run("click UI_StageSelect.OnSwipe 200,0")));
+	}
+
+	[Fact]
+	public void InfiniteModePlaysStageOneInPracticeMode()
+	{
+		CloseLaunchPopup();
+		string screen = Run("click GameSceneFlowManager.OnClick_InfiniteMode");
+
+		Assert.Contains("== scene: Game", screen);
+		GameManager game = SceneSingleton<GameManager>.Instance;
+		Assert.Equal(eGameMode.PracticeMode, game.CurrentGameMode);
+		Assert.Equal(1, game.rawStageData.stage);
+		Assert.True(FlowManager.Instance.isInfinity);
+		Assert.DoesNotContain("stageLabel:", screen);
+
+		screen = Run("click PressToStart_BackButton.OnClickButton");
+		Assert.Contains("== scene: Main", screen);
+		Assert.Equal(eFlow.ModeSelect, FlowManager.Instance.Current_Flow);
+		Assert.False(FlowManager.Instance.isInfinity);
+	}
+
+	[Fact]
+	public void ComingSoonShowsTheMessageAndOkOrNoCloseIt()
+	{
+		CloseLaunchPopup();
+		string screen = Run("click GameSceneFlowManager.OnClick_ComingSoon");
+		Assert.Contains("popups: Popup_Message", screen);
+		Assert.Contains("localize: Coming soon!", screen);
+		Assert.Contains("popups: -", Run("click Popup_Message.OnClick_OK"));
+
+		Run("click GameSceneFlowManager.OnClick_ComingSoon");
+		Assert.Contains("popups: -", Run("click Popup_Message.OnClick_NO"));
+		Assert.False(Host.QuitRequested);
+	}
+
+	[Fact]
+	public void SubscriptionPopupAsksTheStoreWhichLeavesThePlayerUnsubscribed()
+	{
+		CloseLaunchPopup();
+		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
+		string screen = Run("stage 4");
+		Assert.Contains("priceLabelWeek: $0.99 / week", screen);
+		Assert.Contains("priceLabelMonth: $0.99 / month", screen);
+		Assert.Contains("priceLabelYear: $0.99 / year", screen);
+		Assert.Contains("optionButtonWeek: box_02", screen);
+
+		screen = Run("click Popup_Subscription.OnClick_Option_Year");
+		Assert.Contains("optionButtonYear: box_02", screen);
+		Assert.Contains("optionButtonWeek: box_01", screen);
+
+		screen = Run("click Popup_Subscription.OnClick_Purchase");
+		Assert.Equal(new[] { "nvaders2048.subscription.year" }, StandInStore.PurchaseRequests);
+		Assert.Contains("PurchaseFailed:nvaders2048.subscription.year", Host.Log);
+		Assert.Contains("popups: Popup_Subscription\n", screen);
+		Assert.False(UserDataManager.Instance.IsSubscriptionUser);
+
+		Run("click Popup_Subscription.OnClick_RestorePurchase");
+		Assert.Contains("IAppleExtensions->RestoreTransactions Callback ::True", Host.Log);
+		Assert.False(UserDataManager.Instance.IsSubscriptionUser);
+		Assert.False(SceneSingleton<LoadingUIPannel>.Instance.loadingObject.activeSelf);
+
+		screen = Run("click Popup_Subscription.OnClick_Close");
+		Assert.Contains("popups: -", screen);
+		Assert.Equal("1 | 2 | 3 icon_ads | 4 icon_membership", Stages(screen));
+	}
+
+	[Fact]
+	public void FullSubscriptionPopupClosesWhenTheStoreAnswersUnpaid()
+	{
+		string screen = Screen();
+		Assert.Contains("popups: Popup_Subscription_Full", screen);
+		Assert.Contains("priceLabelWeek: $0.99 / week", screen);
+
+		Run("click Popup_Subscription_Full.OnClick_RestorePurchase");
+		Assert.False(UserDataManager.Instance.IsSubscriptionUser);
+		Assert.Contains("popups: Popup_Subscription_Full", Screen());
+
+		screen = Run("click Popup_Subscription_Full.OnClick_Purchase");
+		Assert.Equal(new[] { Week }, StandInStore.PurchaseRequests);
+		Assert.Contains("popups: -", screen);
+		Assert.False(UserDataManager.Instance.IsSubscriptionUser);
+	}
+
+	[Fact]
+	public void SubscriberSeesEveryUnclearedStageOpen()
+	{
+		StandInStore.GrantForTest(Week, System.TimeSpan.FromDays(7));
+		Relaunch();
+		Assert.True(UserDataManager.Instance.IsSubscriptionUser);
+		Assert.Equal("1 | 2 | 3 | 4", Stages(Run("click GameSceneFlowManager.OnClick_Stage4x4Mode")));
+	}
+
+	/// <summary>The options popup's tutorial panel holds a button opening an image tutorial, as the prefab does.</summary>
+	static void AddImageTutorialButton(Popup_Option option)
+	{
+		GameObject prefab = Resources.Load<GameObject>("Prefab/Popup_Tutorial");
+		GameObject bg = new GameObject("Sprite (BG)");
+		bg.AddComponent<UISprite>();
+		bg.transform.SetParent(prefab.transform, false);
+
+		UIPanel panel = (UIPanel)typeof(Popup_Option).GetField("tutorialPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(option);
+		GameObject button = new GameObject("Tutorial 1");
+		button.transform.SetParent(panel.transform, false);
+		TutorialSelectButton select = button.AddComponent<TutorialSelectButton>();
+		typeof(TutorialSelectButton).GetField("tutorialParent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(select, panel.gameObject);
+		typeof(TutorialSelectButton).GetField("tutorialPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(select, prefab);
+	}
+
+	[Fact]
+	public void OptionsInMainSwitchSoundLanguageAndShowImageTutorials()
+	{
+		CloseLaunchPopup();
+		string screen = Run("click UI_Pause.OnClick_Pause");
+		Assert.Contains("popups: Popup_Option", screen);
+		Assert.DoesNotContain("UI_ModeSelect", screen);
+		Assert.Contains("bgm: icon_bgm_off", screen);
+		Assert.Contains("sfx: icon_sfx_on", screen);
+
+		Assert.Contains("bgm: icon_bgm_on", Run("click Popup_Option.OnClick_BGM"));
+		Assert.Contains("sfx: icon_sfx_off", Run("click Popup_Option.OnClick_SFX"));
+
+		screen = Run("click Popup_Option.OnClick_Language");
+		Assert.Contains("localize: English | 한국어", screen);
+		Run("tap Korean");
+		screen = Run("click Popup_Option.OnClick_LanguageBackButton");
+		Assert.Equal("Korean", Localization.language);
+		Assert.Contains("Invaders2048Logo: Korean", screen);
+
+		AddImageTutorialButton(Object.FindObjectOfType<Popup_Option>());
+		Run("click Popup_Option.OnClick_Tutorial");
+		Assert.Contains("popups: Popup_Option, Popup_Tutorial", Run("click TutorialSelectButton.OnClick_TutorialButton"));
+		Assert.Contains("popups: Popup_Option\n", Run("click Popup_Tutorial.OnClick_GotIt"));
+		Assert.Contains("popupObject", Run("click Popup_Option.OnClick_TutorialBackButton"));
+
+		screen = Run("click Popup_Option.OnClick_Close");
+		Assert.Contains("popups: -", screen);
+		Assert.Contains("UI_ModeSelect", screen);
+		Assert.Contains("localize: 곧 찾아옵니다!", Run("click GameSceneFlowManager.OnClick_ComingSoon"));
+
+		// All three choices are saved.
+		Relaunch();
+		Assert.Equal("Korean", Localization.language);
+		Assert.False(OptionManager.sharedManager.bgm);
+		Assert.False(OptionManager.sharedManager.sfx);
+	}
+
+	[Fact]
+	public void OptionsInGameStopMusicAndEffectsRestartAndExit()
+	{
+		CloseLaunchPopup();
+		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
+		Run("stage 1");
+		Assert.True(MusicPlaying());
+
+		Run("click UI_Pause.OnClick_Pause");
+		Run("click Popup_Option.OnClick_BGM");
+		Assert.False(MusicPlaying());
+		Run("click Popup_Option.OnClick_BGM");
+		Assert.True(MusicPlaying());
+		Run("click Popup_Option.OnClick_SFX");
+		Run("click Popup_Option.OnClick_Close");
+
+		AudioSource.PlayLog.Clear();
+		Run("press PressToStart");
+		Run("wait 2");
+		Assert.DoesNotContain(AudioSource.PlayLog, clip => clip.StartsWith("sfxList"));
+
+		GameManager before = SceneSingleton<GameManager>.Instance;
+		Run("click UI_Pause.OnClick_Pause");
+		string screen = Run("click Popup_Option.OnClick_Restart");
+		Assert.Contains("== scene: Game", screen);
+		Assert.NotSame(before, SceneSingleton<GameManager>.Instance);
+		Assert.Equal(eGameState.PressToStart, SceneSingleton<GameManager>.Instance.CurrentState);
+
+		Run("click UI_Pause.OnClick_Pause");
+		screen = Run("click Popup_Option.OnClick_Exit");
+		Assert.Contains("== scene: Main", screen);
+		Assert.Equal("1 | 2 | 3 icon_ads | 4 icon_membership", Stages(screen));
+	}
+
+	[Fact]
+	public void BackKeyClosesOptionsOrMessageElseAsksToQuit()
+	{
+		CloseLaunchPopup();
+		Run("click UI_Pause.OnClick_Pause");
+		Assert.Contains("popups: -", Run("back"));
+
+		Run("click GameSceneFlowManager.OnClick_ComingSoon");
+		Assert.Contains("popups: -", Run("back"));
+
+		string screen = Run("back");
+		Assert.Contains("localize: Do you want to quit the game?", screen);
+		Assert.Contains("popups: -", Run("click Popup_Message.OnClick_NO"));
+		Assert.False(Host.QuitRequested);
+
+		Run("back");
+		Run("click Popup_Message.OnClick_OK");
+		Assert.True(Host.QuitRequested);
+	}
+}
