@@ -8,7 +8,8 @@
 //    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
 //    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
 //  - other Component / GameObject references get a blank child object (named after the field) carrying that type (a
-//    UILocalize also gets the UILabel it localizes);
+//    UILocalize also gets the UILabel it localizes; a Transform holds 10 blank child sprites and a UISprite one, the
+//    art that a scene keeps under them);
 //  - asset references (AudioClip, Font, ...) get a blank asset; asset arrays/lists get 64 blank assets;
 //  - arrays of components/GameObjects get 8 blank children (the code indexes them without a loop); lists of them stay empty;
 //  - [Serializable] class fields get a new instance (filled too); null arrays/lists become empty; strings stay as they are.
@@ -24,7 +25,7 @@ namespace UnityEngine
 {
     internal static class Placeholders
     {
-        const int MaxDepth = 4, AssetCount = 64, ObjectArrayCount = 8;
+        const int MaxDepth = 4, AssetCount = 64, ObjectArrayCount = 8, ArtChildCount = 10;
         static readonly Assembly Stubs = typeof(Object).Assembly;
         static readonly HashSet<Type> spawnedTypes = new HashSet<Type>();
         static readonly Queue<KeyValuePair<GameObject, int>> templates = new Queue<KeyValuePair<GameObject, int>>();
@@ -228,6 +229,14 @@ namespace UnityEngine
             object result = isGo ? child : t == typeof(Transform) ? child.transform : (object)Engine.AddComponent(child, t, true);
             if (typeof(UILocalize).IsAssignableFrom(t) && child.GetComponent(typeof(UIWidget)) == null)
                 Engine.AddComponent(child, typeof(UILabel), true);
+            // The art a scene holds under a parent or a sprite (icons, glows): blank child sprites.
+            int art = t == typeof(Transform) ? ArtChildCount : t == typeof(UISprite) ? 1 : 0;
+            for (int i = 0; i < art; i++)
+            {
+                GameObject sprite = new GameObject(name + " " + i, (Engine.SceneData)null);
+                sprite.transform.SetParentRaw(child.transform);
+                Engine.AddComponent(sprite, typeof(UISprite), true);
+            }
             FillObject(child, scope, depth + 1, true);
             FillObject(child, scope, depth + 1, false);
             return result;
