@@ -46,7 +46,7 @@ public static class ExampleHost
 		typeof(BgmSoundManager),
 		typeof(UserDataTrackingManager),
 		typeof(AdsBannerManager),
-		new[] { typeof(GameCamera), typeof(Camera), typeof(BlurOptimized) },
+		new[] { typeof(GameCamera), typeof(Camera), typeof(BlurOptimized), typeof(UICamera) },
 		typeof(GameCameraManager),
 		typeof(InputController),
 		typeof(TileManager),

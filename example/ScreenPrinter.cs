@@ -105,6 +105,7 @@ public static class ScreenPrinter
 				if (s.gameObject.name == "check" || s.gameObject.name == "star") parts.Add(s.gameObject.name);
 				else if (s.gameObject != go && !string.IsNullOrEmpty(s.spriteName)) parts.Add(s.spriteName);
 			}
+			if (parts.Count == 0) continue;   // faded out (behind a popup)
 			Collider2D c = go.GetComponent<Collider2D>();
 			if (c != null && !c.enabled) parts.Add("locked");
 			items.Add(string.Join(" ", parts));
