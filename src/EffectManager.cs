@@ -436,6 +436,7 @@ public class EffectManager : SceneSingleton<EffectManager>
         ValueCutSkill skill = GameObjectPool.Instantiate<ValueCutSkill>(valueCutSkillPrefab.gameObject);
         skill.transform.SetParent(effectParent);
         skill.transform.localScale = Vector3.one;
+        skill.mCaster = caster;
 
         // Viewport (0.5, 0) is the bottom centre of the screen. Only its world Y is used, so the
         // skill starts at the screen's bottom edge in the chosen column.
