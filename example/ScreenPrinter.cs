@@ -26,8 +26,9 @@ public static class ScreenPrinter
 		sb.Append("== scene: ").Append(Host.ActiveSceneName)
 			.Append("  t=").Append(Time.time.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
 
-		List<string> popups = shown.Select(go => go.GetComponent<PopupBase>()).Where(p => p != null)
-			.Select(p => p.GetType().Name).ToList();
+		// Popup windows: PopupBase ones, and the reward popup, which is a plain script named like them.
+		List<string> popups = shown.Select(go => (Component)go.GetComponent<PopupBase>() ?? go.GetComponent<Popup_AdsReward>())
+			.Where(p => p != null).Select(p => p.GetType().Name).ToList();
 		sb.Append("popups: ").Append(popups.Count == 0 ? "-" : string.Join(", ", popups)).Append('\n');
 
 		List<string> panels = shown.Select(go => go.GetComponent<UIPanel>()).Where(p => p != null && p.enabled && p.finalAlpha > 0.001f)

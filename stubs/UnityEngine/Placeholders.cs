@@ -4,6 +4,7 @@
 //    "prefab", or its type is a popup window: type name starts or ends with "Popup") get a detached template object,
 //    outside every scene (not found, not updated), carrying that component; templates are filled the same way; a field
 //    `xPrefab` declared as a base class carries the game type named X (PascalCase of x) when that type derives from it;
+//    the prefab of a script that keeps its own Animator in a plain field (not an enemy's) also carries an Animator;
 //  - a game component type already present in the scope (the scene being built, or the prefab's own hierarchy) is linked;
 //    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
 //    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
@@ -87,6 +88,7 @@ namespace UnityEngine
             {
                 Engine.AddComponent(tpl, t, true);
                 if (IsGameType(t)) spawnedTypes.Add(t);
+                if (PlaysOwnAnimator(t) && tpl.GetComponent(typeof(Animator)) == null) Engine.AddComponent(tpl, typeof(Animator), true);
             }
             templates.Enqueue(new KeyValuePair<GameObject, int>(tpl, depth));
             return tpl;
@@ -125,6 +127,19 @@ namespace UnityEngine
         }
 
         static bool IsGameType(Type t) { return t.Assembly != Stubs; }
+
+        /// <summary>A game script that keeps its own Animator in a plain field (it fetches it with GetComponent and plays its
+        /// clips on it): its prefab is animated, so it carries an Animator. Enemies are left out: their scripts play clips only
+        /// when an Animator is there (the boss prefabs), so a blank enemy prefab has none.</summary>
+        static bool PlaysOwnAnimator(Type t)
+        {
+            if (!IsGameType(t)) return false;
+            for (Type b = t; b != null; b = b.BaseType)
+                if (b.Name == "Enemy") return false;
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                if (f.FieldType == typeof(Animator) && !f.IsDefined(typeof(SerializeField), false)) return true;
+            return false;
+        }
 
         /// <summary>A prefab field `xPrefab` declared as a base class holds the prefab of the game type named X (PascalCase
         /// of x) when that type derives from the declared one, as the prefab's script would be; otherwise the declared type.</summary>

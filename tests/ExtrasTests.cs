@@ -1,0 +1,328 @@
+using System.Linq;
+using System.Reflection;
+using AdNetworkStandIn;
+using UnityEngine;
+using UnityStandardAssets.ImageEffects;
+using Xunit;
+
+/// <summary>
+/// Game scene jobs 25-30: tutorials, reward ad, pause, records, music and effects, camera.
+/// </summary>
+public class ExtrasTests : GameTest
+{
+	static GameManager Game { get { return SceneSingleton<GameManager>.Instance; } }
+
+	/// <summary>A component of the loaded scenes, inactive objects included.</summary>
+	static T Find<T>() where T : Component
+	{
+		return Host.AllObjects.Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+	}
+
+	/// <summary>The track the music player holds (its source), or null once it is stopped.</summary>
+	static AudioSource Music()
+	{
+		FieldInfo f = typeof(BgmSoundManager).GetField("currentBGM", BindingFlags.Instance | BindingFlags.NonPublic);
+		return (AudioSource)f.GetValue(SceneSingleton<BgmSoundManager>.Instance);
+	}
+
+	static string Track(BgmSoundManager.EBgm bgm) { return SceneSingleton<BgmSoundManager>.Instance.bgmList[(int)bgm].name; }
+
+	static string Sfx(EGameSceneSound sound) { return GameSceneSound.Instance.sfxList[(int)sound].name; }
+
+	static void AssertMusic(BgmSoundManager.EBgm bgm)
+	{
+		AudioSource music = Music();
+		Assert.NotNull(music);
+		Assert.True(music.isPlaying);
+		Assert.Equal(Track(bgm), music.clip.name);
+	}
+
+	/// <summary>Tutorial select, then tutorial n's button: the Game scene at press to start.</summary>
+	static string OpenTutorial(int n)
+	{
+		Run("click GameSceneFlowManager.OnClick_TutorialMode");
+		Run("stage " + n);
+		return Run("wait 1");
+	}
+
+	static string OpenStage1()
+	{
+		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
+		Run("stage 1");
+		return Run("wait 1");
+	}
+
+	/// <summary>Press to start, then the intro until play begins.</summary>
+	static string StartPlay()
+	{
+		Run("press PressToStart");
+		return Run("wait 3");
+	}
+
+	/// <summary>Tutorial 1 up to its clear: the image's Got it, then one volley kills its only enemy.</summary>
+	static string ClearTutorial1()
+	{
+		OpenTutorial(1);
+		StartPlay();
+		Run("click Popup_Tutorial.OnClick_GotIt");
+		Run("click GameManager.OnClick_AttackButton");
+		return Run("wait 3");
+	}
+
+	// ---- 25. Tutorials
+
+	[Fact]
+	public void Tutorial1ShowsItsImageAndFingerPlaysItsScriptAndOpensTutorial2()
+	{
+		Assert.Contains("stageLabel: Tutorial 1", OpenTutorial(1));
+		Assert.Equal(eGameMode.PracticeMode, Game.CurrentGameMode);
+		string screen = StartPlay();
+		Assert.Contains("popups: Popup_Tutorial", screen);
+		Assert.Contains("imageTutorial_2048(Clone)", screen);
+		Assert.Contains(" 4     .     4     2\n", screen);   // the scripted start board
+
+		// Got it: the finger shows the first swipe, left to right.
+		TutorialFinger finger = Find<TutorialFinger>();
+		Assert.False(finger.gameObject.activeSelf);
+		Assert.DoesNotContain("Popup_Tutorial", Run("click Popup_Tutorial.OnClick_GotIt"));
+		Assert.True(finger.gameObject.activeSelf);
+		Assert.Equal(42f, finger.transform.localPosition.y);
+		float x = finger.transform.localPosition.x;
+		Run("wait 0.3");
+		Assert.NotEqual(x, finger.transform.localPosition.x);
+
+		// The right swipe merges, the script spawns its 2 at (1, 1), and the finger moves on to the down swipe.
+		screen = Run("swipe right");
+		Assert.Contains("board:\n      .     .     .     .\n      .     .     8     2\n      .     2     .     .\n      .     .     8     2\n", screen);
+		Assert.Equal(0f, finger.transform.localPosition.x);
+
+		// The first kill clears the tutorial; the progress is saved and Next opens tutorial 2.
+		Run("click GameManager.OnClick_AttackButton");
+		screen = Run("wait 3");
+		Assert.Contains("popups: Popup_GameResult", screen);
+		Assert.Equal(eTutorialType.Step2_ComboNFever, UserDataManager.Instance.CurTutorial);
+		Run("click Popup_GameResult.OnClick_NextOrRetryButton");
+		Assert.Contains("stageLabel: Tutorial 2", Run("wait 1"));
+
+		ExampleHost.Boot();
+		Assert.Equal(eTutorialType.Step2_ComboNFever, UserDataManager.Instance.CurTutorial);
+	}
+
+	[Fact]
+	public void Tutorial5PlaysAsANormalStageWithItsOwnEnemies()
+	{
+		UserDataManager.Instance.CurTutorial = eTutorialType.Step5_MoveDownNMissileCount;
+		string screen = OpenTutorial(5);
+		Assert.Contains("stageLabel: Tutorial 5", screen);
+		Assert.Equal(eGameMode.Normal, Game.CurrentGameMode);
+		Assert.Contains("  6:     .     .     4     .\n", screen);   // the stage's enemies, not the practice one
+		Assert.Contains("  4:     .     4     .     .\n", screen);
+
+		screen = StartPlay();
+		Assert.Contains("imageTutorial_MoveDown(Clone)", screen);
+		Run("click Popup_Tutorial.OnClick_GotIt");
+
+		// Missiles are spent and the first hit shows the missile-count image.
+		Run("click GameManager.OnClick_AttackButton");
+		screen = Run("wait 2");
+		Assert.Equal(4, Game.Attack_Count);
+		Assert.Contains("imageTutorial_MissileCount(Clone)", screen);
+	}
+
+	// ---- 26. Reward ad
+
+	[Fact]
+	public void RewardAdBeforeStartGivesABonusMissile()
+	{
+		Assert.Contains("localize: Watch Video", OpenStage1());
+		Run("click UI_AdsButton.OnClick_AdsButton");
+		Assert.Equal(new[] { "ItemRewardVideo" }, AdNetwork.Shown);
+		Assert.False(Find<UI_AdsButton>().gameObject.activeSelf);
+		Assert.Contains("popups: Popup_AdsReward", Run("wait 1"));
+		Assert.Equal(5, Game.Attack_Count);
+
+		Run("click Popup_AdsReward.OnClick_GET");
+		Assert.Equal(1, Game.Bonus_Attack);
+		Assert.Equal(6, Game.Attack_Count);
+		Assert.DoesNotContain("Popup_AdsReward", Run("wait 4"));
+
+		// Play starts with six missiles, the last one the reward rocket.
+		string screen = StartPlay();
+		Assert.Contains("missileParent 5: reward_roket_04", screen);
+		Assert.Contains("totalLabel: 6", screen);
+	}
+
+	[Fact]
+	public void RewardAdNeedsAFinishedVideoAndAReadyAd()
+	{
+		// A skipped video gives no reward.
+		AdNetwork.WatchResult = ShowResult.Skipped;
+		OpenStage1();
+		Run("click UI_AdsButton.OnClick_AdsButton");
+		Assert.DoesNotContain("Popup_AdsReward", Run("wait 2"));
+		Assert.Equal(new[] { "ItemRewardVideo" }, AdNetwork.Shown);
+		Assert.Equal(0, Game.Bonus_Attack);
+
+		// The ad was used up and the network has no more: the button says so in a message and shows nothing.
+		AdNetwork.Fill = false;
+		Run("click UI_Pause.OnClick_Pause");
+		Run("click Popup_Option.OnClick_Restart");
+		Run("wait 1");
+		string screen = Run("click UI_AdsButton.OnClick_AdsButton");
+		Assert.Contains("popups: Popup_Message", screen);
+		Assert.Contains("No ads are ready right now", screen);
+		Assert.Single(AdNetwork.Shown);
+	}
+
+	// ---- 27. Pause in game
+
+	[Fact]
+	public void PauseInGameRestartsTheStageOrExitsToStageSelect()
+	{
+		OpenStage1();
+		StartPlay();
+		Run("swipe up");
+		string screen = Run("click UI_Pause.OnClick_Pause");
+		Assert.Contains("popups: Popup_Option", screen);
+		Assert.Contains("sfx: icon_sfx_on", screen);
+
+		// Restart: the stage loads again at press to start, records cleared.
+		Run("click Popup_Option.OnClick_Restart");
+		screen = Run("wait 1");
+		Assert.Contains("stageLabel: Stage 1", screen);
+		Assert.Contains("popups: -", screen);
+		Assert.Equal(eGameState.PressToStart, Game.CurrentState);
+		Assert.Equal(0, RecordManager.Instance.blockMoveCnt);
+
+		// Exit: back to this grid's stage select.
+		StartPlay();
+		Run("click UI_Pause.OnClick_Pause");
+		Run("click Popup_Option.OnClick_Exit");
+		screen = Run("wait 2");
+		Assert.Contains("== scene: Main", screen);
+		Assert.Contains("stageCoordLabelPrefab(Clone): 4x4", screen);
+		Assert.Equal(eFlow.StageSelect, FlowManager.Instance.Current_Flow);
+	}
+
+	// ---- 28. Records
+
+	[Fact]
+	public void RecordsCountMovesShotsHitsAndKillsWhileAStageRuns()
+	{
+		OpenTutorial(1);
+		StartPlay();
+		Run("click Popup_Tutorial.OnClick_GotIt");
+		RecordManager records = RecordManager.Instance;
+		Run("swipe right");
+		Run("swipe down");
+		Assert.Equal(2, records.blockMoveCnt);
+
+		Run("click GameManager.OnClick_AttackButton");
+		string screen = Run("wait 3");
+		Assert.Equal(1, records.kill);
+		Assert.True(records.totalFireMissileCnt > 0);
+		Assert.True(records.hitMissileCnt > 0);
+
+		// No shot fired by a full board: the clear counts as perfect, and the popup shows the records.
+		Assert.Equal(0, records.normalMissileFireCnt);
+		Assert.True(Find<Popup_GameResult>().transform.Find("perfactWin").gameObject.activeSelf);
+		Assert.Equal(eStageSuccessType.Perfact, UserDataManager.Instance.GetSuccessType(10000));
+		Assert.Contains("killLabel: 1", screen);
+		Assert.Contains("moveTileLabel: 2", screen);
+		Assert.Contains("accuracyLabel: " + records.GetMissileAccuracy().ToString("F2") + "%", screen);
+
+		// Leaving the stage clears them.
+		Run("click Popup_GameResult.OnClick_BackButton");
+		Run("wait 1");
+		Assert.Equal(0, records.kill);
+		Assert.Equal(0, records.blockMoveCnt);
+	}
+
+	// ---- 29. Music and effects
+
+	[Fact]
+	public void FeverChangesTheMusicAndBackAndEffectsPlayUnlessSwitchedOff()
+	{
+		UserDataManager.Instance.CurTutorial = eTutorialType.Step2_ComboNFever;
+		OpenTutorial(2);
+		StartPlay();
+		AssertMusic(BgmSoundManager.EBgm.Normal);
+		Run("click Popup_Tutorial.OnClick_GotIt");
+
+		// Tutorial 2's scripted swipes build a combo of 3: fever starts with its own music.
+		AudioSource.PlayLog.Clear();
+		Run("swipe left");
+		Assert.Contains(Sfx(EGameSceneSound.BlockMoved), AudioSource.PlayLog);
+		Run("swipe up");
+		Run("swipe down");
+		Run("swipe right");
+		Assert.Equal(eGameState.FeverTime, Game.CurrentState);
+		AssertMusic(BgmSoundManager.EBgm.Fever);
+		Assert.Contains(Sfx(EGameSceneSound.Fever_01), AudioSource.PlayLog);
+
+		// When fever ends the normal music comes back.
+		Run("wait 3");
+		Assert.Equal(eGameState.Input, Game.CurrentState);
+		AssertMusic(BgmSoundManager.EBgm.Normal);
+
+		// Effects switched off in the options: a swipe plays nothing.
+		Run("click UI_Pause.OnClick_Pause");
+		Assert.Contains("sfx: icon_sfx_off", Run("click Popup_Option.OnClick_SFX"));
+		Run("click Popup_Option.OnClick_Close");
+		AudioSource.PlayLog.Clear();
+		Run("swipe left");
+		Run("swipe right");
+		Assert.True(RecordManager.Instance.blockMoveCnt > 4);
+		Assert.DoesNotContain(AudioSource.PlayLog, n => n.StartsWith("sfxList"));
+	}
+
+	[Fact]
+	public void NextStagePlaysItsMusicAfterAStageEnds()
+	{
+		ClearTutorial1();
+		// The clear stops the music.
+		Assert.Equal(eGameState.Success, Game.CurrentState);
+		Assert.True(Music() == null || !Music().isPlaying);
+
+		Run("click Popup_GameResult.OnClick_NextOrRetryButton");
+		Assert.Contains("stageLabel: Tutorial 2", Run("wait 1"));
+		AssertMusic(BgmSoundManager.EBgm.Normal);
+	}
+
+	// ---- 30. Camera
+
+	[Fact]
+	public void CameraFollowsTheLowestEnemyAndBlursBehindPopups()
+	{
+		OpenStage1();
+		Transform cam = Camera.main.transform;
+		float before = cam.position.y;
+		Run("wait 1");
+		Assert.Equal(before, cam.position.y);   // not before play begins
+
+		StartPlay();
+		EnemyManager enemies = SceneSingleton<EnemyManager>.Instance;
+		float lowest = enemies.bottomEnemy.transform.position.y;
+		Assert.InRange(cam.position.y, lowest - 0.5f, lowest - 0.4f);
+
+		// Three moves: the enemies step down and the camera with them.
+		Run("swipe up");
+		Run("swipe left");
+		Run("swipe up");
+		Run("wait 1");
+		float lower = enemies.bottomEnemy.transform.position.y;
+		Assert.True(lower < lowest);
+		Assert.InRange(cam.position.y, lower - 0.5f, lower - 0.4f);
+
+		// A popup blurs the view and stops the game's touch; closing it clears both.
+		BlurOptimized blur = Camera.main.GetComponent<BlurOptimized>();
+		Assert.Equal(0f, blur.blurSize);
+		Run("click UI_Pause.OnClick_Pause");
+		Assert.True(blur.enabled);
+		Assert.Equal(7f, blur.blurSize);
+		Assert.False(Camera.main.GetComponent<UICamera>().enabled);
+		Run("click Popup_Option.OnClick_Close");
+		Assert.False(blur.enabled);
+		Assert.True(Camera.main.GetComponent<UICamera>().enabled);
+	}
+}
