@@ -32,7 +32,8 @@ public static class ExampleHost
 		typeof(GameSceneFlowManager),
 	};
 
-	/// <summary>Root objects of the Game scene (press to start, the board, enemies, HUD, popups).</summary>
+	/// <summary>Root objects of the Game scene (press to start, the board, enemies, HUD, popups). Those after UIRoot sit under
+	/// it, as NGUI's UI Root holds the UI (its scale makes the world unit the screen's half height).</summary>
 	public static readonly object[] GameRoots =
 	{
 		typeof(NotificationCenter),
@@ -44,6 +45,7 @@ public static class ExampleHost
 		typeof(BgmSoundManager),
 		typeof(UserDataTrackingManager),
 		typeof(AdsBannerManager),
+		typeof(UIRoot),
 		new[] { typeof(GameCamera), typeof(Camera), typeof(BlurOptimized) },
 		typeof(GameCameraManager),
 		typeof(InputController),
@@ -68,11 +70,11 @@ public static class ExampleHost
 		typeof(Danger),
 		typeof(FeverTime),
 		new[] { typeof(PuzzleBG), typeof(UIPanel) },
-		typeof(BottomNeonBG),
+		new[] { typeof(BottomNeonBG), typeof(UISprite) },
 		typeof(MissileDestroyArea),
 		typeof(PuzzleInput),
 		typeof(PressToStart),
-		typeof(PressToStart_BackButton),
+		new[] { typeof(PressToStart_BackButton), typeof(UISprite) },
 		typeof(GameManager),
 	};
 

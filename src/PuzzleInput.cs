@@ -5,13 +5,13 @@ using UnityEngine;
 /// Touch surface of the 2048 puzzle. NGUI delivers the board's touches here (in a scene this object
 /// carries a collider over the play area) and they go out as the messages the board, attack,
 /// charge and aim code observe:
-/// - press down: Input_PressStart, the start of a hold-to-fire charge (only while play takes
-///   input, and in a tutorial only once it allows firing);
+/// - press down: Input_PressStart;
 /// - drag: once the drag added up since the press passes swipeThreshold on either axis, one
-///   Input_Drag {"direction": MoveDirection} from the larger axis, at most one per press (only in
-///   the Input state, and in a tutorial only in the direction it allows). A swipe is not a hold,
-///   so a charge still running is ended with Input_PressEnd first;
-/// - release: Input_PressEnd, if the press started a charge that is still running.
+///   Input_Drag {"direction": MoveDirection} from the larger axis, at most one per press. A swipe
+///   is not a hold, so Input_PressEnd goes out first and ends the press's charge;
+/// - release: Input_PressEnd (again after a swipe: it also closes a press that the swipe's move
+///   opened, the full board's auto-fire).
+/// Which state may move or fire is the observers' rule, not this surface's.
 /// </summary>
 public class PuzzleInput : MonoBehaviour
 {
@@ -20,8 +20,6 @@ public class PuzzleInput : MonoBehaviour
 	/// </summary>
 	[SerializeField] private float swipeThreshold = 40f;
 
-	private bool isPressing;
-	private bool isCharging;
 	private bool isSwiped;
 	private Vector2 dragAmount;
 
@@ -29,26 +27,19 @@ public class PuzzleInput : MonoBehaviour
 	{
 		if (isDown)
 		{
-			isPressing = true;
 			isSwiped = false;
 			dragAmount = Vector2.zero;
-
-			if (CanCharge())
-			{
-				isCharging = true;
-				Send(Message.Input_PressStart, null);
-			}
+			Send(Message.Input_PressStart, null);
 		}
 		else
 		{
-			isPressing = false;
-			EndCharge();
+			Send(Message.Input_PressEnd, null);
 		}
 	}
 
 	void OnDrag(Vector2 delta)
 	{
-		if (!isPressing || isSwiped)
+		if (isSwiped)
 			return;
 
 		dragAmount += delta;
@@ -57,22 +48,11 @@ public class PuzzleInput : MonoBehaviour
 			return;
 
 		isSwiped = true;
-		EndCharge();
+		Send(Message.Input_PressEnd, null);
 
-		MoveDirection direction = GetDirection(dragAmount);
-
-		if (CanMove(direction))
-		{
-			Dictionary<string, object> userInfo = new Dictionary<string, object>();
-			userInfo.Add("direction", direction);
-			Send(Message.Input_Drag, userInfo);
-		}
-	}
-
-	void OnDisable()
-	{
-		isPressing = false;
-		EndCharge();
+		Dictionary<string, object> userInfo = new Dictionary<string, object>();
+		userInfo.Add("direction", GetDirection(dragAmount));
+		Send(Message.Input_Drag, userInfo);
 	}
 
 	/// <summary>
@@ -86,52 +66,6 @@ public class PuzzleInput : MonoBehaviour
 		}
 
 		return drag.y > 0f ? MoveDirection.Up : MoveDirection.Down;
-	}
-
-	/// <summary>
-	/// Firing is open in normal play and in fever time (where taps fire the fever missiles).
-	/// </summary>
-	private bool CanCharge()
-	{
-		GameManager gameManager = SceneSingleton<GameManager>.Instance;
-		if (gameManager == null)
-			return false;
-
-		eGameState state = gameManager.CurrentState;
-		if (state != eGameState.Input && state != eGameState.FeverTime)
-			return false;
-
-		TutorialManager tutorialManager = SceneSingleton<TutorialManager>.Instance;
-		if (tutorialManager != null && tutorialManager.CurrentTutorial != null && !tutorialManager.CanFireMissile())
-			return false;
-
-		return true;
-	}
-
-	/// <summary>
-	/// Blocks slide only while the game waits for a move, so a swipe never lands on blocks that are
-	/// still moving, on the intro or on fever time.
-	/// </summary>
-	private bool CanMove(MoveDirection direction)
-	{
-		GameManager gameManager = SceneSingleton<GameManager>.Instance;
-		if (gameManager == null || gameManager.CurrentState != eGameState.Input)
-			return false;
-
-		TutorialManager tutorialManager = SceneSingleton<TutorialManager>.Instance;
-		if (tutorialManager != null && tutorialManager.CurrentTutorial != null && !tutorialManager.CanMoveBlock(direction))
-			return false;
-
-		return true;
-	}
-
-	private void EndCharge()
-	{
-		if (!isCharging)
-			return;
-
-		isCharging = false;
-		Send(Message.Input_PressEnd, null);
 	}
 
 	private void Send(string message, Dictionary<string, object> userInfo)

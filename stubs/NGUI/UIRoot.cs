@@ -23,6 +23,8 @@ public class UIRoot : MonoBehaviour
 		}
 	}
 
+	void Awake() { UpdateScale(); }
+
 	void Start() { UpdateScale(); }
 
 	void Update() { UpdateScale(); }

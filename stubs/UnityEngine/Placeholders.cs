@@ -4,6 +4,7 @@
 //    "prefab", or its type is a popup window: type name starts or ends with "Popup") get a detached template object,
 //    outside every scene (not found, not updated), carrying that component; templates are filled the same way; a field
 //    `xPrefab` declared as a base class carries the game type named X (PascalCase of x) when that type derives from it;
+//    a prefab also carries the engine parts its script fetches for itself or takes triggers with (OwnEngineParts);
 //  - a game component type already present in the scope (the scene being built, or the prefab's own hierarchy) is linked;
 //    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
 //    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
@@ -51,6 +52,14 @@ namespace UnityEngine
                     if (go.GetComponent(t) == null) Engine.AddComponent(go, t, true);
                 made.Add(go);
             }
+            // An NGUI scene keeps its UI under the "UI Root" object, whose scale (2 / screen height) makes the world
+            // unit the screen's half height: the roots listed after a UIRoot are its children.
+            Transform uiRoot = null;
+            foreach (GameObject go in made)
+            {
+                if (uiRoot != null) go.transform.SetParentRaw(uiRoot);
+                else if (go.GetComponent(typeof(UIRoot)) != null) uiRoot = go.transform;
+            }
             Scope scope = new Scope { scene = s };
             foreach (GameObject go in made) FillObject(go, scope, 0, true);
             foreach (GameObject go in made) FillObject(go, scope, 0, false);
@@ -87,6 +96,8 @@ namespace UnityEngine
             {
                 Engine.AddComponent(tpl, t, true);
                 if (IsGameType(t)) spawnedTypes.Add(t);
+                foreach (Type p in OwnEngineParts(t))
+                    if (tpl.GetComponent(p) == null && Engine.AddComponent(tpl, p, true) is Collider2D c) c.isTrigger = true;
             }
             templates.Enqueue(new KeyValuePair<GameObject, int>(tpl, depth));
             return tpl;
@@ -125,6 +136,26 @@ namespace UnityEngine
         }
 
         static bool IsGameType(Type t) { return t.Assembly != Stubs; }
+
+        /// <summary>The engine parts a game script's prefab carries: the Rigidbody2D / BoxCollider2D / TrailRenderer / Animator
+        /// it fetches for itself (a plain field of that type, its own or a base class's), and a trigger collider if it
+        /// takes OnTriggerEnter2D.</summary>
+        static readonly Type[] OwnParts = { typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(TrailRenderer), typeof(Animator) };
+
+        static List<Type> OwnEngineParts(Type t)
+        {
+            List<Type> found = new List<Type>();
+            if (!IsGameType(t)) return found;
+            for (Type b = t; b != null && IsGameType(b); b = b.BaseType)
+            {
+                foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (Array.IndexOf(OwnParts, f.FieldType) >= 0 && !f.IsDefined(typeof(SerializeField), false)
+                        && !found.Contains(f.FieldType)) found.Add(f.FieldType);
+                if (b.GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null
+                    && !found.Contains(typeof(BoxCollider2D))) found.Add(typeof(BoxCollider2D));
+            }
+            return found;
+        }
 
         /// <summary>A prefab field `xPrefab` declared as a base class holds the prefab of the game type named X (PascalCase
         /// of x) when that type derives from the declared one, as the prefab's script would be; otherwise the declared type.</summary>
@@ -272,8 +303,15 @@ namespace UnityEngine
         static bool OnSceneRoot(Type t, Engine.SceneData scene)
         {
             foreach (GameObject go in Engine.ObjectsOfScene(scene))
-                if (go.transform.parent == null && go.GetComponent(t) != null) return true;
+                if (IsSceneTop(go) && go.GetComponent(t) != null) return true;
             return false;
+        }
+
+        /// <summary>A root object, or one of the roots held by the scene's UI Root.</summary>
+        static bool IsSceneTop(GameObject go)
+        {
+            Transform p = go.transform.parent;
+            return p == null || (p.parent == null && p.GetComponent(typeof(UIRoot)) != null);
         }
 
         static Component FindBelow(GameObject go, Type t)
