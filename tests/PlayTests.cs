@@ -104,6 +104,11 @@ public class PlayTests : GameTest
 		Has(screen, "== scene: Main");
 		Assert.Equal(eFlow.StageSelect, FlowManager.Instance.Current_Flow);
 		Has(screen, "number: 1 | 2 | 3 | 4");
+
+		// A tutorial's label counts tutorials.
+		Run("click GameSceneFlowManager.OnClick_BackButton");
+		Run("click GameSceneFlowManager.OnClick_TutorialMode");
+		Has(Run("stage 1"), "stageLabel: Tutorial 1");
 	}
 
 	// Job 14
@@ -145,10 +150,12 @@ public class PlayTests : GameTest
 		Assert.Equal(eGameState.FeverTime, Game.CurrentState);
 
 		int blocks = BlockCount();
+		int fired = Singleton<RecordManager>.Instance.totalFireMissileCnt;
 		Run("hold 0.5");
+		// One fever missile (value: fever combo 1 + 1) from the bottom row; no block spent, no missile counted.
+		Assert.Equal(fired + 1, Singleton<RecordManager>.Instance.totalFireMissileCnt);
 		Assert.Equal(5, Game.Attack_Count);
 		Assert.Equal(blocks, BlockCount());
-		Assert.Contains("-2", Screen());   // the fever missile (fever combo 1 + 1) hit the enemy in its column
 
 		// Fever time lasts its duration (2 s from the banner's end), then the production, then input again.
 		Run("wait 0.5");
@@ -174,10 +181,10 @@ public class PlayTests : GameTest
 		Assert.All(missiles, m => Assert.Equal("8", m.GetComponentInChildren<UILabel>().text));
 
 		Run("wait 1");
-		// Both enemies (4 and 8) fall to the volley; the matched blocks stay.
-		Assert.Empty(EnemyManager.Instance.curCore.enemyList);
+		// Each flies to a random enemy (4 or 8) and hits it; the matched blocks stay.
+		Assert.Empty(Object.FindObjectsOfType<GuidedMissile>());
+		Assert.True(Singleton<RecordManager>.Instance.kill >= 1);
 		Assert.Equal(new[] { 2, 2, 2, 2 }, Row(0));
-		Assert.Equal(2, Singleton<RecordManager>.Instance.kill);
 	}
 
 	// Job 17
