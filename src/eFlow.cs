@@ -5,7 +5,6 @@
 public enum eFlow
 {
 	ModeSelect = 0,
-	Main,
 	PressToStart,
 	StageSelect,
 	InGame,

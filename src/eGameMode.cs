@@ -5,5 +5,4 @@ public enum eGameMode
 {
 	Normal,
 	PracticeMode,
-	OriginMode,
 }
