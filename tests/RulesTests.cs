@@ -150,8 +150,6 @@ public class RulesTests : GameTest
 		Assert.Equal(new[] { "close Popup_Option", "message" }, events.Skip(1).OrderBy(s => s));
 	}
 
-	static readonly List<string> drags = new List<string>();
-
 	/// <summary>One touch on the board; the board's own turn is not under test, so each touch starts from Input.</summary>
 	static void Touch(params Vector2[] moves)
 	{
@@ -169,7 +167,7 @@ public class RulesTests : GameTest
 	[Fact]
 	public void TheLargerAxisOfASwipeDecidesItsDirection()
 	{
-		drags.Clear();
+		var drags = new List<string>();
 		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
 		Run("stage 1");
 		Center.AddObserver(n => drags.Add(n.userInfo["direction"].ToString()), Message.Input_Drag);
