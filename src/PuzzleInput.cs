@@ -11,7 +11,9 @@ using UnityEngine;
 ///   is not a hold, so Input_PressEnd goes out first and ends the press's charge;
 /// - release: Input_PressEnd (again after a swipe: it also closes a press that the swipe's move
 ///   opened, the full board's auto-fire).
-/// Which state may move or fire is the observers' rule, not this surface's.
+/// In a scene the surface is part of the board, which shows from GameManager_GameStart until
+/// GameManager_GameReset; touches outside that span do not reach it. Which state may move or fire
+/// is the observers' rule, not this surface's.
 /// </summary>
 public class PuzzleInput : MonoBehaviour
 {
@@ -20,11 +22,45 @@ public class PuzzleInput : MonoBehaviour
 	/// </summary>
 	[SerializeField] private float swipeThreshold = 40f;
 
+	private bool isBoardShown;
 	private bool isSwiped;
 	private Vector2 dragAmount;
 
+	void Awake()
+	{
+		NotificationCenter center = SceneSingleton<NotificationCenter>.Instance;
+		if (center != null)
+		{
+			center.AddObserver(On_GameManager_GameStart, Message.GameManager_GameStart);
+			center.AddObserver(On_GameManager_GameReset, Message.GameManager_GameReset);
+		}
+	}
+
+	void OnDestroy()
+	{
+		NotificationCenter center = SceneSingleton<NotificationCenter>.Instance;
+		if (center != null)
+		{
+			center.RemoveObserver(On_GameManager_GameStart);
+			center.RemoveObserver(On_GameManager_GameReset);
+		}
+	}
+
+	void On_GameManager_GameStart(Notification notification)
+	{
+		isBoardShown = true;
+	}
+
+	void On_GameManager_GameReset(Notification notification)
+	{
+		isBoardShown = false;
+	}
+
 	void OnPress(bool isDown)
 	{
+		if (!isBoardShown)
+			return;
+
 		if (isDown)
 		{
 			isSwiped = false;
@@ -39,7 +75,7 @@ public class PuzzleInput : MonoBehaviour
 
 	void OnDrag(Vector2 delta)
 	{
-		if (isSwiped)
+		if (!isBoardShown || isSwiped)
 			return;
 
 		dragAmount += delta;
