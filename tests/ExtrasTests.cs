@@ -96,10 +96,16 @@ public class ExtrasTests : GameTest
 		Assert.Contains("board:\n      .     .     .     .\n      .     .     8     2\n      .     2     .     .\n      .     .     8     2\n", screen);
 		Assert.Equal(0f, finger.transform.localPosition.x);
 
-		// The first kill clears the tutorial; the progress is saved and Next opens tutorial 2.
+		// The scripted down and left swipes bring a 16 under the enemy: the first kill clears the tutorial (perfect: no
+		// shot was fired by a full board), the progress is saved and Next opens tutorial 2.
+		Run("swipe down");
+		Run("swipe left");
 		Run("click GameManager.OnClick_AttackButton");
 		screen = Run("wait 3");
 		Assert.Contains("popups: Popup_GameResult", screen);
+		Assert.Contains("killLabel: 1", screen);
+		Assert.Contains("moveTileLabel: 3", screen);
+		Assert.True(Find<Popup_GameResult>().transform.Find("perfactWin").gameObject.activeSelf);
 		Assert.Equal(eTutorialType.Step2_ComboNFever, UserDataManager.Instance.CurTutorial);
 		Run("click Popup_GameResult.OnClick_NextOrRetryButton");
 		Assert.Contains("stageLabel: Tutorial 2", Run("wait 1"));
@@ -209,32 +215,37 @@ public class ExtrasTests : GameTest
 	[Fact]
 	public void RecordsCountMovesShotsHitsAndKillsWhileAStageRuns()
 	{
-		OpenTutorial(1);
+		OpenStage1();
 		StartPlay();
-		Run("click Popup_Tutorial.OnClick_GotIt");
 		RecordManager records = RecordManager.Instance;
-		Run("swipe right");
-		Run("swipe down");
+		Run("swipe right");   // nothing can slide right: no move
+		Run("swipe left");
+		Run("swipe up");
 		Assert.Equal(2, records.blockMoveCnt);
 
+		// Three volleys: 5 missiles, 3 hits, the 4-enemy killed; a hand-fired volley leaves the perfect rule untouched.
 		Run("click GameManager.OnClick_AttackButton");
-		string screen = Run("wait 3");
+		Run("click GameManager.OnClick_AttackButton");
+		Run("click GameManager.OnClick_AttackButton");
+		Run("wait 2");
 		Assert.Equal(1, records.kill);
-		Assert.True(records.totalFireMissileCnt > 0);
-		Assert.True(records.hitMissileCnt > 0);
-
-		// No shot fired by a full board: the clear counts as perfect, and the popup shows the records.
+		Assert.Equal(5, records.totalFireMissileCnt);
+		Assert.Equal(3, records.hitMissileCnt);
+		Assert.Equal(60f, records.GetMissileAccuracy(), 3);
 		Assert.Equal(0, records.normalMissileFireCnt);
-		Assert.True(Find<Popup_GameResult>().transform.Find("perfactWin").gameObject.activeSelf);
-		Assert.Equal(eStageSuccessType.Perfact, UserDataManager.Instance.GetSuccessType(10000));
-		Assert.Contains("killLabel: 1", screen);
-		Assert.Contains("moveTileLabel: 2", screen);
-		Assert.Contains("accuracyLabel: " + records.GetMissileAccuracy().ToString("F2") + "%", screen);
 
-		// Leaving the stage clears them.
-		Run("click Popup_GameResult.OnClick_BackButton");
+		// A restart starts the count again; leaving the Game scene clears it.
+		Run("click UI_Pause.OnClick_Pause");
+		Run("click Popup_Option.OnClick_Restart");
 		Run("wait 1");
 		Assert.Equal(0, records.kill);
+		Assert.Equal(0, records.totalFireMissileCnt);
+		StartPlay();
+		Run("swipe up");
+		Assert.Equal(1, records.blockMoveCnt);
+		Run("click UI_Pause.OnClick_Pause");
+		Run("click Popup_Option.OnClick_Exit");
+		Run("wait 2");
 		Assert.Equal(0, records.blockMoveCnt);
 	}
 
@@ -303,16 +314,15 @@ public class ExtrasTests : GameTest
 		StartPlay();
 		EnemyManager enemies = SceneSingleton<EnemyManager>.Instance;
 		float lowest = enemies.bottomEnemy.transform.position.y;
-		Assert.InRange(cam.position.y, lowest - 0.5f, lowest - 0.4f);
+		Assert.InRange(cam.position.y, lowest - 0.46f, lowest - 0.44f);
 
-		// Three moves: the enemies step down and the camera with them.
+		// Three moves: the enemies step down and the camera follows, down to its floor at -0.1.
 		Run("swipe up");
 		Run("swipe left");
 		Run("swipe up");
 		Run("wait 1");
-		float lower = enemies.bottomEnemy.transform.position.y;
-		Assert.True(lower < lowest);
-		Assert.InRange(cam.position.y, lower - 0.5f, lower - 0.4f);
+		Assert.True(enemies.bottomEnemy.transform.position.y < lowest);
+		Assert.InRange(cam.position.y, -0.11f, -0.1f);
 
 		// A popup blurs the view and stops the game's touch; closing it clears both.
 		BlurOptimized blur = Camera.main.GetComponent<BlurOptimized>();
