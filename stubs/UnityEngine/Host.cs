@@ -40,6 +40,7 @@ namespace UnityEngine
         {
             Engine.Reset();
             Time.Reset();
+            Random.InitState(0);
             Input.Reset();
             Screen.Reset();
             Application.Reset();
