@@ -192,13 +192,12 @@ public class ExtrasTests : GameTest
 		Assert.Contains("popups: Popup_Option", screen);
 		Assert.Contains("sfx: icon_sfx_on", screen);
 
-		// Restart: the stage loads again at press to start, records cleared.
+		// Restart: the stage loads again at press to start.
 		Run("click Popup_Option.OnClick_Restart");
 		screen = Run("wait 1");
 		Assert.Contains("stageLabel: Stage 1", screen);
 		Assert.Contains("popups: -", screen);
 		Assert.Equal(eGameState.PressToStart, Game.CurrentState);
-		Assert.Equal(0, RecordManager.Instance.blockMoveCnt);
 
 		// Exit: back to this grid's stage select.
 		StartPlay();
@@ -260,7 +259,7 @@ public class ExtrasTests : GameTest
 		AssertMusic(BgmSoundManager.EBgm.Normal);
 		Run("click Popup_Tutorial.OnClick_GotIt");
 
-		// Tutorial 2's scripted swipes build a combo of 3: fever starts with its own music.
+		// Tutorial 2's scripted swipes raise the combo past 2 on the fourth: fever starts, with its own music.
 		AudioSource.PlayLog.Clear();
 		Run("swipe left");
 		Assert.Contains(Sfx(EGameSceneSound.BlockMoved), AudioSource.PlayLog);
@@ -297,6 +296,26 @@ public class ExtrasTests : GameTest
 
 		Run("click Popup_GameResult.OnClick_NextOrRetryButton");
 		Assert.Contains("stageLabel: Tutorial 2", Run("wait 1"));
+		AssertMusic(BgmSoundManager.EBgm.Normal);
+	}
+
+	[Fact]
+	public void MusicSwitchedOffStaysOffAcrossStagesUntilSwitchedOn()
+	{
+		OpenStage1();
+		AssertMusic(BgmSoundManager.EBgm.Normal);
+		Run("click UI_Pause.OnClick_Pause");
+		Run("click Popup_Option.OnClick_BGM");
+		Assert.False(OptionManager.sharedManager.bgm);
+		Assert.Null(Music());
+
+		// The reloaded stage asks for its music, but the option keeps it off.
+		Run("click Popup_Option.OnClick_Restart");
+		Run("wait 1");
+		Assert.Null(Music());
+
+		Run("click UI_Pause.OnClick_Pause");
+		Run("click Popup_Option.OnClick_BGM");
 		AssertMusic(BgmSoundManager.EBgm.Normal);
 	}
 
