@@ -4,6 +4,7 @@
 //    "prefab", or its type is a popup window: type name starts or ends with "Popup") get a detached template object,
 //    outside every scene (not found, not updated), carrying that component; templates are filled the same way; a field
 //    `xPrefab` declared as a base class carries the game type named X (PascalCase of x) when that type derives from it;
+//    a prefab also carries the engine parts its script fetches for itself or takes triggers with (OwnEngineParts);
 //    the prefab of a button script (it declares an OnClick… handler; not a popup window) also carries a BoxCollider2D;
 //  - a game component type already present in the scope (the scene being built, or the prefab's own hierarchy) is linked;
 //    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
@@ -52,6 +53,14 @@ namespace UnityEngine
                     if (go.GetComponent(t) == null) Engine.AddComponent(go, t, true);
                 made.Add(go);
             }
+            // An NGUI scene keeps its UI under the "UI Root" object, whose scale (2 / screen height) makes the world
+            // unit the screen's half height: the roots listed after a UIRoot are its children.
+            Transform uiRoot = null;
+            foreach (GameObject go in made)
+            {
+                if (uiRoot != null) go.transform.SetParentRaw(uiRoot);
+                else if (go.GetComponent(typeof(UIRoot)) != null) uiRoot = go.transform;
+            }
             Scope scope = new Scope { scene = s };
             foreach (GameObject go in made) FillObject(go, scope, 0, true);
             foreach (GameObject go in made) FillObject(go, scope, 0, false);
@@ -88,6 +97,8 @@ namespace UnityEngine
             {
                 Engine.AddComponent(tpl, t, true);
                 if (IsGameType(t)) spawnedTypes.Add(t);
+                foreach (Type p in OwnEngineParts(t))
+                    if (tpl.GetComponent(p) == null && Engine.AddComponent(tpl, p, true) is Collider2D c) c.isTrigger = true;
                 if (IsButton(t) && tpl.GetComponent(typeof(Collider2D)) == null) Engine.AddComponent(tpl, typeof(BoxCollider2D), true);
             }
             templates.Enqueue(new KeyValuePair<GameObject, int>(tpl, depth));
@@ -127,6 +138,26 @@ namespace UnityEngine
         }
 
         static bool IsGameType(Type t) { return t.Assembly != Stubs; }
+
+        /// <summary>The engine parts a game script's prefab carries: the Rigidbody2D / BoxCollider2D / TrailRenderer / Animator
+        /// it fetches for itself (a plain field of that type, its own or a base class's), and a trigger collider if it
+        /// takes OnTriggerEnter2D.</summary>
+        static readonly Type[] OwnParts = { typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(TrailRenderer), typeof(Animator) };
+
+        static List<Type> OwnEngineParts(Type t)
+        {
+            List<Type> found = new List<Type>();
+            if (!IsGameType(t)) return found;
+            for (Type b = t; b != null && IsGameType(b); b = b.BaseType)
+            {
+                foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (Array.IndexOf(OwnParts, f.FieldType) >= 0 && !f.IsDefined(typeof(SerializeField), false)
+                        && !found.Contains(f.FieldType)) found.Add(f.FieldType);
+                if (b.GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null
+                    && !found.Contains(typeof(BoxCollider2D))) found.Add(typeof(BoxCollider2D));
+            }
+            return found;
+        }
 
         /// <summary>A game script that takes taps (declares an OnClick… handler) and is not a popup window: its prefab is an
         /// NGUI button, which needs a collider to be touched.</summary>
@@ -284,8 +315,15 @@ namespace UnityEngine
         static bool OnSceneRoot(Type t, Engine.SceneData scene)
         {
             foreach (GameObject go in Engine.ObjectsOfScene(scene))
-                if (go.transform.parent == null && go.GetComponent(t) != null) return true;
+                if (IsSceneTop(go) && go.GetComponent(t) != null) return true;
             return false;
+        }
+
+        /// <summary>A root object, or one of the roots held by the scene's UI Root.</summary>
+        static bool IsSceneTop(GameObject go)
+        {
+            Transform p = go.transform.parent;
+            return p == null || (p.parent == null && p.GetComponent(typeof(UIRoot)) != null);
         }
 
         static Component FindBelow(GameObject go, Type t)
