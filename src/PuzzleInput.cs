@@ -13,7 +13,8 @@ using UnityEngine;
 ///   opened, the full board's auto-fire).
 /// In a scene the surface is part of the board, which shows from GameManager_GameStart until
 /// GameManager_GameReset; touches outside that span do not reach it. Which state may move or fire
-/// is the observers' rule, not this surface's.
+/// is the observers' rule, not this surface's; a tutorial's own step locks (TutorialManager's
+/// CanMoveBlock/CanFireMissile) hold a press or a swipe back here.
 /// </summary>
 public class PuzzleInput : MonoBehaviour
 {
@@ -65,7 +66,8 @@ public class PuzzleInput : MonoBehaviour
 		{
 			isSwiped = false;
 			dragAmount = Vector2.zero;
-			Send(Message.Input_PressStart, null);
+			if (!IsInTutorial() || SceneSingleton<TutorialManager>.Instance.CanFireMissile())
+				Send(Message.Input_PressStart, null);
 		}
 		else
 		{
@@ -86,9 +88,19 @@ public class PuzzleInput : MonoBehaviour
 		isSwiped = true;
 		Send(Message.Input_PressEnd, null);
 
+		MoveDirection direction = GetDirection(dragAmount);
+		if (IsInTutorial() && !SceneSingleton<TutorialManager>.Instance.CanMoveBlock(direction))
+			return;
+
 		Dictionary<string, object> userInfo = new Dictionary<string, object>();
-		userInfo.Add("direction", GetDirection(dragAmount));
+		userInfo.Add("direction", direction);
 		Send(Message.Input_Drag, userInfo);
+	}
+
+	private static bool IsInTutorial()
+	{
+		TutorialManager tutorialManager = SceneSingleton<TutorialManager>.Instance;
+		return tutorialManager != null && tutorialManager.CurrentTutorial != null;
 	}
 
 	/// <summary>

@@ -91,6 +91,9 @@ public class ExtrasTests : GameTest
 		Run("wait 0.3");
 		Assert.NotEqual(x, finger.transform.localPosition.x);
 
+		// A swipe the script does not ask for is held back.
+		Assert.Contains(" 4     .     4     2\n", Run("swipe left"));
+
 		// The right swipe merges, the script spawns its 2 at (1, 1), and the finger moves on to the down swipe.
 		screen = Run("swipe right");
 		Assert.Contains("board:\n      .     .     .     .\n      .     .     8     2\n      .     2     .     .\n      .     .     8     2\n", screen);
