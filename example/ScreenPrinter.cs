@@ -142,7 +142,7 @@ public static class ScreenPrinter
 		if (core == null || core.enemyTileDict.Count == 0) return;
 		int top = -1, width = core.ENEMY_COUNT_X;
 		foreach (KeyValuePair<Vector2, EnemyTile> kv in core.enemyTileDict)
-			if (kv.Value != null && (!kv.Value.IsEmpty || kv.Value.Current_Type != EnemyTile.TileType.Normal))
+			if (kv.Value != null && (Shown(kv.Value) != null || kv.Value.Current_Type != EnemyTile.TileType.Normal))
 				top = Math.Max(top, (int)kv.Key.y);
 		sb.Append("enemies:").Append(top < 0 ? " -" : "").Append('\n');
 		for (int y = top; y >= 0; y--)
@@ -152,7 +152,7 @@ public static class ScreenPrinter
 			{
 				core.enemyTileDict.TryGetValue(new Vector2(x, y), out EnemyTile t);
 				string cell = ".";
-				if (t != null && t.CurrentEnemy != null) cell = t.CurrentEnemy.Value.ToString(CultureInfo.InvariantCulture);
+				if (t != null && Shown(t) != null) cell = Shown(t).Value.ToString(CultureInfo.InvariantCulture);
 				else if (t != null && t.Current_Type == EnemyTile.TileType.Move) cell = "m";
 				else if (t != null && t.Current_Type == EnemyTile.TileType.Teleport) cell = "t";
 				else if (t != null && t.Current_Type == EnemyTile.TileType.ValueUp) cell = "v";
@@ -160,6 +160,14 @@ public static class ScreenPrinter
 			}
 			sb.Append('\n');
 		}
+	}
+
+	/// <summary>The enemy seen on the tile: a tile keeps its record after the enemy's death (the dead one is put away in
+	/// the pool), so only an enemy still on screen and standing on that tile counts.</summary>
+	static Enemy Shown(EnemyTile t)
+	{
+		Enemy e = t.CurrentEnemy;
+		return e != null && e.gameObject.activeInHierarchy && Array.IndexOf(e.TileArr, t) >= 0 ? e : null;
 	}
 
 	static string OneLine(string s) { return s.Replace("\r", "").Replace("\n", "\\n"); }
