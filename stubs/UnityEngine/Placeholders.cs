@@ -11,7 +11,7 @@
 //    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
 //  - other Component / GameObject references get a blank child object (named after the field) carrying that type (a
 //    UILocalize also gets the UILabel it localizes; a Transform holds 10 blank child sprites and a UISprite one, the
-//    art that a scene keeps under them);
+//    art that a scene keeps under them; a GameObject of a prefab is itself a blank sprite, the prefab's art);
 //  - asset references (AudioClip, Font, ...) get a blank asset; asset arrays/lists get 64 blank assets;
 //  - arrays of components/GameObjects get 8 blank children (the code indexes them without a loop); lists of them stay empty;
 //  - [Serializable] class fields get a new instance (filled too); null arrays/lists become empty; strings stay as they are.
@@ -274,6 +274,8 @@ namespace UnityEngine
                 Engine.AddComponent(child, typeof(UILabel), true);
             // The art a scene holds under a parent or a sprite (icons, glows): blank child sprites.
             int art = t == typeof(Transform) ? ArtChildCount : t == typeof(UISprite) ? 1 : 0;
+            // A prefab's GameObject parts are its art (an animated frame, a mark): a blank sprite.
+            if (isGo && scope.prefabRoot != null) Engine.AddComponent(child, typeof(UISprite), true);
             for (int i = 0; i < art; i++)
             {
                 GameObject sprite = new GameObject(name + " " + i, (Engine.SceneData)null);
