@@ -9,6 +9,7 @@
 //  - a game component type already present in the scope (the scene being built, or the prefab's own hierarchy) is linked;
 //    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
 //    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
+//  - Transform / GameObject fields of scene roots named `xParent` alike share one blank object (the scene's layer);
 //  - other Component / GameObject references get a blank child object (named after the field) carrying that type (a
 //    UILocalize also gets the UILabel it localizes; a Transform holds 10 blank child sprites and a UISprite one, the
 //    art that a scene keeps under them; a GameObject of a prefab is itself a blank sprite, the prefab's art);
@@ -37,6 +38,7 @@ namespace UnityEngine
         {
             public Engine.SceneData scene;
             public GameObject prefabRoot;
+            public readonly Dictionary<string, object> parents = new Dictionary<string, object>();
         }
 
         internal static void Reset() { spawnedTypes.Clear(); templates.Clear(); }
@@ -267,7 +269,13 @@ namespace UnityEngine
                 if (scope.prefabRoot != null && OnSceneRoot(t, scope.scene)) return null;
             }
             if (depth >= MaxDepth) return null;
+            // A parent object named alike in several scene scripts (blockParent, popupParent) is the scene's one layer.
+            bool layer = depth == 0 && scope.prefabRoot == null && (isGo || t == typeof(Transform)) && name.EndsWith("Parent");
+            object shared;
+            if (layer && scope.parents.TryGetValue(name, out shared))
+                return isGo ? ((Transform)shared).gameObject : shared;
             GameObject child = new GameObject(name, (Engine.SceneData)null);
+            if (layer) scope.parents[name] = child.transform;
             child.transform.SetParentRaw(owner.transform);
             object result = isGo ? child : t == typeof(Transform) ? child.transform : (object)Engine.AddComponent(child, t, true);
             if (typeof(UILocalize).IsAssignableFrom(t) && child.GetComponent(typeof(UIWidget)) == null)
