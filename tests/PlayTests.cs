@@ -217,6 +217,19 @@ public class PlayTests : GameTest
 		Has(screen, "Last missile!");
 	}
 
+	// Job 17 on a larger board: the blocks take the board's scale, so a missile still flies up its own column.
+	[Fact]
+	public void AttackOnAFiveByFiveBoardHitsTheEnemyAboveTheBlock()
+	{
+		StartStage("Stage5x5Mode", 1);
+		SetBoard(". . . . .", ". . . . .", ". . . . .", ". . . . .", "2 . . . .");
+		Enemy four = EnemyAt(0, 5);
+		Assert.Equal(4, four.Value);
+		Run("click GameManager.OnClick_AttackButton");
+		Run("wait 2.5");
+		Assert.Equal(2, four.Value);
+	}
+
 	// Job 18
 	[Fact]
 	public void AFullBoardWithNoMoveFiresByItself()
