@@ -1,6 +1,6 @@
 // Stand-in for the ad network SDK (none available here): rewarded/interstitial zones and a banner. A load becomes
 // ready after LoadSeconds of engine time and a shown video reports its end after ShowSeconds; the banner is only
-// recorded as shown or hidden. Tests steer it through the public static settings and read Shown / BannerVisible.
+// recorded as shown or hidden. Tests steer it through the public static settings and read Shown.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,8 +34,6 @@ namespace AdNetworkStandIn
 
         /// <summary>Zone ids of every video shown so far.</summary>
         public static IReadOnlyList<string> Shown { get { return shown; } }
-        public static bool BannerVisible { get { Sync(); return bannerVisible; } }
-        public static string BannerZone { get; private set; }
         private static bool bannerVisible;
 
         /// <summary>Requests an ad for the zone; onLoaded(filled) is called after LoadSeconds (at once on the next frame if already ready).</summary>
@@ -89,7 +87,6 @@ namespace AdNetworkStandIn
         public static void ShowBanner(string zoneId)
         {
             Sync();
-            BannerZone = zoneId;
             bannerVisible = true;
         }
 
@@ -109,7 +106,6 @@ namespace AdNetworkStandIn
             Clear();
             shown.Clear();
             bannerVisible = false;
-            BannerZone = null;
         }
 
         private static void Clear()

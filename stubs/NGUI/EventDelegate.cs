@@ -1,4 +1,4 @@
-// Stand-in for NGUI (not available here): a callback for NGUI events, given in code or as a target
+// Stand-in for NGUI (not available here): a callback for NGUI events, given as a target
 // MonoBehaviour and method name (as the inspector stores it).
 using System.Collections.Generic;
 using System.Reflection;
@@ -7,23 +7,14 @@ using UnityEngine;
 [System.Serializable]
 public class EventDelegate
 {
-	public delegate void Callback();
-
 	public MonoBehaviour target;
 	public string methodName;
 	public bool oneShot;
 
-	Callback mCallback;
-
 	public EventDelegate() { }
-	public EventDelegate(Callback call) { mCallback = call; }
-	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
-
-	public bool isValid { get { return mCallback != null || (target != null && !string.IsNullOrEmpty(methodName)); } }
 
 	public bool Execute()
 	{
-		if (mCallback != null) { mCallback(); return true; }
 		if (target == null || string.IsNullOrEmpty(methodName)) return false;
 		MethodInfo m = null;
 		for (System.Type t = target.GetType(); t != null && m == null; t = t.BaseType)
@@ -47,24 +38,5 @@ public class EventDelegate
 			if (del.oneShot) { list.RemoveAt(i); continue; }
 			++i;
 		}
-	}
-
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return null;
-		list.Clear();
-		EventDelegate del = new EventDelegate(callback);
-		list.Add(del);
-		return del;
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot = false)
-	{
-		if (list == null) return null;
-		for (int i = 0; i < list.Count; ++i)
-			if (list[i] != null && list[i].mCallback == callback) return list[i];
-		EventDelegate del = new EventDelegate(callback) { oneShot = oneShot };
-		list.Add(del);
-		return del;
 	}
 }

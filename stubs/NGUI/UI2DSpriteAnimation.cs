@@ -17,21 +17,6 @@ public class UI2DSpriteAnimation : MonoBehaviour
 	bool mBackward = false;
 	readonly Dictionary<int, System.Action> mCallbacks = new Dictionary<int, System.Action>();
 
-	public bool isPlaying { get { return enabled; } }
-
-	public int framesPerSecond
-	{
-		get { return framerate; }
-		set { framerate = value; }
-	}
-
-	/// <summary>The frame shown now.</summary>
-	public int frameIndex
-	{
-		get { return mIndex; }
-		set { mIndex = value; }
-	}
-
 	/// <summary>True: the frames advance backwards (last to first).</summary>
 	public bool PlayBack
 	{
@@ -67,14 +52,6 @@ public class UI2DSpriteAnimation : MonoBehaviour
 		}
 		mTimer = 0f;
 		enabled = true;
-	}
-
-	public void Pause() { enabled = false; }
-
-	public void ResetToBeginning()
-	{
-		mIndex = step < 0 && frameCount > 0 ? frameCount - 1 : 0;
-		mTimer = 0f;
 	}
 
 	protected virtual void Update()

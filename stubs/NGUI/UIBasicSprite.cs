@@ -4,7 +4,7 @@ using UnityEngine;
 
 public abstract class UIBasicSprite : UIWidget
 {
-	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
+	public enum Type { Simple, Sliced, Tiled }
 
 	[SerializeField] protected Type mType = Type.Simple;
 	[SerializeField] protected bool mApplyGradient = false;

@@ -11,10 +11,4 @@ public class UIPanel : UIRect
 		get { return mAlpha; }
 		set { mAlpha = Mathf.Clamp01(value); }
 	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
-	}
 }

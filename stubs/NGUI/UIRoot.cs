@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
+	public enum Scaling { Flexible }
 
 	public Scaling scalingStyle = Scaling.Flexible;
 	public int manualHeight = 720;

@@ -36,8 +36,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
 	protected virtual void Start() { DoUpdate(); }
 
 	protected void Update() { DoUpdate(); }
@@ -139,26 +137,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
-
-	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
-
-	public void Play(bool forward)
-	{
-		mAmountPerDelta = Mathf.Abs(amountPerDelta);
-		if (!forward) mAmountPerDelta = -mAmountPerDelta;
-		if (!enabled) { enabled = true; mStarted = false; }
-	}
-
-	public void ResetToBeginning()
-	{
-		mStarted = false;
-		mFactor = amountPerDelta < 0f ? 1f : 0f;
-		Sample(mFactor, false);
-	}
-
-	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
 	/// <summary>Reuses (or adds) the tween of type T on go and starts it afresh as a one-shot.</summary>
 	public static T Begin<T>(GameObject go, float duration, float delay = 0f) where T : UITweener

@@ -139,7 +139,4 @@ public class UIWidget : UIRect
 		mChanged = false;
 		geometryDirty = false;
 	}
-
-	/// <summary>Stand-in extra: true after a change until the geometry is filled again.</summary>
-	public bool hasChanged { get { return mChanged; } }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine.Purchasing
         // The store account (outside the app): product id -> what it owns. Kept across app restarts (Host.Reset).
         private static readonly Dictionary<string, Owned> owned = new Dictionary<string, Owned>();
         private static readonly List<string> purchaseRequests = new List<string>();
-        private static TimeSpan? payNext;
         private static int transactionCount;
 
         private readonly IStoreListener listener;
@@ -69,17 +68,6 @@ namespace UnityEngine.Purchasing
             if (p == null)
             {
                 Defer(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
-                return;
-            }
-            if (payNext.HasValue)
-            {
-                Own(p.definition, payNext.Value);
-                payNext = null;
-                Defer(() =>
-                {
-                    ApplyOwned(p);
-                    listener.ProcessPurchase(new PurchaseEventArgs(p));
-                });
                 return;
             }
             Defer(() => listener.OnPurchaseFailed(p, PurchaseFailureReason.UserCancelled));
@@ -174,12 +162,6 @@ namespace UnityEngine.Purchasing
         }
 
         // ---- test hooks (called by tests only) ----
-        /// <summary>The next InitiatePurchase is paid: the account owns the product for validFor (default 7 days) and ProcessPurchase follows.</summary>
-        public static void PayNextPurchaseForTest(TimeSpan? validFor = null)
-        {
-            payNext = validFor ?? TimeSpan.FromDays(7);
-        }
-
         /// <summary>The account owns productId for validFor (negative: an expired subscription); seen at the next start or restore.</summary>
         public static void GrantForTest(string productId, TimeSpan validFor)
         {
@@ -194,7 +176,6 @@ namespace UnityEngine.Purchasing
         {
             owned.Clear();
             purchaseRequests.Clear();
-            payNext = null;
             pending.Clear();
         }
 

@@ -25,13 +25,9 @@ namespace UnityEngine
         internal static void Reset() { dataDir = null; targetFrameRate = -1; }
 
         public static string persistentDataPath { get { return DataDir; } }
-        public static string temporaryCachePath { get { return DataDir; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string version { get { return "1.0"; } }
 
         public static void OpenURL(string url) { Host.openedUrls.Add(url); }
 

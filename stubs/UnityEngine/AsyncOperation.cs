@@ -6,9 +6,6 @@ namespace UnityEngine
         internal bool done;
 
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
 
         protected internal override bool KeepWaiting { get { return !done; } }
     }

@@ -40,7 +40,6 @@ namespace UnityEngine
         internal static readonly List<Registration> registered = new List<Registration>();
         internal static SceneData activeScene, persistentScene;
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static double sceneLoadTime;
         internal static int templateBuilding;   // > 0 while placeholder prefabs are being made
 
         static readonly List<GameObject> objects = new List<GameObject>();
@@ -282,11 +281,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Exists(i => i.target == (object)mb && (method == null || i.method == method));
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeEntry inv in invokes.ToArray())
@@ -420,7 +414,6 @@ namespace UnityEngine
             EngineHooks.RaiseSceneUnloaded();
             SceneData s = new SceneData { name = reg.name, buildIndex = reg.buildIndex, loaded = true, ready = false };
             activeScene = s;
-            sceneLoadTime = Time.now;
             Placeholders.BuildScene(s, reg.roots);
         }
 
@@ -444,7 +437,6 @@ namespace UnityEngine
             pendingLoad = null;
             pendingOp = null;
             templateBuilding = 0;
-            sceneLoadTime = 0;
             NewScenes();
         }
     }

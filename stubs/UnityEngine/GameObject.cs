@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.GameObject (engine not available here): components, active state, messages and lookup.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -15,11 +14,6 @@ namespace UnityEngine
         public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, Engine.SceneForNewObjects) { }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, Engine.SceneData scene)
         {
@@ -52,8 +46,6 @@ namespace UnityEngine
         {
             get { return m_Transform.root.gameObject.sceneData; }
         }
-
-        public Scene scene { get { return new Scene(RootScene); } }
 
         internal void SetActiveRaw(bool value) { m_Active = value; }
 
@@ -112,8 +104,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();
@@ -130,19 +120,8 @@ namespace UnityEngine
                 child.gameObject.CollectInChildren(list, includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.parent)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
-
         // ---- messages ----
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -150,49 +129,6 @@ namespace UnityEngine
             bool received = Messages.SendToObject(this, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Host.AddLog("[Error] SendMessage " + methodName + " has no receiver! (" + name + ")");
-        }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = Broadcast(methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Host.AddLog("[Error] BroadcastMessage " + methodName + " has no receiver! (" + name + ")");
-        }
-
-        bool Broadcast(string methodName, object parameter)
-        {
-            if (!activeInHierarchy) return false;
-            bool received = Messages.SendToObject(this, methodName, parameter);
-            foreach (Transform child in m_Transform.ChildList())
-                received |= child.gameObject.Broadcast(methodName, parameter);
-            return received;
-        }
-
-        // ---- lookup ----
-        /// <summary>Finds an active object by name, or by a path "root/child/grandchild".</summary>
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            string path = name.TrimStart('/');
-            int slash = path.IndexOf('/');
-            foreach (GameObject go in Engine.SceneObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                if (slash < 0)
-                {
-                    if (go.name == path) return go;
-                }
-                else if (go.transform.parent == null && go.name == path.Substring(0, slash))
-                {
-                    Transform t = go.transform.Find(path.Substring(slash + 1));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            }
-            return null;
         }
     }
 }

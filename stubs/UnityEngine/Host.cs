@@ -11,17 +11,9 @@ namespace UnityEngine
         internal static readonly List<string> openedUrls = new List<string>();
         static readonly List<string> log = new List<string>();
 
-        /// <summary>Each root script becomes a root GameObject named after the type, carrying that component; placeholders
-        /// fill its serialized fields when the scene is built. Build index = registration order (re-registering replaces the list).</summary>
-        public static void RegisterScene(string sceneName, params Type[] rootScripts)
-        {
-            Type[][] roots = new Type[rootScripts == null ? 0 : rootScripts.Length][];
-            for (int i = 0; i < roots.Length; i++) roots[i] = new[] { rootScripts[i] };
-            Engine.Register(sceneName, roots);
-        }
-
-        /// <summary>As above; an element is a Type (a root object carrying that component) or a Type[] (one root object
-        /// carrying several components, named after the first, as a scene object with several scripts).</summary>
+        /// <summary>An element is a Type (a root object carrying that component) or a Type[] (one root object
+        /// carrying several components, named after the first, as a scene object with several scripts); placeholders
+        /// fill their serialized fields when the scene is built. Build index = registration order (re-registering replaces the list).</summary>
         public static void RegisterScene(string sceneName, params object[] roots)
         {
             List<Type[]> list = new List<Type[]>();
@@ -66,18 +58,6 @@ namespace UnityEngine
             RunFrames(n);
         }
 
-        /// <summary>Runs frames until the condition holds (checked before each frame) or the time is up.</summary>
-        public static bool RunUntil(Func<bool> cond, float maxSeconds)
-        {
-            int n = (int)Math.Ceiling(maxSeconds / Time.Step - 1e-4);
-            for (int i = 0; i < n; i++)
-            {
-                if (cond()) return true;
-                Engine.Step();
-            }
-            return cond();
-        }
-
         public static void SetMousePosition(Vector3 screenPos) { Input.SetMousePosition(screenPos); }
 
         /// <summary>The new state shows from the next frame (GetMouseButtonDown/Up true for that frame).</summary>
@@ -88,8 +68,6 @@ namespace UnityEngine
 
         /// <summary>Sends OnApplicationPause(paused) to every active MonoBehaviour.</summary>
         public static void SetApplicationPause(bool paused) { Engine.ApplicationPause(paused); }
-
-        public static void SetScreenSize(int width, int height) { Screen.w = width; Screen.h = height; }
 
         public static IReadOnlyList<string> OpenedUrls { get { return openedUrls; } }
 

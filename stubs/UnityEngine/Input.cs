@@ -37,16 +37,11 @@ namespace UnityEngine
         }
 
         public static Vector3 mousePosition { get { return mouse; } }
-        public static int touchCount { get { return 0; } }
-        public static bool anyKey { get { return held.Count > 0 || now[0] || now[1] || now[2]; } }
-        public static bool anyKeyDown { get { return down.Count > 0 || GetMouseButtonDown(0) || GetMouseButtonDown(1) || GetMouseButtonDown(2); } }
-        public static bool multiTouchEnabled { get; set; }
 
         public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && now[button]; }
         public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && now[button] && !before[button]; }
         public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && !now[button] && before[button]; }
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
     }

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, onEnableCalled;
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
@@ -26,27 +24,8 @@ namespace UnityEngine
             if (routine != null && routine.owner == this) routine.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (routine == null) return;
-            foreach (Coroutine c in Engine.coroutines.ToArray())
-                if (c.owner == this && c.root == routine) c.Stop();
-        }
-
         public void StopAllCoroutines() { Engine.StopCoroutinesOf(this); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -85,7 +85,5 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 }

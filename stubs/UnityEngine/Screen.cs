@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Screen (engine not available here): a portrait 720x1280 device screen (Host.SetScreenSize changes it).
+// Stand-in for Unity's UnityEngine.Screen (engine not available here): a portrait 720x1280 device screen.
 namespace UnityEngine
 {
     public static class Screen
@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public static int width { get { return w; } }
         public static int height { get { return h; } }
-        public static float dpi { get { return 320f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         internal static void Reset() { w = 720; h = 1280; sleepTimeout = SleepTimeout.SystemSetting; }

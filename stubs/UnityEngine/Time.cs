@@ -5,28 +5,20 @@ namespace UnityEngine
     {
         internal const float Step = 1f / 60f;
         internal static double now;          // scaled time since the start
-        internal static double unscaledNow;
         internal static int frames;
         static float scale = 1f;
 
         public static float time { get { return (float)now; } }
-        public static float unscaledTime { get { return (float)unscaledNow; } }
-        public static float timeSinceLevelLoad { get { return (float)(now - Engine.sceneLoadTime); } }
         public static float deltaTime { get { return Step * scale; } }
         public static float unscaledDeltaTime { get { return Step; } }
-        public static float smoothDeltaTime { get { return Step * scale; } }
-        public static float fixedDeltaTime { get { return Step; } set { } }
-        public static float realtimeSinceStartup { get { return (float)unscaledNow; } }
         public static int frameCount { get { return frames; } }
-        public static float timeScale { get { return scale; } set { scale = value < 0f ? 0f : value; } }
 
-        internal static void Reset() { now = 0; unscaledNow = 0; frames = 0; scale = 1f; }
+        internal static void Reset() { now = 0; frames = 0; scale = 1f; }
 
         internal static void Advance()
         {
             frames++;
             now += Step * scale;
-            unscaledNow += Step;
         }
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
 
         [SerializeField] int m_Mask;
 
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
         // Built-in names keep Unity's numbers; any other name gets a stable user layer from 8 on.
         public static int NameToLayer(string layerName)
         {
@@ -31,22 +29,5 @@ namespace UnityEngine
                 return id;
             }
         }
-
-        public static string LayerToName(int layer)
-        {
-            lock (layers)
-                foreach (var kv in layers) if (kv.Value == layer) return kv.Key;
-            return "";
-        }
-
-        public static int GetMask(params string[] names)
-        {
-            int mask = 0;
-            foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
-
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
     }
 }

@@ -38,15 +38,5 @@ namespace UnityEngine
             if (min < max) return (int)(min + (long)(Next() % (ulong)((long)max - min)));
             return (int)(min - (long)(Next() % (ulong)((long)min - max)));
         }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float ang = Range(0f, Mathf.PI * 2f);
-                float r = Mathf.Sqrt(value);
-                return new Vector2(Mathf.Cos(ang) * r, Mathf.Sin(ang) * r);
-            }
-        }
     }
 }

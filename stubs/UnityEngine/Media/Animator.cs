@@ -29,8 +29,6 @@ namespace UnityEngine
         bool wasOff;
         int starts;    // counts StartState calls, so an event handler's Play is noticed   // switched off since the state started: Unity rebinds, so Play starts over
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         protected internal override void OnAttached()
         {
@@ -54,14 +52,8 @@ namespace UnityEngine
 
         // A trigger names the state it leads to in the clip table.
         public void SetTrigger(string name) { StartState(name, 0f); }
-        public void ResetTrigger(string name) { }
 
         public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 
         void StartState(string state, float normalizedTime)
         {

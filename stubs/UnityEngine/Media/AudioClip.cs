@@ -6,7 +6,6 @@ namespace UnityEngine
         [SerializeField] float m_Length = 1f;   // blank clips last one second
 
         public AudioClip() { }
-        public AudioClip(string name, float length) { this.name = name; m_Length = length; }
 
         public float length { get { return m_Length; } }
     }

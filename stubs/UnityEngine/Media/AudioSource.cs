@@ -30,8 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public float time { get { return playing ? (paused ? pausedAt : Time.time) - startTime : 0f; } }
-
         public void Play()
         {
             if (!CanPlay()) return;
@@ -41,7 +39,6 @@ namespace UnityEngine
             Record(clip);
         }
 
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (!CanPlay()) return;

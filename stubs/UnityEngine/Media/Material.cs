@@ -7,12 +7,5 @@ namespace UnityEngine
         public Color color = Color.white;
 
         public Material() { }
-        public Material(Material source)
-        {
-            if (source == null) return;
-            name = source.name;
-            mainTexture = source.mainTexture;
-            color = source.color;
-        }
     }
 }

@@ -19,16 +19,11 @@ namespace UnityEngine
 
         bool playing;
 
-        public bool isPlaying { get { return playing; } }
-        public bool isStopped { get { return !playing; } }
         public int particleCount { get; private set; }
 
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public VelocityOverLifetimeModule velocityOverLifetime { get { return new VelocityOverLifetimeModule(this); } }
-
-        // Stand-in extra: the bursts last set through emission.SetBursts.
-        public Burst[] bursts { get { return (Burst[])m_Bursts.Clone(); } }
 
         public void Play() { Play(true); }
         public void Play(bool withChildren)
@@ -72,24 +67,14 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get { return ps.m_EmissionEnabled; } set { ps.m_EmissionEnabled = value; } }
-            public int burstCount { get { return ps.m_Bursts.Length; } }
             public void SetBursts(Burst[] bursts) { ps.m_Bursts = bursts != null ? (Burst[])bursts.Clone() : new Burst[0]; }
-            public int GetBursts(Burst[] bursts)
-            {
-                int n = Math.Min(bursts.Length, ps.m_Bursts.Length);
-                Array.Copy(ps.m_Bursts, bursts, n);
-                return n;
-            }
         }
 
         public struct VelocityOverLifetimeModule
         {
             readonly ParticleSystem ps;
             internal VelocityOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
-            public MinMaxCurve x { get { return ps.m_VelocityX; } set { ps.m_VelocityX = value; } }
             public MinMaxCurve y { get { return ps.m_VelocityY; } set { ps.m_VelocityY = value; } }
-            public MinMaxCurve z { get { return ps.m_VelocityZ; } set { ps.m_VelocityZ = value; } }
         }
 
         [Serializable]
@@ -101,8 +86,6 @@ namespace UnityEngine
             public int cycleCount;
             public float repeatInterval;
 
-            public Burst(float _time, short _count) : this(_time, _count, _count, 1, 0.01f) { }
-            public Burst(float _time, short _minCount, short _maxCount) : this(_time, _minCount, _maxCount, 1, 0.01f) { }
             public Burst(float _time, short _minCount, short _maxCount, int _cycleCount, float _repeatInterval)
             {
                 time = _time; minCount = _minCount; maxCount = _maxCount; cycleCount = _cycleCount; repeatInterval = _repeatInterval;
@@ -117,11 +100,6 @@ namespace UnityEngine
             public float constantMax;
 
             public MinMaxCurve(float constant) { constantMin = 0f; constantMax = constant; }
-            public MinMaxCurve(float min, float max) { constantMin = min; constantMax = max; }
-
-            public float constant { get { return constantMax; } set { constantMax = value; } }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
         // One colour, or random between two colours; color is the same value as colorMax, as in Unity.
@@ -132,7 +110,6 @@ namespace UnityEngine
             public Color colorMax;
 
             public MinMaxGradient(Color color) { colorMin = Color.black; colorMax = color; }
-            public MinMaxGradient(Color min, Color max) { colorMin = min; colorMax = max; }
 
             public Color color { get { return colorMax; } set { colorMax = value; } }
 

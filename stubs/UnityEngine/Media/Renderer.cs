@@ -6,14 +6,5 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         [SerializeField] Material m_Material;
         public int sortingOrder;
-
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
-        public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
-        public Material material
-        {
-            get { if (m_Material == null) m_Material = new Material(); return m_Material; }
-            set { m_Material = value; }
-        }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 
-        readonly string m_Url;
         volatile bool done;
         byte[] m_Bytes;
         string m_Error;
@@ -19,7 +18,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            m_Url = url;
             Uri uri;
             if (Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile)
             {
@@ -44,15 +42,10 @@ namespace UnityEngine
             });
         }
 
-        public string url { get { return m_Url; } }
-        public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
         public override bool keepWaiting { get { return !done; } }
 
         // Null on success, a message on failure or a non-2xx answer.
         public string error { get { return done ? m_Error : null; } }
-        public byte[] bytes { get { return done && m_Bytes != null ? m_Bytes : new byte[0]; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 
         // A texture of the downloaded image's size (null while loading or after an error).
         public Texture2D texture

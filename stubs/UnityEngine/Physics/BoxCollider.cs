@@ -6,9 +6,6 @@ namespace UnityEngine
         [SerializeField] Vector3 m_Center = Vector3.zero;
         [SerializeField] Vector3 m_Size = Vector3.one;
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-
         // The 8 local corners through the transform (position, rotation, scale), boxed axis-aligned.
         public override Bounds bounds
         {

@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
         static readonly List<Collider> colliders = new List<Collider>();
 
@@ -22,12 +21,6 @@ namespace UnityEngine
                 if (!found || h.distance < hitInfo.distance) { hitInfo = h; found = true; }
             }
             return found;
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, maxDistance, layerMask);
         }
 
         // Hits of every active, enabled collider whose box the ray enters within maxDistance

@@ -7,13 +7,8 @@ namespace UnityEngine.SceneManagement
 
         internal Scene(Engine.SceneData data) { this.data = data; }
 
-        public string name { get { return data == null ? "" : data.name; } }
         public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
-        public bool isLoaded { get { return data != null && data.loaded; } }
-        public bool IsValid() { return data != null; }
 
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public override bool Equals(object o) { return o is Scene s && s.data == data; }
         public override int GetHashCode() { return data == null ? 0 : data.GetHashCode(); }
     }

@@ -4,8 +4,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings { get { return Engine.registered.Count; } }
-
         public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
 
         public static void LoadScene(string sceneName) { Engine.RequestLoad(Engine.FindRegistered(sceneName, -1), sceneName, null); }
@@ -16,13 +14,6 @@ namespace UnityEngine.SceneManagement
         {
             AsyncOperation op = new AsyncOperation();
             Engine.RequestLoad(Engine.FindRegistered(sceneName, -1), sceneName, op);
-            return op;
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            AsyncOperation op = new AsyncOperation();
-            Engine.RequestLoad(Engine.FindRegistered(null, sceneBuildIndex), "#" + sceneBuildIndex, op);
             return op;
         }
     }
