@@ -2,7 +2,7 @@
 // acting as a Google Play store whose user pays for nothing. It starts with the products the ConfigurationBuilder
 // lists (price $0.99 USD, no receipts); every purchase answers OnPurchaseFailed(UserCancelled) and a restore finds
 // what the account owns (nothing). Answers come on a later engine frame. Only a test's own call
-// (GrantForTest) makes the account own a product; nothing in the game or the example calls them.
+// (GrantForTest) makes the account own a product; nothing in the game or the example calls it.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
