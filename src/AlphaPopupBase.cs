@@ -13,7 +13,6 @@ public class AlphaPopupBase : PopupBase
 	private UIWidget fadeWidget;
 	private Tweener fadeTween;
 	private bool isMovingOut;
-	private string closeMessage;
 
 	/// <summary>
 	/// Subclasses that declare Awake call base.Awake(), which reaches this and then PopupBase.Awake
@@ -103,24 +102,8 @@ public class AlphaPopupBase : PopupBase
 			});
 	}
 
-	/// <summary>
-	/// Closes as MoveOut and then sends the message through the NotificationCenter.
-	/// </summary>
-	public void MoveOut(string message)
-	{
-		if (isMovingOut)
-			return;
-		closeMessage = message;
-		MoveOut();
-	}
-
 	protected virtual void MoveOutEnd()
 	{
 		Destroy(gameObject);
-
-		if (!string.IsNullOrEmpty(closeMessage) && SceneSingleton<NotificationCenter>.Instance != null)
-		{
-			SceneSingleton<NotificationCenter>.Instance.SendNotification(closeMessage);
-		}
 	}
 }

@@ -28,8 +28,7 @@ namespace DG.Tweening
 
         public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
-            if (t != null && !t.started && t.parent == null) t.loops = loops == 0 ? 1 : (loops < 0 ? -1 : loops);
-            return t;
+            return t == null ? t : SetLoops(t, loops, t.loopType);
         }
 
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
