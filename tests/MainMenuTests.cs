@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using AdNetworkStandIn;
@@ -55,7 +54,7 @@ public class MainMenuTests : GameTest
 		Assert.Equal("1 | 2 icon_facebook | 3", Stages(screen));
 
 		Run("click GameSceneFlowManager.OnClick_BackButton");
-		Assert.Equal("1 | 2 | 3", Stages(Run("click GameSceneFlowManager.OnClick_Stage6x6Mode")));
+		Assert.Equal(string.Join(" | ", Enumerable.Range(1, 25)), Stages(Run("click GameSceneFlowManager.OnClick_Stage6x6Mode")));
 	}
 
 	[Fact]
@@ -93,7 +92,7 @@ public class MainMenuTests : GameTest
 		// Mode select is the top: back there does nothing; the mode buttons work again.
 		Run("click GameSceneFlowManager.OnClick_BackButton");
 		Assert.Equal(eFlow.ModeSelect, FlowManager.Instance.Current_Flow);
-		Assert.Equal("1 | 2 | 3", Stages(Run("click GameSceneFlowManager.OnClick_Stage6x6Mode")));
+		Assert.Equal(string.Join(" | ", Enumerable.Range(1, 25)), Stages(Run("click GameSceneFlowManager.OnClick_Stage6x6Mode")));
 	}
 
 	[Fact]
@@ -183,42 +182,21 @@ public class MainMenuTests : GameTest
 		Assert.Equal("1 | 2 | 3", Stages(Run("click GameSceneFlowManager.OnClick_Stage5x5Mode")));
 	}
 
-	/// <summary>More 6x6 stages (4..30), as more stage files would give: pages of 25 and 5.</summary>
-	static void AddSixBySixStages()
-	{
-		GameDataManager data = GameDataManager.Instance;
-		RawStageData first = data.GetRawStageDataByIndex(201);
-		var byIndex = (Dictionary<int, RawStageData>)typeof(GameDataManager)
-			.GetField("rawStageByIndexDict", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(data);
-		for (int stage = 4; stage <= 30; stage++)
-		{
-			RawStageData s = new RawStageData
-			{
-				index = 200 + stage, stage = stage, tileCountX = 6, tileCountY = 6, maxValue = first.maxValue,
-				enemyAttackTurn = first.enemyAttackTurn, startBlockCount = first.startBlockCount,
-				missileCount = first.missileCount, enemyList = first.enemyList,
-			};
-			data.rawStageByCoordNStage[new Vector2(6, 6)].Add(stage, s);
-			byIndex.Add(s.index, s);
-		}
-	}
-
 	[Fact]
 	public void SwipeMovesBetweenStagePagesStoppingAtBothEnds()
 	{
 		CloseLaunchPopup();
-		AddSixBySixStages();
 		string page1 = string.Join(" | ", Enumerable.Range(1, 25));
 		Assert.Equal(page1, Stages(Run("click GameSceneFlowManager.OnClick_Stage6x6Mode")));
 
 		Assert.Equal(page1, Stages(Run("click UI_StageSelect.OnSwipe 200,0")));
-		Assert.Equal("26 | 27 | 28 | 29 | 30", Stages(Run("click UI_StageSelect.OnSwipe -200,0")));
-		Assert.Equal("26 | 27 | 28 | 29 | 30", Stages(Run("click UI_StageSelect.OnSwipe -200,0")));
+		Assert.Equal("26", Stages(Run("click UI_StageSelect.OnSwipe -200,0")));
+		Assert.Equal("26", Stages(Run("click UI_StageSelect.OnSwipe -200,0")));
 
 		// Leaving a stage of page 2 comes back to page 2.
-		Assert.Contains("stageLabel: Stage 27", Run("stage 27"));
+		Assert.Contains("stageLabel: Stage 26", Run("stage 26"));
 		string screen = Run("click PressToStart_BackButton.OnClickButton");
-		Assert.Equal("26 | 27 | 28 | 29 | 30", Stages(screen));
+		Assert.Equal("26", Stages(screen));
 		Assert.Equal(page1, Stages(Run("click UI_StageSelect.OnSwipe 200,0")));
 	}
 
