@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using AdNetworkStandIn;
 using UnityEngine;
 
 /// <summary>
 /// The typed commands: each stands for what the player does with the device (a tap on an inspector-bound button,
-/// a touch, a swipe, the back key, leaving the app, waiting). No game rule here.
+/// a touch, a swipe, the back key, leaving the app, waiting), or what the device's network does (an ad ready or not).
+/// No game rule here.
 /// </summary>
 public static class Commands
 {
@@ -22,7 +24,7 @@ public static class Commands
 
 	public const string Help =
 		"click Type.Method [arg] | stage N | tap Name | press Name | release Name | drag Name dx dy | swipe up|down|left|right | " +
-		"hold S | back | pause | resume | wait N | screen | quit";
+		"hold S | back | pause | resume | wait N | ads off|on | screen | quit";
 
 	/// <summary>Runs one command; returns null, or an error message (nothing run).</summary>
 	public static string Execute(string line)
@@ -51,6 +53,11 @@ public static class Commands
 				case "pause": Leave(); return null;
 				case "resume": away = false; Host.SetApplicationPause(false); Host.RunSeconds(AfterInput); return null;
 				case "wait": if (p.Length != 2) return "usage: wait N"; Host.RunSeconds(ParseFloat(p[1])); return null;
+				case "ads":
+					// The ad network has no ad ready (one loaded before waits, no load fills), or has ads again.
+					if (p.Length != 2 || (p[1] != "off" && p[1] != "on")) return "usage: ads off|on";
+					AdNetwork.Fill = p[1] == "on";
+					return null;
 				case "screen": case "quit": return null;
 				case "help": return Help;
 				default: return "unknown command '" + p[0] + "'; commands: " + Help;
@@ -76,7 +83,8 @@ public static class Commands
 		return null;
 	}
 
-	/// <summary>The method an inspector binding names, on the first active object carrying that component.</summary>
+	/// <summary>The method an inspector binding names (an OnClick… handler) or a gesture names (the stage pages' OnSwipe),
+	/// on the first active object carrying that component. No other method is called.</summary>
 	static string Click(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
@@ -84,6 +92,8 @@ public static class Commands
 		Type type = FindType(target.Substring(0, dot));
 		if (type == null) return "no component type " + target.Substring(0, dot);
 		string methodName = target.Substring(dot + 1);
+		if (!methodName.StartsWith("OnClick") && !(type == typeof(UI_StageSelect) && methodName == "OnSwipe"))
+			return "no handler " + target + " (click reaches a button's OnClick… handler or the stage pages' UI_StageSelect.OnSwipe)";
 		Component c = Active().Select(go => go.GetComponent(type)).FirstOrDefault(x => x != null && (!(x is Behaviour b) || b.enabled));
 		if (c == null) return "no active " + type.Name;
 		MethodInfo m = null;

@@ -69,7 +69,6 @@ public static class ExampleHost
 		typeof(UI_AdsButton),
 		typeof(UI_PracticeModeButton),
 		typeof(UI_Pause),
-		typeof(Danger),
 		typeof(FeverTime),
 		new[] { typeof(PuzzleBG), typeof(UIPanel) },
 		new[] { typeof(BottomNeonBG), typeof(UISprite) },

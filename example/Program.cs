@@ -1,7 +1,9 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// The host's part: loads the Main scene, reads one command a line (typed or piped) and prints the screen after each.
+/// When the game quits the app (Application.Quit), the example ends there.
 /// </summary>
 public static class Program
 {
@@ -14,7 +16,13 @@ public static class Program
         {
             if (line.Trim().Equals("quit", StringComparison.OrdinalIgnoreCase)) break;
             Console.WriteLine("> " + line.Trim());
-            Console.Write(ExampleHost.Run(line));
+            string screen = ExampleHost.Run(line);
+            if (Host.QuitRequested)
+            {
+                Console.WriteLine("the app quit");
+                break;
+            }
+            Console.Write(screen);
         }
         return 0;
     }

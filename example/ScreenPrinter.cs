@@ -7,7 +7,8 @@ using UnityEngine;
 
 /// <summary>
 /// What the screen shows, as text: the scene, the open popups, the visible labels and sprites (grouped by object
-/// name, in creation order), and in Game the board and the enemy grid. Errors logged since the last print follow.
+/// name, in creation order), and in Game the danger warning, the board with the tutorial's finger hint and the enemy
+/// grid. Errors logged since the last print follow.
 /// </summary>
 public static class ScreenPrinter
 {
@@ -46,7 +47,10 @@ public static class ScreenPrinter
 
 		if (Host.ActiveSceneName == "Game")
 		{
+			// The warning is a blank full-screen sprite that pulses while it is up.
+			if (shown.Any(go => go.GetComponent<Danger>() != null)) sb.Append("danger: warning\n");
 			Board(sb);
+			Finger(sb, shown);
 			Enemies(sb);
 		}
 
@@ -131,6 +135,19 @@ public static class ScreenPrinter
 			}
 			sb.Append('\n');
 		}
+	}
+
+	/// <summary>The tutorial's finger while it shows: the board cell it points at (column from the left, row from the bottom,
+	/// in cells, as the board grid counts them). It slides along the swipe it asks for, so a wait shows it further on.</summary>
+	static void Finger(StringBuilder sb, List<GameObject> shown)
+	{
+		TutorialFinger finger = shown.Select(go => go.GetComponent<TutorialFinger>()).FirstOrDefault(f => f != null);
+		if (finger == null) return;
+		TileManager tm = SceneSingleton<TileManager>.Instance;
+		Vector3 origin = tm.GetTile(0, 0).transform.position, cell = tm.GetTile(1, 1).transform.position - origin;
+		Vector3 at = finger.transform.position - origin;
+		sb.Append("finger: at column ").Append((at.x / cell.x).ToString("0.0", CultureInfo.InvariantCulture))
+			.Append(", row ").Append((at.y / cell.y).ToString("0.0", CultureInfo.InvariantCulture)).Append('\n');
 	}
 
 	/// <summary>The enemy grid from the highest row holding an enemy or a special tile down to row 0 (the board's edge);

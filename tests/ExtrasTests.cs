@@ -81,15 +81,12 @@ public class ExtrasTests : GameTest
 		Assert.Contains("imageTutorial_2048(Clone)", screen);
 		Assert.Contains(" 4     .     4     2\n", screen);   // the scripted start board
 
-		// Got it: the finger shows the first swipe, left to right.
-		TutorialFinger finger = Find<TutorialFinger>();
-		Assert.False(finger.gameObject.activeSelf);
-		Assert.DoesNotContain("Popup_Tutorial", Run("click Popup_Tutorial.OnClick_GotIt"));
-		Assert.True(finger.gameObject.activeSelf);
-		Assert.Equal(42f, finger.transform.localPosition.y);
-		float x = finger.transform.localPosition.x;
-		Run("wait 0.3");
-		Assert.NotEqual(x, finger.transform.localPosition.x);
+		// Got it: the finger shows the first swipe, sliding along the board from the left to the right.
+		Assert.DoesNotContain("finger:", screen);
+		screen = Run("click Popup_Tutorial.OnClick_GotIt");
+		Assert.DoesNotContain("Popup_Tutorial", screen);
+		Assert.Contains("finger: at column 3.0, row 1.8", screen);
+		Assert.Contains("finger: at column 0.1, row 1.8", Run("wait 0.3"));
 
 		// A swipe the script does not ask for is held back.
 		Assert.Contains(" 4     .     4     2\n", Run("swipe left"));
@@ -97,7 +94,7 @@ public class ExtrasTests : GameTest
 		// The right swipe merges, the script spawns its 2 at (1, 1), and the finger moves on to the down swipe.
 		screen = Run("swipe right");
 		Assert.Contains("board:\n      .     .     .     .\n      .     .     8     2\n      .     2     .     .\n      .     .     8     2\n", screen);
-		Assert.Equal(0f, finger.transform.localPosition.x);
+		Assert.Contains("finger: at column 1.5, row ", screen);
 
 		// The scripted down and left swipes bring a 16 under the enemy: the first kill clears the tutorial (perfect: no
 		// shot was fired by a full board), the progress is saved and Next opens tutorial 2.
@@ -162,25 +159,24 @@ public class ExtrasTests : GameTest
 	}
 
 	[Fact]
-	public void RewardAdNeedsAFinishedVideoAndAReadyAd()
+	public void RewardAdNeedsAReadyAdAndAFinishedVideo()
 	{
-		// A skipped video gives no reward.
-		AdNetwork.WatchResult = ShowResult.Skipped;
+		// The network has no ad ready (the one loaded at launch waits): the button says so in a message and shows nothing.
+		Run("ads off");
 		OpenStage1();
+		string screen = Run("click UI_AdsButton.OnClick_AdsButton");
+		Assert.Contains("popups: Popup_Message", screen);
+		Assert.Contains("No ads are ready right now", screen);
+		Assert.Empty(AdNetwork.Shown);
+
+		// Ads again, but a skipped video gives no reward.
+		Run("click Popup_Message.OnClick_OK");
+		Run("ads on");
+		AdNetwork.WatchResult = ShowResult.Skipped;
 		Run("click UI_AdsButton.OnClick_AdsButton");
 		Assert.DoesNotContain("Popup_AdsReward", Run("wait 2"));
 		Assert.Equal(new[] { "ItemRewardVideo" }, AdNetwork.Shown);
 		Assert.Equal(0, Game.Bonus_Attack);
-
-		// The ad was used up and the network has no more: the button says so in a message and shows nothing.
-		AdNetwork.Fill = false;
-		Run("click UI_Pause.OnClick_Pause");
-		Run("click Popup_Option.OnClick_Restart");
-		Run("wait 1");
-		string screen = Run("click UI_AdsButton.OnClick_AdsButton");
-		Assert.Contains("popups: Popup_Message", screen);
-		Assert.Contains("No ads are ready right now", screen);
-		Assert.Single(AdNetwork.Shown);
 	}
 
 	// ---- 27. Pause in game

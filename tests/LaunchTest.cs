@@ -34,6 +34,7 @@ public class LaunchTest : GameTest
 		string screen = Run("wait 1");
 		Assert.Contains("== scene: Game", screen);
 		Assert.Contains("stageLabel: Stage 1", screen);
+		Assert.DoesNotContain("danger:", screen);
 		Assert.Equal(eGameState.PressToStart, SceneSingleton<GameManager>.Instance.CurrentState);
 
 		Run("press PressToStart");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using AdNetworkStandIn;
@@ -143,7 +144,7 @@ public class MainMenuTests : GameTest
 	public void AdStageWithNoAdReadySaysSoAndStaysLocked()
 	{
 		CloseLaunchPopup();
-		AdNetwork.Fill = false;
+		Run("ads off");
 		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
 		Run("stage 3");
 		string screen = Run("wait 1");
@@ -157,6 +158,11 @@ public class MainMenuTests : GameTest
 		screen = Run("click Popup_Message.OnClick_OK");
 		Assert.Contains("popups: -", screen);
 		Assert.Equal("1 | 2 | 3 icon_ads | 4 icon_membership", Stages(screen));
+
+		// Ads again: the stage's ad plays and the stage starts.
+		Run("ads on");
+		Run("stage 3");
+		Assert.Contains("stageLabel: Stage 3", Run("wait 2"));
 	}
 
 	[Fact]
@@ -284,6 +290,11 @@ public class MainMenuTests : GameTest
 		screen = Run("click Popup_Subscription.OnClick_Close");
 		Assert.Contains("popups: -", screen);
 		Assert.Equal("1 | 2 | 3 icon_ads | 4 icon_membership", Stages(screen));
+
+		// A click reaches only a button's handler, so no typed command passes the purchase check.
+		Assert.StartsWith("? no handler", Run("click UserDataManager.set_IsSubscriptionUser true"));
+		Assert.StartsWith("? no handler", Run("click IAPHelper.ProcessPurchasedIapReward " + Week));
+		Assert.False(UserDataManager.Instance.IsSubscriptionUser);
 	}
 
 	[Fact]
@@ -415,8 +426,15 @@ public class MainMenuTests : GameTest
 		Assert.Contains("popups: -", Run("click Popup_Message.OnClick_NO"));
 		Assert.False(Host.QuitRequested);
 
-		Run("back");
-		Run("click Popup_Message.OnClick_OK");
+		// OK quits the app: the example ends there, exit 0 (started again on this device, the launch popup is not shown).
+		TextReader stdin = System.Console.In;
+		TextWriter stdout = System.Console.Out;
+		StringWriter output = new StringWriter();
+		System.Console.SetIn(new StringReader("back\nclick Popup_Message.OnClick_OK\nscreen\n"));
+		System.Console.SetOut(output);
+		try { Assert.Equal(0, Program.Main(new string[0])); }
+		finally { System.Console.SetIn(stdin); System.Console.SetOut(stdout); }
 		Assert.True(Host.QuitRequested);
+		Assert.EndsWith("> click Popup_Message.OnClick_OK\nthe app quit\n", output.ToString());
 	}
 }

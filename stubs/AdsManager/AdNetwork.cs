@@ -1,6 +1,7 @@
 // Stand-in for the ad network SDK (none available here): rewarded/interstitial zones and a banner. A load becomes
 // ready after LoadSeconds of engine time and a shown video reports its end after ShowSeconds; the banner is only
-// recorded as shown or hidden. Tests steer it through the public static settings and read Shown.
+// recorded as shown or hidden. Tests steer it through the public static settings and read Shown; the example switches Fill
+// (typed "ads off" / "ads on").
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,7 +21,7 @@ namespace AdNetworkStandIn
         public static float LoadSeconds = 0.5f;
         /// <summary>Engine seconds a shown video runs.</summary>
         public static float ShowSeconds = 1f;
-        /// <summary>False: every load answers "no fill".</summary>
+        /// <summary>False: the network has no ad ready (those loaded before wait) and every load answers "no fill".</summary>
         public static bool Fill = true;
         /// <summary>How a viewer ends a shown video.</summary>
         public static ShowResult WatchResult = ShowResult.Finished;
@@ -40,7 +41,7 @@ namespace AdNetworkStandIn
         public static void Load(string zoneId, Action<bool> onLoaded)
         {
             Sync();
-            if (ready.Contains(zoneId))
+            if (Fill && ready.Contains(zoneId))
             {
                 After(0f, () => onLoaded?.Invoke(true));
                 return;
@@ -67,14 +68,14 @@ namespace AdNetworkStandIn
         public static bool IsReady(string zoneId)
         {
             Sync();
-            return ready.Contains(zoneId);
+            return Fill && ready.Contains(zoneId);
         }
 
         /// <summary>Plays the zone's loaded ad (used up) and calls onEnd after ShowSeconds; without one, onEnd(Failed) on the next frame.</summary>
         public static void Show(string zoneId, Action<ShowResult> onEnd)
         {
             Sync();
-            if (!ready.Remove(zoneId))
+            if (!Fill || !ready.Remove(zoneId))
             {
                 After(0f, () => onEnd?.Invoke(ShowResult.Failed));
                 return;
