@@ -12,7 +12,6 @@ public class GameSceneLayout : MonoBehaviour
 		MissileDestroyArea area = FindObjectOfType<MissileDestroyArea>();
 		if (area == null) return;
 		BoxCollider2D box = area.GetComponent<BoxCollider2D>();
-		box.isTrigger = true;
 		area.transform.position = new Vector3(0f, 6f, 0f);
 		Vector3 scale = area.transform.lossyScale;
 		box.size = new Vector2(20f / scale.x, 2f / scale.y);

@@ -18,5 +18,5 @@ public class StageData
 
     public int Index { get { return index; } set { index = value; } }
     public int MaxBlockValue { get { return max_block_value; } set { max_block_value = value; } }
-    public eSuccessCondition Success_Condition { get { return success_condition; } set { success_condition = value; } }
+    public eSuccessCondition Success_Condition { get { return success_condition; } }
 }

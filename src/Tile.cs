@@ -30,7 +30,6 @@ public class Tile : MonoBehaviour
 	/// </summary>
 	public bool IsWillBeSetBlock
 	{
-		get { return isWillBeSetBlock; }
 		set { isWillBeSetBlock = value; }
 	}
 

@@ -42,14 +42,6 @@ public class UserDataManager : Singleton<UserDataManager>
 				{
 					data = new SavedData();
 				}
-				if (data.unlockStageIndexList == null)
-				{
-					data.unlockStageIndexList = new List<int>();
-				}
-				if (data.successTypeByStageIndex == null)
-				{
-					data.successTypeByStageIndex = new Dictionary<int, eStageSuccessType>();
-				}
 			}
 			return data;
 		}

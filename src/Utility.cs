@@ -12,7 +12,7 @@ using UnityEngine;
 /// Store: one JSON file a name under Application.persistentDataPath. A value file holds
 /// {"value": v}, a list file [v, ...], a dictionary file [{"key": k, "value": v}, ...]. Where the
 /// declared type is object, v is {"type": "System.Int32", "value": ...} so the same primitive kind
-/// comes back. Loaders give default / an empty collection when nothing (readable) is stored.
+/// comes back. Loaders give default / an empty collection when nothing is stored.
 /// </summary>
 public static class Utility
 {
@@ -31,7 +31,7 @@ public static class Utility
 	{
 		get
 		{
-			float aspect = Screen.height > 0 ? (float)Screen.width / Screen.height : 0f;
+			float aspect = (float)Screen.width / Screen.height;
 			return new Vector2(UI_ROOT_HEIGHT * aspect, UI_ROOT_HEIGHT);
 		}
 	}
@@ -58,14 +58,7 @@ public static class Utility
 		JsonNode root = ReadNode(fileName);
 		if (root is JsonObject obj)
 		{
-			try
-			{
-				return (T)FromNode(obj["value"], typeof(T));
-			}
-			catch (Exception e)
-			{
-				Debug.LogWarning("Utility.LoadValue(" + fileName + "): " + e.Message);
-			}
+			return (T)FromNode(obj["value"], typeof(T));
 		}
 		return default(T);
 	}
@@ -82,18 +75,10 @@ public static class Utility
 		Dictionary<TKey, TValue> dict = new Dictionary<TKey, TValue>();
 		if (ReadNode(fileName) is JsonArray array)
 		{
-			try
+			foreach (JsonNode entry in array)
 			{
-				foreach (JsonNode entry in array)
-				{
-					TKey key = (TKey)FromNode(entry["key"], typeof(TKey));
-					dict[key] = (TValue)FromNode(entry["value"], typeof(TValue));
-				}
-			}
-			catch (Exception e)
-			{
-				Debug.LogWarning("Utility.loadDictionary(" + fileName + "): " + e.Message);
-				dict.Clear();
+				TKey key = (TKey)FromNode(entry["key"], typeof(TKey));
+				dict[key] = (TValue)FromNode(entry["value"], typeof(TValue));
 			}
 		}
 		return dict;
@@ -102,15 +87,12 @@ public static class Utility
 	public static void saveDictionary<TKey, TValue>(string fileName, Dictionary<TKey, TValue> dict)
 	{
 		JsonArray array = new JsonArray();
-		if (dict != null)
+		foreach (KeyValuePair<TKey, TValue> pair in dict)
 		{
-			foreach (KeyValuePair<TKey, TValue> pair in dict)
-			{
-				JsonObject entry = new JsonObject();
-				entry["key"] = ToNode(pair.Key, typeof(TKey));
-				entry["value"] = ToNode(pair.Value, typeof(TValue));
-				array.Add(entry);
-			}
+			JsonObject entry = new JsonObject();
+			entry["key"] = ToNode(pair.Key, typeof(TKey));
+			entry["value"] = ToNode(pair.Value, typeof(TValue));
+			array.Add(entry);
 		}
 		WriteNode(fileName, array);
 	}
@@ -120,17 +102,9 @@ public static class Utility
 		List<T> list = new List<T>();
 		if (ReadNode(fileName) is JsonArray array)
 		{
-			try
+			foreach (JsonNode item in array)
 			{
-				foreach (JsonNode item in array)
-				{
-					list.Add((T)FromNode(item, typeof(T)));
-				}
-			}
-			catch (Exception e)
-			{
-				Debug.LogWarning("Utility.loadList(" + fileName + "): " + e.Message);
-				list.Clear();
+				list.Add((T)FromNode(item, typeof(T)));
 			}
 		}
 		return list;
@@ -139,12 +113,9 @@ public static class Utility
 	public static void saveList<T>(string fileName, List<T> list)
 	{
 		JsonArray array = new JsonArray();
-		if (list != null)
+		foreach (T item in list)
 		{
-			foreach (T item in list)
-			{
-				array.Add(ToNode(item, typeof(T)));
-			}
+			array.Add(ToNode(item, typeof(T)));
 		}
 		WriteNode(fileName, array);
 	}
@@ -167,35 +138,18 @@ public static class Utility
 		if (!File.Exists(path))
 			return null;
 
-		try
-		{
-			return JsonNode.Parse(File.ReadAllText(path));
-		}
-		catch (Exception e)
-		{
-			Debug.LogWarning("Utility: unreadable saved data " + fileName + ": " + e.Message);
-			return null;
-		}
+		return JsonNode.Parse(File.ReadAllText(path));
 	}
 
 	private static void WriteNode(string fileName, JsonNode node)
 	{
-		string path = StorePath(fileName);
-		Directory.CreateDirectory(Path.GetDirectoryName(path));
-
-		// Written beside and then moved over, so an interrupted save leaves the old data whole.
-		string tempPath = path + ".tmp";
-		File.WriteAllText(tempPath, node.ToJsonString());
-		File.Move(tempPath, path, true);
+		File.WriteAllText(StorePath(fileName), node.ToJsonString());
 	}
 
 	private static JsonNode ToNode(object value, Type declaredType)
 	{
 		if (declaredType == typeof(object))
 		{
-			if (value == null)
-				return null;
-
 			JsonObject typed = new JsonObject();
 			typed["type"] = value.GetType().FullName;
 			typed["value"] = JsonSerializer.SerializeToNode(value, value.GetType(), jsonOptions);
@@ -208,36 +162,10 @@ public static class Utility
 	{
 		if (declaredType == typeof(object))
 		{
-			if (node == null)
-				return null;
-
-			Type type = FindType((string)node["type"]);
-			if (type == null)
-				throw new InvalidDataException("unknown stored type " + (string)node["type"]);
+			Type type = Type.GetType((string)node["type"]);
 			return JsonSerializer.Deserialize(node["value"], type, jsonOptions);
 		}
-
-		if (node == null)
-			return declaredType.IsValueType ? Activator.CreateInstance(declaredType) : null;
 		return JsonSerializer.Deserialize(node, declaredType, jsonOptions);
-	}
-
-	private static Type FindType(string fullName)
-	{
-		if (string.IsNullOrEmpty(fullName))
-			return null;
-
-		Type type = Type.GetType(fullName);
-		if (type != null)
-			return type;
-
-		foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-		{
-			type = assembly.GetType(fullName);
-			if (type != null)
-				return type;
-		}
-		return null;
 	}
 
 	#endregion
@@ -245,15 +173,11 @@ public static class Utility
 	#region Shuffle
 
 	/// <summary>
-	/// Shuffles the array in place count times (at least once) and returns it.
+	/// Shuffles the array in place count times and returns it.
 	/// </summary>
 	public static T[] ShuffleArray<T>(T[] array, int count)
 	{
-		if (array == null)
-			return array;
-
-		int passes = Math.Max(1, count);
-		for (int pass = 0; pass < passes; pass++)
+		for (int pass = 0; pass < count; pass++)
 		{
 			for (int i = array.Length - 1; i > 0; i--)
 			{
@@ -271,9 +195,6 @@ public static class Utility
 	/// </summary>
 	public static void ShuffleList<T>(List<T> list)
 	{
-		if (list == null)
-			return;
-
 		for (int i = list.Count - 1; i > 0; i--)
 		{
 			int j = UnityEngine.Random.Range(0, i + 1);
@@ -304,9 +225,6 @@ public static class Utility
 	/// </summary>
 	public static Transform FindInChild(string name, Transform parent)
 	{
-		if (parent == null)
-			return null;
-
 		for (int i = 0; i < parent.childCount; i++)
 		{
 			Transform child = parent.GetChild(i);
@@ -327,9 +245,6 @@ public static class Utility
 	public static void FindComponentNSetList<T>(Transform parent, List<T> list) where T : Component
 	{
 		list.Clear();
-		if (parent == null)
-			return;
-
 		AddChildComponents(parent, list);
 	}
 

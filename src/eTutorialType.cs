@@ -3,7 +3,6 @@
 /// </summary>
 public enum eTutorialType
 {
-	None = 0,
 	Step1_2048 = 1,
 	Step2_ComboNFever = 2,
 	Step3_LineMatch = 3,

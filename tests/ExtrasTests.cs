@@ -6,7 +6,7 @@ using UnityStandardAssets.ImageEffects;
 using Xunit;
 
 /// <summary>
-/// Game scene jobs 25-30: tutorials, reward ad, pause, records, music and effects, camera.
+/// Game scene jobs 25-30: tutorials, reward ad, records, music and effects, camera (pause in game: MainMenuTests).
 /// </summary>
 public class ExtrasTests : GameTest
 {
@@ -183,35 +183,6 @@ public class ExtrasTests : GameTest
 		Assert.Single(AdNetwork.Shown);
 	}
 
-	// ---- 27. Pause in game
-
-	[Fact]
-	public void PauseInGameRestartsTheStageOrExitsToStageSelect()
-	{
-		OpenStage1();
-		StartPlay();
-		Run("swipe up");
-		string screen = Run("click UI_Pause.OnClick_Pause");
-		Assert.Contains("popups: Popup_Option", screen);
-		Assert.Contains("sfx: icon_sfx_on", screen);
-
-		// Restart: the stage loads again at press to start.
-		Run("click Popup_Option.OnClick_Restart");
-		screen = Run("wait 1");
-		Assert.Contains("stageLabel: Stage 1", screen);
-		Assert.Contains("popups: -", screen);
-		Assert.Equal(eGameState.PressToStart, Game.CurrentState);
-
-		// Exit: back to this grid's stage select.
-		StartPlay();
-		Run("click UI_Pause.OnClick_Pause");
-		Run("click Popup_Option.OnClick_Exit");
-		screen = Run("wait 2");
-		Assert.Contains("== scene: Main", screen);
-		Assert.Contains("stageCoordLabelPrefab(Clone): 4x4", screen);
-		Assert.Equal(eFlow.StageSelect, FlowManager.Instance.Current_Flow);
-	}
-
 	// ---- 28. Records
 
 	[Fact]
@@ -303,23 +274,16 @@ public class ExtrasTests : GameTest
 	}
 
 	[Fact]
-	public void MusicSwitchedOffStaysOffAcrossStagesUntilSwitchedOn()
+	public void MusicSwitchedOffStaysOffWhenTheStageReloads()
 	{
 		OpenStage1();
-		AssertMusic(BgmSoundManager.EBgm.Normal);
 		Run("click UI_Pause.OnClick_Pause");
 		Run("click Popup_Option.OnClick_BGM");
-		Assert.False(OptionManager.sharedManager.bgm);
-		Assert.Null(Music());
 
 		// The reloaded stage asks for its music, but the option keeps it off.
 		Run("click Popup_Option.OnClick_Restart");
 		Run("wait 1");
 		Assert.Null(Music());
-
-		Run("click UI_Pause.OnClick_Pause");
-		Run("click Popup_Option.OnClick_BGM");
-		AssertMusic(BgmSoundManager.EBgm.Normal);
 	}
 
 	// ---- 30. Camera

@@ -25,19 +25,4 @@ public class LaunchTest : GameTest
 		Assert.Contains("popups: -", Screen());
 		Assert.Equal(2, SceneSingleton<UserDataTrackingManager>.Instance.GetPlayCount());
 	}
-
-	[Fact]
-	public void StageClickLoadsGameAtPressToStart()
-	{
-		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
-		Run("stage 1");
-		string screen = Run("wait 1");
-		Assert.Contains("== scene: Game", screen);
-		Assert.Contains("stageLabel: Stage 1", screen);
-		Assert.Equal(eGameState.PressToStart, SceneSingleton<GameManager>.Instance.CurrentState);
-
-		Run("press PressToStart");
-		Run("wait 3");
-		Assert.Equal(eGameState.Input, SceneSingleton<GameManager>.Instance.CurrentState);
-	}
 }

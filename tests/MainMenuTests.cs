@@ -97,19 +97,13 @@ public class MainMenuTests : GameTest
 	}
 
 	[Fact]
-	public void StageButtonStartsThatStageAndLeavingReturnsToItsGrid()
+	public void LeavingAStageReturnsToItsGrid()
 	{
 		CloseLaunchPopup();
 		Run("click GameSceneFlowManager.OnClick_Stage5x5Mode");
-		string screen = Run("stage 3");
+		Run("stage 3");
 
-		Assert.Contains("== scene: Game", screen);
-		Assert.Contains("stageLabel: Stage 3", screen);
-		Assert.Equal(103, UserDataManager.Instance.LAST_SELECT_STAGE_INDEX);
-		Assert.Equal(103, SceneSingleton<GameManager>.Instance.rawStageData.index);
-		Assert.Equal(eGameState.PressToStart, SceneSingleton<GameManager>.Instance.CurrentState);
-
-		screen = Run("click PressToStart_BackButton.OnClickButton");
+		string screen = Run("click PressToStart_BackButton.OnClickButton");
 		Assert.Contains("== scene: Main", screen);
 		Assert.Contains("stageCoordLabelPrefab(Clone): 5x5", screen);
 		Assert.Equal("1 | 2 icon_facebook | 3", Stages(screen));

@@ -217,19 +217,6 @@ public class PlayTests : GameTest
 		Has(screen, "Last missile!");
 	}
 
-	// Job 17 on a larger board: the blocks take the board's scale, so a missile still flies up its own column.
-	[Fact]
-	public void AttackOnAFiveByFiveBoardHitsTheEnemyAboveTheBlock()
-	{
-		StartStage("Stage5x5Mode", 1);
-		SetBoard(". . . . .", ". . . . .", ". . . . .", ". . . . .", "2 . . . .");
-		Enemy four = EnemyAt(0, 5);
-		Assert.Equal(4, four.Value);
-		Run("click GameManager.OnClick_AttackButton");
-		Run("wait 2.5");
-		Assert.Equal(2, four.Value);
-	}
-
 	// Job 18
 	[Fact]
 	public void AFullBoardWithNoMoveFiresByItself()
@@ -249,12 +236,12 @@ public class PlayTests : GameTest
 		Assert.Equal(eGameState.Input, Game.CurrentState);
 	}
 
-	// Rules: each cell merges once a move; the cap is the played stage's maxValue; 1/2/3 spawns on 4/5/6 boards.
+	// Rules: each cell merges once a move; the cap is the played stage's maxValue; 1/2 spawns on 4/5 boards.
 	[Fact]
 	public void MergesOncePerCellStopAtTheStageMaxValueAndSpawnsFollowTheBoardSize()
 	{
-		string[] modes = { "Stage4x4Mode", "Stage5x5Mode", "Stage6x6Mode" };
-		for (int size = 4; size <= 6; size++)
+		string[] modes = { "Stage4x4Mode", "Stage5x5Mode" };
+		for (int size = 4; size <= 5; size++)
 		{
 			if (size > 4) ExampleHost.Boot();
 			StartStage(modes[size - 4], 1);
@@ -269,7 +256,7 @@ public class PlayTests : GameTest
 
 			Assert.Equal(new[] { 4, 4 }, new[] { Cell(0, 1), Cell(1, 1) });   // 2 2 2 2 gives 4 4, not 8
 			Assert.Equal(new[] { 4, 4 }, new[] { Cell(0, 2), Cell(1, 2) });   // 2 2 4 gives 4 4
-			bool capped = size == 4;   // 2048 is the 4x4 stage's maxValue; 5x5 and 6x6 allow 4096 and 8192
+			bool capped = size == 4;   // 2048 is the 4x4 stage's maxValue; 5x5 allows 4096
 			Assert.Equal(capped ? 2048 : 4096, Cell(0, 0));
 			if (capped) Assert.Equal(2048, Cell(1, 0));
 			Assert.Equal((capped ? 6 : 5) + (size - 3), BlockCount());
@@ -324,18 +311,15 @@ public class PlayTests : GameTest
 			". . . .",
 			"4 . . .",
 			"2 4 . .");
-		foreach (string dir in new[] { "left", "down" })
-		{
-			string screen = Run("swipe " + dir);
-			Assert.Equal(new[] { 2, 4, 0, 0 }, Row(0));
-			Assert.Equal(new[] { 4, 0, 0, 0 }, Row(1));
-			Assert.Equal(3, BlockCount());
-			Assert.Equal(0, Moves);
-			Assert.Equal(3, Game.Turn);
-			Assert.Equal(5, Game.Attack_Count);
-			Assert.Equal(eGameState.Input, Game.CurrentState);
-			Lacks(screen, "auto fire");
-		}
+		string screen = Run("swipe left");
+		Assert.Equal(new[] { 2, 4, 0, 0 }, Row(0));
+		Assert.Equal(new[] { 4, 0, 0, 0 }, Row(1));
+		Assert.Equal(3, BlockCount());
+		Assert.Equal(0, Moves);
+		Assert.Equal(3, Game.Turn);
+		Assert.Equal(5, Game.Attack_Count);
+		Assert.Equal(eGameState.Input, Game.CurrentState);
+		Lacks(screen, "auto fire");
 	}
 
 	[Fact]

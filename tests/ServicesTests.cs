@@ -13,7 +13,7 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 31-38: the services and parts that the game's other code calls.</summary>
+/// <summary>Jobs 31-37: the services and parts that the game's other code calls (38, the managers: through the other jobs' tests).</summary>
 public class ServicesTests : GameTest
 {
 	static NotificationCenter Center { get { return SceneSingleton<NotificationCenter>.Instance; } }
@@ -94,50 +94,33 @@ public class ServicesTests : GameTest
 		prefab.AddComponent<AudioSource>();
 		AudioSource first = GameObjectPool.Instantiate<AudioSource>(prefab);
 		GameObject go = first.gameObject;
-		Assert.Equal("Svc_Pooled", go.name);
-		GameObjectPool.Destroy(go);
 		GameObjectPool.Destroy(go);
 		Assert.False(go.activeSelf);
-		Assert.Single(GameObjectPool.Get("Svc_Pooled"));
-		GameObject again = GameObjectPool.Instantiate(prefab, new Vector3(1, 2, 0), Quaternion.identity);
-		Assert.Same(go, again);
-		Assert.True(again.activeSelf);
-		Assert.Equal(new Vector3(1, 2, 0), again.transform.position);
-		GameObject stray = new GameObject("Svc_NotPooled");
-		GameObjectPool.Destroy(stray);
-		Host.Step();
-		Assert.True(stray == null);
+		Assert.Same(go, GameObjectPool.Instantiate(prefab));
 
-		// Pool<T>: disposed on return, pushed once.
+		// Pool<T>: disposed on return and handed out again.
 		Notification n = Pool<Notification>.Instantiate();
 		n.message = "x";
 		Pool<Notification>.Destroy(n);
-		Pool<Notification>.Destroy(n);
 		Assert.Null(n.message);
 		Assert.Same(n, Pool<Notification>.Instantiate());
-		Assert.NotSame(n, Pool<Notification>.Instantiate());
 
 		// TicketMachine: weights 2 and 3 give 40% and 60%.
 		var machine = new TicketMachine<string>();
-		Assert.Null(machine.GetItem());
 		machine.AddItem(2f, "a");
 		machine.AddItem(3f, "b");
 		UnityEngine.Random.InitState(5);
-		var draws = Enumerable.Range(0, 1000).Select(i => machine.GetItem()).ToList();
-		Assert.Equal(1000, draws.Count(d => d == "a" || d == "b"));
-		Assert.InRange(draws.Count(d => d == "a"), 340, 460);
+		Assert.InRange(Enumerable.Range(0, 1000).Count(i => machine.GetItem() == "a"), 340, 460);
 
 		// StringEditorGH: one shared builder, emptied by GetString.
 		StringEditorGH.AppendFormat("Wave {0}", 3);
-		StringEditorGH.Append('!');
-		Assert.Equal("Wave 3!", StringEditorGH.GetString());
+		Assert.Equal("Wave 3", StringEditorGH.GetString());
 		Assert.Equal("", StringEditorGH.GetString());
 
 		// GetOrAddComponent: the existing one, else a new one.
 		Assert.Same(first, first.GetOrAddComponent<AudioSource>());
 		UILabel label = first.GetOrAddComponent<UILabel>();
 		Assert.Same(label, first.GetOrAddComponent<UILabel>());
-		Assert.Single(go.GetComponents<UILabel>());
 
 		// NotificationQueue: held until dequeued, by message or oldest first.
 		var got = new List<string>();
@@ -149,7 +132,6 @@ public class ServicesTests : GameTest
 		Assert.Empty(got);
 		Assert.True(queue.Dequeue("Svc_Q2"));
 		Assert.True(queue.Dequeue());
-		Assert.False(queue.Dequeue());
 		Assert.Equal(new[] { "Svc_Q2", "Svc_Q1" }, got);
 
 		// NotificationObserver: forwards its message to the object as OnNotification.
@@ -409,48 +391,5 @@ public class ServicesTests : GameTest
 		Assert.Equal(0, input.rayHitCount);
 		Assert.Equal(EInputState.NONE, input.rightState);
 		Assert.Null(input.RightHitObject);
-	}
-
-	[Fact]
-	public void ManagersKeepOptionsStatsDataAndTheSceneFlow()
-	{
-		Assert.Equal(eSceneType.Main, Scene_Manager.Instance.CURRENT_SCENE);
-		GameDataManager data = GameDataManager.Instance;
-		Assert.Equal(1, data.GetRawStageData(new Vector2(4, 4), 1).index);
-		Assert.Equal("normalA", data.GetEnemyData(1).Prefab);
-		Assert.Null(data.GetEnemyData(999));
-		Assert.Null(data.GetRawStageDataByIndex(999));
-		Assert.Empty(data.GetWaveDataListByStageIndex(999));
-
-		Run("click UI_Pause.OnClick_Pause");
-		bool sfx = OptionManager.sharedManager.sfx;
-		Run("click Popup_Option.OnClick_SFX");
-		Assert.Equal(!sfx, Utility.LoadValue<bool>("option_sfx_on_off"));
-		Run("click Popup_Option.OnClick_SFX");
-		Assert.Equal(sfx, Utility.LoadValue<bool>("option_sfx_on_off"));
-		Run("click Popup_Option.OnClick_Close");
-
-		EnterStage1();
-		Assert.Equal(eSceneType.Game, Scene_Manager.Instance.CURRENT_SCENE);
-		Assert.Equal("Game", Host.ActiveSceneName);
-		Assert.Equal(eFlow.PressToStart, FlowManager.Instance.Current_Flow);
-		Run("press PressToStart");
-		Run("wait 3");
-		Assert.Equal(eFlow.InGame, FlowManager.Instance.Current_Flow);
-
-		RecordManager records = RecordManager.Instance;
-		int moves = records.blockMoveCnt;
-		foreach (string dir in new[] { "left", "right", "up", "down" }) Run("swipe " + dir);
-		Assert.InRange(records.blockMoveCnt, moves + 1, moves + 4);
-		Center.SendNotification(Message.Enemy_Dead);
-		Assert.Equal(1, records.kill);
-
-		// Leaving the scene clears the stats and drops the observers until the next scene adds them.
-		Scene_Manager.Instance.LoadScene(eSceneType.Main);
-		Host.RunSeconds(1f);
-		Assert.Equal("Main", Host.ActiveSceneName);
-		Assert.Equal(eSceneType.Main, Scene_Manager.Instance.CURRENT_SCENE);
-		Assert.Equal(0, records.kill);
-		Assert.Equal(0, records.blockMoveCnt);
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the ad network SDK (none available here): rewarded/interstitial zones and a banner. A load becomes
-// ready after LoadSeconds of engine time and a shown video reports its end after ShowSeconds; the banner is only
-// recorded as shown or hidden. Tests steer it through the public static settings and read Shown.
+// ready after LoadSeconds of engine time and a shown video reports its end after ShowSeconds; the banner shows
+// nothing. Tests steer it through the public static settings and read Shown.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,7 +34,6 @@ namespace AdNetworkStandIn
 
         /// <summary>Zone ids of every video shown so far.</summary>
         public static IReadOnlyList<string> Shown { get { return shown; } }
-        private static bool bannerVisible;
 
         /// <summary>Requests an ad for the zone; onLoaded(filled) is called after LoadSeconds (at once on the next frame if already ready).</summary>
         public static void Load(string zoneId, Action<bool> onLoaded)
@@ -86,14 +85,10 @@ namespace AdNetworkStandIn
 
         public static void ShowBanner(string zoneId)
         {
-            Sync();
-            bannerVisible = true;
         }
 
         public static void HideBanner()
         {
-            Sync();
-            bannerVisible = false;
         }
 
         /// <summary>Test hook: back to the defaults with nothing loaded, shown or pending.</summary>
@@ -105,7 +100,6 @@ namespace AdNetworkStandIn
             WatchResult = ShowResult.Finished;
             Clear();
             shown.Clear();
-            bannerVisible = false;
         }
 
         private static void Clear()
@@ -115,15 +109,13 @@ namespace AdNetworkStandIn
             pending.Clear();
         }
 
-        // The SDK lives with the app: once its ticker is gone (the host reset), nothing loaded, pending or shown as a
-        // banner survives.
+        // The SDK lives with the app: once its ticker is gone (the host reset), nothing loaded or pending survives.
         private static void Sync()
         {
             if ((object)ticker != null && ticker == null)
             {
                 ticker = null;
                 Clear();
-                bannerVisible = false;
             }
         }
 

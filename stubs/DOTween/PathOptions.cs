@@ -1,15 +1,10 @@
-// Stand-in for DOTween (not available here): the options of a path tween (mode and look-at settings).
-using UnityEngine;
-
+// Stand-in for DOTween (not available here): the options of a path tween (local or world, look-ahead).
 namespace DG.Tweening.Plugins.Options
 {
     public struct PathOptions
     {
-        internal PathMode mode;
         internal bool isLocal;
         internal bool hasLookAt;
         internal float lookAhead;
-        internal Vector3 forward;
-        internal Vector3 up;
     }
 }

@@ -14,13 +14,12 @@ namespace DG.Tweening
         readonly Transform transform;
         readonly Path path;
 
-        internal PathTweener(Transform transform, Path path, float duration, bool isLocal, PathMode mode) : base(duration)
+        internal PathTweener(Transform transform, Path path, float duration, bool isLocal) : base(duration)
         {
             this.transform = transform;
             this.path = path;
             target = transform;
             plugOptions.isLocal = isLocal;
-            plugOptions.mode = mode;
         }
 
         internal override void Startup()

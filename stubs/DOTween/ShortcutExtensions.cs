@@ -126,14 +126,14 @@ namespace DG.Tweening
 
         public static TweenerCore<Vector3, Path, PathOptions> DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
         {
-            PathTweener t = new PathTweener(target, new Path(pathType, path, resolution), duration, false, pathMode);
+            PathTweener t = new PathTweener(target, new Path(pathType, path, resolution), duration, false);
             TweenManager.Add(t);
             return t;
         }
 
         public static TweenerCore<Vector3, Path, PathOptions> DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
         {
-            PathTweener t = new PathTweener(target, new Path(pathType, path, resolution), duration, true, pathMode);
+            PathTweener t = new PathTweener(target, new Path(pathType, path, resolution), duration, true);
             TweenManager.Add(t);
             return t;
         }

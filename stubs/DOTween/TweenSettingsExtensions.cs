@@ -81,8 +81,6 @@ namespace DG.Tweening
             if (t == null) return t;
             t.plugOptions.hasLookAt = true;
             t.plugOptions.lookAhead = lookAhead < 0.0001f ? 0.0001f : (lookAhead > 0.9999f ? 0.9999f : lookAhead);
-            t.plugOptions.forward = forwardDirection ?? Vector3.forward;
-            t.plugOptions.up = up ?? Vector3.up;
             return t;
         }
 

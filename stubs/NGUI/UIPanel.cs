@@ -4,7 +4,6 @@ using UnityEngine;
 public class UIPanel : UIRect
 {
 	[SerializeField] float mAlpha = 1f;
-	[SerializeField] int mDepth = 0;
 
 	public override float alpha
 	{

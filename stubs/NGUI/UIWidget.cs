@@ -21,9 +21,6 @@ public class UIWidget : UIRect
 	/// <summary>True while the game runs (not in the editor).</summary>
 	[System.NonSerialized] protected bool mPlayMode = true;
 
-	/// <summary>Stand-in extra: set by SetDirty, cleared by FillGeometry.</summary>
-	[System.NonSerialized] public bool geometryDirty;
-
 	public Color color
 	{
 		get { return mColor; }
@@ -79,7 +76,6 @@ public class UIWidget : UIRect
 	public virtual Texture mainTexture
 	{
 		get { return null; }
-		set { throw new System.NotImplementedException(GetType() + " has no mainTexture setter"); }
 	}
 
 	/// <summary>Drawn: active and enabled with a final alpha above zero.</summary>
@@ -110,8 +106,8 @@ public class UIWidget : UIRect
 		}
 	}
 
-	/// <summary>Asks the panel to rebuild this widget's geometry.</summary>
-	public void SetDirty() { geometryDirty = true; }
+	/// <summary>Asks the panel to rebuild this widget's geometry (no panel draws here).</summary>
+	public void SetDirty() { }
 
 	/// <summary>A widget lives on its panel's layer.</summary>
 	public void CheckLayer()
@@ -137,6 +133,5 @@ public class UIWidget : UIRect
 	{
 		OnFill(verts, uvs, cols);
 		mChanged = false;
-		geometryDirty = false;
 	}
 }

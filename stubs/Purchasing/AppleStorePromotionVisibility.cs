@@ -3,8 +3,6 @@ namespace UnityEngine.Purchasing
 {
     public enum AppleStorePromotionVisibility
     {
-        Default,
-        Hide,
         Show,
     }
 }

@@ -29,16 +29,12 @@ namespace UnityEngine.Purchasing
 
         private readonly IStoreListener listener;
         private readonly List<Product> productList = new List<Product>();
-        private readonly Action<Product> promotionalPurchaseInterceptor;
-        private readonly Dictionary<string, AppleStorePromotionVisibility> promotionVisibility = new Dictionary<string, AppleStorePromotionVisibility>();
-        private Action<Product> deferredListener;
 
         public ProductCollection products { get; private set; }
 
         private StandInStore(IStoreListener listener, ConfigurationBuilder builder)
         {
             this.listener = listener;
-            promotionalPurchaseInterceptor = builder.promotionalPurchaseInterceptor;
             foreach (ProductDefinition d in builder.products)
             {
                 var p = new Product(d, new ProductMetadata(PriceString, d.id, d.id, CurrencyCode, Price));
@@ -98,10 +94,9 @@ namespace UnityEngine.Purchasing
             });
         }
 
-        /// <summary>Kept; this store never defers a purchase.</summary>
+        /// <summary>This store never defers a purchase.</summary>
         public void RegisterPurchaseDeferredListener(Action<Product> callback)
         {
-            deferredListener = callback;
         }
 
         /// <summary>No product of this store has an introductory price.</summary>
@@ -115,9 +110,9 @@ namespace UnityEngine.Purchasing
         {
         }
 
+        /// <summary>This store has no promotions to show a product in.</summary>
         public void SetStorePromotionVisibility(Product product, AppleStorePromotionVisibility visible)
         {
-            promotionVisibility[product.definition.id] = visible;
         }
 
         // ---- receipts ----

@@ -100,7 +100,7 @@ namespace UnityEngine
                 Engine.AddComponent(tpl, t, true);
                 if (IsGameType(t)) spawnedTypes.Add(t);
                 foreach (Type p in OwnEngineParts(t))
-                    if (tpl.GetComponent(p) == null && Engine.AddComponent(tpl, p, true) is Collider2D c) c.isTrigger = true;
+                    if (tpl.GetComponent(p) == null) Engine.AddComponent(tpl, p, true);
                 if (IsButton(t) && tpl.GetComponent(typeof(Collider2D)) == null) Engine.AddComponent(tpl, typeof(BoxCollider2D), true);
             }
             templates.Enqueue(new KeyValuePair<GameObject, int>(tpl, depth));

@@ -7,7 +7,6 @@ namespace UnityEngine
     public class SpaceAttribute : Attribute
     {
         public readonly float height;
-        public SpaceAttribute() { height = 8f; }
         public SpaceAttribute(float height) { this.height = height; }
     }
 }

@@ -7,8 +7,5 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time;
-        public float value;
-        public float inTangent;
-        public float outTangent;
     }
 }

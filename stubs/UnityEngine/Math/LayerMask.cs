@@ -11,8 +11,6 @@ namespace UnityEngine
         };
         static int nextUserLayer = 8;
 
-        [SerializeField] int m_Mask;
-
         // Built-in names keep Unity's numbers; any other name gets a stable user layer from 8 on.
         public static int NameToLayer(string layerName)
         {

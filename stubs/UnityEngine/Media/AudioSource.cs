@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine (engine not available here): AudioSource; keeps its settings and records what it
-// plays (AudioSource.PlayLog, playedClips) instead of making sound.
+// plays (AudioSource.PlayLog) instead of making sound.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,14 +8,10 @@ namespace UnityEngine
     {
         // Stand-in extras: every clip name played by any source, in order ("(null)" for none); tests may Clear() it.
         public static readonly List<string> PlayLog = new List<string>();
-        public readonly List<string> playedClips = new List<string>();
 
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
 
         bool playing, paused;
         float startTime, pausedAt, oneShotEnd = float.NegativeInfinity;
@@ -74,9 +70,7 @@ namespace UnityEngine
 
         void Record(AudioClip c)
         {
-            string n = c != null ? c.name : "(null)";
-            playedClips.Add(n);
-            PlayLog.Add(n);
+            PlayLog.Add(c != null ? c.name : "(null)");
         }
     }
 }

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
-        [SerializeField] Material m_Material;
         public int sortingOrder;
     }
 }

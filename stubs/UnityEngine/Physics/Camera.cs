@@ -8,12 +8,8 @@ namespace UnityEngine
     {
         static readonly List<Camera> cameras = new List<Camera>();
 
-        public bool orthographic = true;
         public float orthographicSize = 1f;     // NGUI cameras see 2 world units top to bottom
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
 
         // The first active, enabled camera tagged "MainCamera"; without such a tag, the first active, enabled camera.
         public static Camera main

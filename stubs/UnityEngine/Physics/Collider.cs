@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public class Collider : Behaviour
     {
-        public bool isTrigger;
-
         // World-space axis-aligned box of the collider.
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
         [SerializeField] Vector2 m_Offset = Vector2.zero;
 
         internal int id;              // registration order, for stable pair keys
