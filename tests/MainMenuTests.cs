@@ -52,7 +52,7 @@ public class MainMenuTests : GameTest
 		Run("click GameSceneFlowManager.OnClick_BackButton");
 		screen = Run("click GameSceneFlowManager.OnClick_Stage5x5Mode");
 		Assert.Contains("stageCoordLabelPrefab(Clone): 5x5", screen);
-		Assert.Equal("1 | 2 icon_facebook | 3", Stages(screen));
+		Assert.Equal("1 | 2 icon_facebook | 3 | 4", Stages(screen));
 
 		Run("click GameSceneFlowManager.OnClick_BackButton");
 		Assert.Equal("1 | 2 | 3", Stages(Run("click GameSceneFlowManager.OnClick_Stage6x6Mode")));
@@ -112,7 +112,7 @@ public class MainMenuTests : GameTest
 		screen = Run("click PressToStart_BackButton.OnClickButton");
 		Assert.Contains("== scene: Main", screen);
 		Assert.Contains("stageCoordLabelPrefab(Clone): 5x5", screen);
-		Assert.Equal("1 | 2 icon_facebook | 3", Stages(screen));
+		Assert.Equal("1 | 2 icon_facebook | 3 | 4", Stages(screen));
 		Assert.Equal(eFlow.StageSelect, FlowManager.Instance.Current_Flow);
 	}
 
@@ -180,7 +180,7 @@ public class MainMenuTests : GameTest
 		Assert.Contains("stageLabel: Stage 2", Screen());
 
 		Relaunch();
-		Assert.Equal("1 | 2 | 3", Stages(Run("click GameSceneFlowManager.OnClick_Stage5x5Mode")));
+		Assert.Equal("1 | 2 | 3 | 4", Stages(Run("click GameSceneFlowManager.OnClick_Stage5x5Mode")));
 	}
 
 	/// <summary>More 6x6 stages (4..30), as more stage files would give: pages of 25 and 5.</summary>

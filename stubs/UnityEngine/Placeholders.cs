@@ -4,17 +4,21 @@
 //    "prefab", or its type is a popup window: type name starts or ends with "Popup") get a detached template object,
 //    outside every scene (not found, not updated), carrying that component; templates are filled the same way; a field
 //    `xPrefab` declared as a base class carries the game type named X (PascalCase of x) when that type derives from it;
-//    a prefab also carries the engine parts its script fetches for itself or takes triggers with (OwnEngineParts);
+//    a prefab also carries the engine parts its script fetches for itself or takes triggers with (OwnEngineParts; a frame
+//    animation among them has 64 blank frames, as an asset array); a prefab named in Resources/PrefabSettings.csv carries
+//    the script and settings its row gives (PrefabSettings);
 //    the prefab of a button script (it declares an OnClick… handler; not a popup window) also carries a BoxCollider2D;
 //  - a game component type already present in the scope (the scene being built, or the prefab's own hierarchy) is linked;
-//    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
+//    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state, but a
+//    prefab's effect (a block's swamp mark) is a part of it, made as the effect's own prefab is;
 //    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
 //  - Transform / GameObject fields of scene roots named `xParent` alike share one blank object (the scene's layer);
 //  - other Component / GameObject references get a blank child object (named after the field) carrying that type (a
 //    UILocalize also gets the UILabel it localizes; a Transform holds 10 blank child sprites and a UISprite one, the
 //    art that a scene keeps under them; a GameObject of a prefab is itself a blank sprite, the prefab's art);
 //  - asset references (AudioClip, Font, ...) get a blank asset; asset arrays/lists get 64 blank assets;
-//  - arrays of components/GameObjects get 8 blank children (the code indexes them without a loop); lists of them stay empty;
+//  - arrays of components/GameObjects get 8 blank children (the code indexes them without a loop); lists of them stay empty,
+//    but a prefab's list of sprites holds one blank sprite (its art: a glow);
 //  - [Serializable] class fields get a new instance (filled too); null arrays/lists become empty; strings stay as they are.
 // Depth is limited to 4. Stand-in library components only get their own [SerializeField] fields filled. Components added
 // by code at run time are never filled (as in Unity).
@@ -100,7 +104,12 @@ namespace UnityEngine
                 Engine.AddComponent(tpl, t, true);
                 if (IsGameType(t)) spawnedTypes.Add(t);
                 foreach (Type p in OwnEngineParts(t))
-                    if (tpl.GetComponent(p) == null && Engine.AddComponent(tpl, p, true) is Collider2D c) c.isTrigger = true;
+                {
+                    if (tpl.GetComponent(p) != null) continue;
+                    Component part = Engine.AddComponent(tpl, p, true);
+                    if (part is Collider2D c) c.isTrigger = true;
+                    if (part is UI2DSpriteAnimation frames) frames.frameCount = AssetCount;
+                }
                 if (IsButton(t) && tpl.GetComponent(typeof(Collider2D)) == null) Engine.AddComponent(tpl, typeof(BoxCollider2D), true);
             }
             templates.Enqueue(new KeyValuePair<GameObject, int>(tpl, depth));
@@ -141,10 +150,10 @@ namespace UnityEngine
 
         static bool IsGameType(Type t) { return t.Assembly != Stubs; }
 
-        /// <summary>The engine parts a game script's prefab carries: the Rigidbody2D / BoxCollider2D / TrailRenderer / Animator
-        /// it fetches for itself (a plain field of that type, its own or a base class's), and a trigger collider if it
+        /// <summary>The engine parts a game script's prefab carries: the Rigidbody2D / BoxCollider2D / TrailRenderer / Animator /
+        /// frame animation it fetches for itself (a plain field of that type, its own or a base class's), and a trigger collider if it
         /// takes OnTriggerEnter2D.</summary>
-        static readonly Type[] OwnParts = { typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(TrailRenderer), typeof(Animator) };
+        static readonly Type[] OwnParts = { typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(TrailRenderer), typeof(Animator), typeof(UI2DSpriteAnimation) };
 
         static List<Type> OwnEngineParts(Type t)
         {
@@ -175,6 +184,8 @@ namespace UnityEngine
         /// of x) when that type derives from the declared one, as the prefab's script would be; otherwise the declared type.</summary>
         static Type PrefabType(FieldInfo f, Type declared)
         {
+            Type script = PrefabSettings.Script(f, declared);
+            if (script != null) return script;
             const string Suffix = "Prefab";
             string n = f.Name.TrimStart('_');
             if (!n.EndsWith(Suffix, StringComparison.Ordinal) || n.Length == Suffix.Length || declared == typeof(GameObject)) return declared;
@@ -205,7 +216,7 @@ namespace UnityEngine
             {
                 int count = val == null ? 0 : ((ICollection)val).Count;
                 if (count > 0) return;
-                int n = IsAsset(et) ? AssetCount : ft.IsArray && IsSceneRef(et) ? ObjectArrayCount : 0;
+                int n = IsAsset(et) ? AssetCount : ft.IsArray && IsSceneRef(et) ? ObjectArrayCount : scope.prefabRoot != null && et == typeof(UISprite) ? 1 : 0;
                 List<object> items = new List<object>();
                 for (int i = 0; i < n; i++)
                 {
@@ -232,7 +243,11 @@ namespace UnityEngine
                     FillFields(val, ownerType, owner, scope, depth + 1, false);
                 return;
             }
-            if (IsSceneRef(ft)) f.SetValue(target, MakeRef(prefab ? PrefabType(f, ft) : ft, f.Name, ownerType, owner, scope, depth, prefab));
+            if (IsSceneRef(ft))
+            {
+                f.SetValue(target, MakeRef(prefab ? PrefabType(f, ft) : ft, f.Name, ownerType, owner, scope, depth, prefab));
+                if (prefab) PrefabSettings.Apply(f, f.GetValue(target) as Component);
+            }
             else if (IsAsset(ft)) f.SetValue(target, MakeAsset(ft, f.Name));
             else if (SerializedFields.IsSerializableClass(ft) && depth < MaxDepth)
             {
@@ -265,7 +280,13 @@ namespace UnityEngine
                 if (ownerType != null && (t.IsAssignableFrom(ownerType) || ownerType.IsAssignableFrom(t))) return null;
                 Component existing = FindInScope(t, scope);
                 if (existing != null) return existing;
-                if (IsSpawned(t)) return null;
+                if (IsSpawned(t))
+                {
+                    if (scope.prefabRoot == null || !t.Name.EndsWith("Effect", StringComparison.Ordinal)) return null;
+                    GameObject part = MakeTemplate(t, name, depth + 1);
+                    part.transform.SetParentRaw(owner.transform);
+                    return part.GetComponent(t);
+                }
                 if (scope.prefabRoot != null && OnSceneRoot(t, scope.scene)) return null;
             }
             if (depth >= MaxDepth) return null;
