@@ -57,7 +57,6 @@ public static class ExampleHost
 		typeof(EnemyManager),
 		typeof(EnemySkillManager),
 		typeof(MissileManager),
-		typeof(AttackManager),
 		typeof(EffectManager),
 		typeof(TutorialManager),
 		typeof(UIManager),

@@ -839,10 +839,11 @@ public class GameManager : SceneSingleton<GameManager>
 		if (attackCount > 0)
 		{
 			this.isBonusMissile = false;
-			// The backing field is changed directly here, so no GameManager_SetAttackCount
-			// notification is posted for regular missiles; Bonus_Attack goes through its setter
-			// and does notify.
+			// The backing field is changed directly here, so GameManager_SetAttackCount is posted
+			// as the Attack_Count setter posts it; Bonus_Attack goes through its setter and does
+			// notify.
 			attackCount--;
+			SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.GameManager_SetAttackCount);
 		}
 		else
 		{

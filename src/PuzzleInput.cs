@@ -12,8 +12,9 @@ using UnityEngine;
 /// - release: Input_PressEnd (again after a swipe: it also closes a press that the swipe's move
 ///   opened, the full board's auto-fire).
 /// In a scene the surface is part of the board, which shows from GameManager_GameStart until
-/// GameManager_GameReset; touches outside that span do not reach it. Which state may move or fire
-/// is the observers' rule, not this surface's; a tutorial's own step locks (TutorialManager's
+/// GameManager_GameReset; touches outside that span do not reach it. A swipe moves the board only
+/// in the states where play goes on (Input, FeverTime), so none once a stage is decided. Which
+/// state may fire is the observers' rule; a tutorial's own step locks (TutorialManager's
 /// CanMoveBlock/CanFireMissile) hold a press or a swipe back here.
 /// </summary>
 public class PuzzleInput : MonoBehaviour
@@ -87,6 +88,10 @@ public class PuzzleInput : MonoBehaviour
 
 		isSwiped = true;
 		Send(Message.Input_PressEnd, null);
+
+		eGameState state = SceneSingleton<GameManager>.Instance.CurrentState;
+		if (state != eGameState.Input && state != eGameState.FeverTime)
+			return;
 
 		MoveDirection direction = GetDirection(dragAmount);
 		if (IsInTutorial() && !SceneSingleton<TutorialManager>.Instance.CanMoveBlock(direction))

@@ -194,6 +194,13 @@ public class ExtrasTests : GameTest
 		string screen = Run("click UI_Pause.OnClick_Pause");
 		Assert.Contains("popups: Popup_Option", screen);
 		Assert.Contains("sfx: icon_sfx_on", screen);
+		// Behind the popup the board takes no touch: swipes and a hold change nothing.
+		int moves = Singleton<RecordManager>.Instance.blockMoveCnt;
+		Run("swipe left");
+		Run("swipe right");
+		Run("hold 1");
+		Assert.Equal(moves, Singleton<RecordManager>.Instance.blockMoveCnt);
+		Assert.Equal(5, Game.Attack_Count);
 
 		// Restart: the stage loads again at press to start.
 		Run("click Popup_Option.OnClick_Restart");

@@ -202,6 +202,7 @@ public class PlayTests : GameTest
 		string screen = Run("click GameManager.OnClick_AttackButton");
 		Assert.Equal(4, Game.Attack_Count);
 		Has(screen, "currentLabel: 4");
+		Has(screen, "countLabel: 4");
 		Assert.Equal(1, BlockCount());   // all three spent, one spawned after the volley
 		Run("wait 2.5");
 		// 2 + 2 on the enemy of 4 in column 1: damage, death, explosion, tomb.
@@ -209,10 +210,10 @@ public class PlayTests : GameTest
 		Assert.Null(EnemyAt(1, 4));
 		Assert.Equal("enemyTomb", four.transform.parent.name);   // exploded, then laid in the tomb
 
-		// Holding on the board fires too; a shot that leaves one missile warns.
+		// Holding on the board fires too, one volley a hold; a shot that leaves one missile warns.
 		Game.Attack_Count = 2;
 		SetBoard(". . . .", ". . . .", ". . . .", ". . 2 .");
-		screen = Run("hold 0.5");
+		screen = Run("hold 1");
 		Assert.Equal(1, Game.Attack_Count);
 		Has(screen, "Last missile!");
 	}

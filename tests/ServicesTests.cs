@@ -286,6 +286,8 @@ public class ServicesTests : GameTest
 		EnterStage1();
 		Run("click UI_AdsButton.OnClick_AdsButton");
 		Run("wait 2");
+		Run("click Popup_AdsReward.OnClick_GET");
+		Run("wait 4");
 		Run("press PressToStart");
 
 		var names = FB.LoggedEvents.Select(e => e.name).ToList();

@@ -23,7 +23,7 @@ public class UICamera : MonoBehaviour
 	/// <summary>NGUI sends to every script on the object; objects that are not active get nothing.</summary>
 	static void Notify(GameObject go, string funcName, object arg)
 	{
-		if (go == null || !go.activeInHierarchy) return;
+		if (go == null || !go.activeInHierarchy || !IsServed(go)) return;
 		GameObject before = currentObject;
 		currentObject = go;
 		try
@@ -32,5 +32,16 @@ public class UICamera : MonoBehaviour
 			else go.SendMessage(funcName, arg, SendMessageOptions.DontRequireReceiver);
 		}
 		finally { currentObject = before; }
+	}
+
+	/// <summary>The camera sits under the UI Root and raycasts the UI the root holds: while its UICamera is off (behind a
+	/// popup), a touch on that UI reaches nothing. UI outside the root (the popups' layer) has a camera of its own.</summary>
+	static bool IsServed(GameObject go)
+	{
+		Transform root = go.transform.root;
+		if (root.GetComponent<UIRoot>() == null) return true;
+		foreach (UICamera c in root.gameObject.GetComponentsInChildren<UICamera>(false))
+			if (!c.enabled) return false;
+		return true;
 	}
 }
