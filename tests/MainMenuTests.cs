@@ -367,11 +367,17 @@ public class MainMenuTests : GameTest
 
 		AudioSource.PlayLog.Clear();
 		Run("press PressToStart");
-		Run("wait 2");
+		Run("wait 3");
 		Assert.DoesNotContain(AudioSource.PlayLog, clip => clip.StartsWith("sfxList"));
 
 		GameManager before = SceneSingleton<GameManager>.Instance;
+		Assert.Equal(eGameState.Input, before.CurrentState);
 		Run("click UI_Pause.OnClick_Pause");
+		// Behind the popup the board takes no touch: a swipe and a hold change nothing.
+		Run("swipe left");
+		Run("hold 1");
+		Assert.Equal(0, Singleton<RecordManager>.Instance.blockMoveCnt);
+		Assert.Equal(5, before.Attack_Count);
 		string screen = Run("click Popup_Option.OnClick_Restart");
 		Assert.Contains("== scene: Game", screen);
 		Assert.NotSame(before, SceneSingleton<GameManager>.Instance);
