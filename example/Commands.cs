@@ -76,16 +76,21 @@ public static class Commands
 		return null;
 	}
 
-	/// <summary>The method an inspector binding names, on the first active object carrying that component.</summary>
+	/// <summary>The method an inspector binding names, on the first active object carrying that component; one of several
+	/// buttons alike is named by its object instead (click IMAGE_LONGTOUCH.OnClick_TutorialButton).</summary>
 	static string Click(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
 		if (dot <= 0) return "usage: click Type.Method [arg]";
-		Type type = FindType(target.Substring(0, dot));
-		if (type == null) return "no component type " + target.Substring(0, dot);
+		string owner = target.Substring(0, dot);
+		Type type = FindType(owner);
+		GameObject named = type == null ? Active().FirstOrDefault(go => go.name == owner) : null;
+		if (type == null && named == null) return "no component type or object " + owner;
 		string methodName = target.Substring(dot + 1);
-		Component c = Active().Select(go => go.GetComponent(type)).FirstOrDefault(x => x != null && (!(x is Behaviour b) || b.enabled));
-		if (c == null) return "no active " + type.Name;
+		Component c = named != null
+			? named.GetComponents<MonoBehaviour>().FirstOrDefault(x => x.enabled && x.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(mi => mi.Name == methodName))
+			: Active().Select(go => go.GetComponent(type)).FirstOrDefault(x => x != null && (!(x is Behaviour b) || b.enabled));
+		if (c == null) return "no active " + owner;
 		MethodInfo m = null;
 		for (Type t = c.GetType(); t != null && m == null; t = t.BaseType)
 			m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)

@@ -31,6 +31,7 @@ public static class ExampleHost
 		new[] { typeof(UI_ModeSelect), typeof(UIPanel) },
 		new[] { typeof(UI_StageSelect), typeof(UIPanel) },
 		typeof(UI_Pause),
+		typeof(MainSceneLayout),
 		typeof(GameSceneFlowManager),
 	};
 

@@ -79,6 +79,7 @@ public class ExtrasTests : GameTest
 		string screen = StartPlay();
 		Assert.Contains("popups: Popup_Tutorial", screen);
 		Assert.Contains("imageTutorial_2048(Clone)", screen);
+		Assert.DoesNotContain("! [", screen);
 		Assert.Contains(" 4     .     4     2\n", screen);   // the scripted start board
 
 		// Got it: the finger shows the first swipe, left to right.
@@ -338,13 +339,14 @@ public class ExtrasTests : GameTest
 		float lowest = enemies.bottomEnemy.transform.position.y;
 		Assert.InRange(cam.position.y, lowest - 0.46f, lowest - 0.44f);
 
-		// Three moves: the enemies step down and the camera follows, down to its floor at -0.1.
+		// Three moves: the enemies step down and the camera follows.
 		Run("swipe up");
 		Run("swipe left");
 		Run("swipe up");
 		Run("wait 1");
-		Assert.True(enemies.bottomEnemy.transform.position.y < lowest);
-		Assert.InRange(cam.position.y, -0.11f, -0.1f);
+		float lower = enemies.bottomEnemy.transform.position.y;
+		Assert.True(lower < lowest);
+		Assert.InRange(cam.position.y, lower - 0.46f, lower - 0.44f);
 
 		// A popup blurs the view and stops the game's touch; closing it clears both.
 		BlurOptimized blur = Camera.main.GetComponent<BlurOptimized>();

@@ -11,6 +11,7 @@ public class LaunchTest : GameTest
 		string screen = Screen();
 		Assert.Contains("== scene: Main", screen);
 		Assert.Contains("popups: Popup_Subscription_Full", screen);
+		Assert.DoesNotContain("! [", screen);
 		Assert.Equal(eFlow.ModeSelect, FlowManager.Instance.Current_Flow);
 		Assert.True(UserDataManager.Instance.IsShowSubscriptionPopup);
 		Assert.True(IAPHelper.Instance.IsInitialized());

@@ -82,10 +82,11 @@ public class MainMenuTests : GameTest
 	public void BackFromStageSelectReturnsToModeSelect()
 	{
 		CloseLaunchPopup();
-		Run("click GameSceneFlowManager.OnClick_Stage6x6Mode");
+		Assert.DoesNotContain("UI_ModeSelect", Run("click GameSceneFlowManager.OnClick_Stage6x6Mode"));
 		string screen = Run("click GameSceneFlowManager.OnClick_BackButton");
 
 		Assert.Equal(eFlow.ModeSelect, FlowManager.Instance.Current_Flow);
+		Assert.Contains("panels: UI_ModeSelect\n", screen);
 		Assert.Null(Stages(screen));
 		Assert.Contains("Invaders2048Logo: English", screen);
 		Assert.DoesNotContain(Host.AllObjects, go => go != null && go.GetComponent<StageButton>() != null);
@@ -123,6 +124,7 @@ public class MainMenuTests : GameTest
 		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
 		string screen = Run("stage 4");
 		Assert.Contains("popups: Popup_Subscription\n", screen);
+		Assert.DoesNotContain("! [", screen);
 		Assert.Contains("== scene: Main", screen);
 		Assert.Equal(4, UserDataManager.Instance.LAST_SELECT_STAGE_INDEX);
 		Run("click Popup_Subscription.OnClick_Close");
@@ -312,22 +314,6 @@ public class MainMenuTests : GameTest
 		Assert.Equal("1 | 2 | 3 | 4", Stages(Run("click GameSceneFlowManager.OnClick_Stage4x4Mode")));
 	}
 
-	/// <summary>The options popup's tutorial panel holds a button opening an image tutorial, as the prefab does.</summary>
-	static void AddImageTutorialButton(Popup_Option option)
-	{
-		GameObject prefab = Resources.Load<GameObject>("Prefab/Popup_Tutorial");
-		GameObject bg = new GameObject("Sprite (BG)");
-		bg.AddComponent<UISprite>();
-		bg.transform.SetParent(prefab.transform, false);
-
-		UIPanel panel = (UIPanel)typeof(Popup_Option).GetField("tutorialPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(option);
-		GameObject button = new GameObject("Tutorial 1");
-		button.transform.SetParent(panel.transform, false);
-		TutorialSelectButton select = button.AddComponent<TutorialSelectButton>();
-		typeof(TutorialSelectButton).GetField("tutorialParent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(select, panel.gameObject);
-		typeof(TutorialSelectButton).GetField("tutorialPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(select, prefab);
-	}
-
 	[Fact]
 	public void OptionsInMainSwitchSoundLanguageAndShowImageTutorials()
 	{
@@ -348,10 +334,15 @@ public class MainMenuTests : GameTest
 		Assert.Equal("Korean", Localization.language);
 		Assert.Contains("Invaders2048Logo: Korean", screen);
 
-		AddImageTutorialButton(Object.FindObjectOfType<Popup_Option>());
+		// The tutorial panel holds a button for each image tutorial.
 		Run("click Popup_Option.OnClick_Tutorial");
-		Assert.Contains("popups: Popup_Option, Popup_Tutorial", Run("click TutorialSelectButton.OnClick_TutorialButton"));
-		Assert.Contains("popups: Popup_Option\n", Run("click Popup_Tutorial.OnClick_GotIt"));
+		foreach (string image in System.Enum.GetNames(typeof(eImageTutorial)))
+		{
+			screen = Run("click " + image + ".OnClick_TutorialButton");
+			Assert.Contains("popups: Popup_Option, Popup_Tutorial", screen);
+			Assert.DoesNotContain("! [", screen);
+			Assert.Contains("popups: Popup_Option\n", Run("click Popup_Tutorial.OnClick_GotIt"));
+		}
 		Assert.Contains("popupObject", Run("click Popup_Option.OnClick_TutorialBackButton"));
 
 		screen = Run("click Popup_Option.OnClick_Close");

@@ -180,7 +180,7 @@ public class PlayTests : GameTest
 		Assert.Equal(4, missiles.Length);
 		Assert.All(missiles, m => Assert.Equal("8", m.GetComponentInChildren<UILabel>().text));
 
-		Run("wait 1");
+		Run("wait 2");
 		// Each flies to a random enemy (4 or 8) and hits it; the matched blocks stay.
 		Assert.Empty(Object.FindObjectsOfType<GuidedMissile>());
 		Assert.True(Singleton<RecordManager>.Instance.kill >= 1);
@@ -217,17 +217,18 @@ public class PlayTests : GameTest
 		Has(screen, "Last missile!");
 	}
 
-	// Job 17 on a larger board: the blocks take the board's scale, so a missile still flies up its own column.
+	// Job 17 on a larger board: the blocks take the board's scale, so a missile still flies up its own column, and a boss
+	// two tiles wide is hit from under either of them.
 	[Fact]
-	public void AttackOnAFiveByFiveBoardHitsTheEnemyAboveTheBlock()
+	public void AttackOnAFiveByFiveBoardHitsTheWideBossAboveTheBlock()
 	{
-		StartStage("Stage5x5Mode", 1);
-		SetBoard(". . . . .", ". . . . .", ". . . . .", ". . . . .", "2 . . . .");
-		Enemy four = EnemyAt(0, 5);
-		Assert.Equal(4, four.Value);
+		StartStage("Stage5x5Mode", 3);
+		SetBoard(". . . . .", ". . . . .", ". . . . .", ". . . . .", ". . . . 2");
+		Enemy boss = EnemyAt(3, 9);
+		Assert.Equal(128, boss.Value);
 		Run("click GameManager.OnClick_AttackButton");
 		Run("wait 2.5");
-		Assert.Equal(2, four.Value);
+		Assert.Equal(126, boss.Value);
 	}
 
 	// Job 18

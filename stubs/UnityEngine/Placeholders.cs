@@ -6,10 +6,15 @@
 //    `xPrefab` declared as a base class carries the game type named X (PascalCase of x) when that type derives from it;
 //    a prefab also carries the engine parts its script fetches for itself or takes triggers with (OwnEngineParts);
 //    the prefab of a button script (it declares an OnClick… handler; not a popup window) also carries a BoxCollider2D;
+//    a prefab holds a blank UISprite under each name its script looks up (FindInChild("Sprite (BG)"));
+//    what only the prefab file would tell is plain data in Resources/: PrefabColliders.csv sizes the BoxCollider2D of the
+//    prefab so named (prefab,width,height,offset_x), PrefabChildren.csv adds the children a prefab holds under one of its
+//    script's fields (prefab script,parent field,child name,child script,its prefab fields as field=script;...);
 //  - a game component type already present in the scope (the scene being built, or the prefab's own hierarchy) is linked;
 //    references to a type spawned from prefabs (and to the holder's own class) stay null: they are run-time state;
 //    a prefab never refers to a scene-wide manager (a type on a scene root object): stays null;
-//  - Transform / GameObject fields of scene roots named `xParent` alike share one blank object (the scene's layer);
+//  - Transform / GameObject fields of scene roots named `xParent` alike share one blank object (the scene's layer), but
+//    a HUD script's (UI_…) own parent holds its own art;
 //  - other Component / GameObject references get a blank child object (named after the field) carrying that type (a
 //    UILocalize also gets the UILabel it localizes; a Transform holds 10 blank child sprites and a UISprite one, the
 //    art that a scene keeps under them; a GameObject of a prefab is itself a blank sprite, the prefab's art);
@@ -21,6 +26,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
@@ -89,7 +95,44 @@ namespace UnityEngine
                 Scope scope = new Scope { scene = s, prefabRoot = t.Key };
                 FillObject(t.Key, scope, t.Value, true);
                 FillObject(t.Key, scope, t.Value, false);
+                AddDataChildren(t.Key, scope, t.Value);
             }
+        }
+
+        /// <summary>The children that PrefabChildren.csv names for a prefab carrying that script, each under the object of the
+        /// script's field, carrying its script with the prefabs given, then filled like the prefab.</summary>
+        static void AddDataChildren(GameObject tpl, Scope scope, int depth)
+        {
+            foreach (string[] r in Rows("PrefabChildren"))
+            {
+                Component owner = Array.Find(tpl.components.ToArray(), c => c.GetType().Name == r[0]);
+                if (owner == null) continue;
+                GameObject child = new GameObject(r[2], (Engine.SceneData)null);
+                child.transform.SetParentRaw(((Component)owner.GetType().GetField(r[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner)).transform);
+                Component script = Engine.AddComponent(child, Resources.FindScript(r[3]), true);
+                foreach (string p in r[4].Split(';'))
+                {
+                    string[] kv = p.Split('=');
+                    FieldInfo f = script.GetType().GetField(kv[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    Type t = Resources.FindScript(kv[1]);
+                    GameObject prefab = MakeTemplate(t, f.Name, depth + 1);
+                    f.SetValue(script, f.FieldType == typeof(GameObject) ? prefab : (object)prefab.GetComponent(t));
+                }
+                FillObject(child, scope, depth + 1, true);
+                FillObject(child, scope, depth + 1, false);
+            }
+        }
+
+        /// <summary>The rows of a CSV file in Resources/ after its header, fields trimmed.</summary>
+        static List<string[]> Rows(string file)
+        {
+            List<string[]> rows = new List<string[]>();
+            TextAsset asset = Resources.Load<TextAsset>(file);
+            if (asset == null) return rows;
+            string[] lines = asset.text.Replace("\r", "").Split('\n');
+            for (int i = 1; i < lines.Length; i++)
+                if (lines[i].Trim() != "") rows.Add(Array.ConvertAll(lines[i].Split(','), x => x.Trim()));
+            return rows;
         }
 
         static GameObject MakeTemplate(Type t, string name, int depth)
@@ -102,6 +145,19 @@ namespace UnityEngine
                 foreach (Type p in OwnEngineParts(t))
                     if (tpl.GetComponent(p) == null && Engine.AddComponent(tpl, p, true) is Collider2D c) c.isTrigger = true;
                 if (IsButton(t) && tpl.GetComponent(typeof(Collider2D)) == null) Engine.AddComponent(tpl, typeof(BoxCollider2D), true);
+                foreach (string child in LookedUpChildren(t))
+                {
+                    GameObject sprite = new GameObject(child, (Engine.SceneData)null);
+                    sprite.transform.SetParentRaw(tpl.transform);
+                    Engine.AddComponent(sprite, typeof(UISprite), true);
+                }
+                foreach (string[] r in Rows("PrefabColliders"))
+                    if (r[0] == name)
+                    {
+                        BoxCollider2D box = (BoxCollider2D)tpl.GetComponent(typeof(BoxCollider2D));
+                        box.size = new Vector2(float.Parse(r[1], CultureInfo.InvariantCulture), float.Parse(r[2], CultureInfo.InvariantCulture));
+                        box.offset = new Vector2(float.Parse(r[3], CultureInfo.InvariantCulture), 0f);
+                    }
             }
             templates.Enqueue(new KeyValuePair<GameObject, int>(tpl, depth));
             return tpl;
@@ -159,6 +215,26 @@ namespace UnityEngine
                     && !found.Contains(typeof(BoxCollider2D))) found.Add(typeof(BoxCollider2D));
             }
             return found;
+        }
+
+        /// <summary>The names a game script (or its game base class) passes as a constant to FindInChild: in its methods' IL,
+        /// an ldstr right before the call.</summary>
+        static List<string> LookedUpChildren(Type t)
+        {
+            List<string> names = new List<string>();
+            for (Type b = t; b != null && IsGameType(b); b = b.BaseType)
+                foreach (MethodInfo m in b.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+                    for (int i = 0; il != null && i + 10 <= il.Length; i++)
+                    {
+                        // ldstr <string token 0x70......>, then call / callvirt <method token>.
+                        if (il[i] != 0x72 || il[i + 4] != 0x70 || (il[i + 5] != 0x28 && il[i + 5] != 0x6F)) continue;
+                        if (b.Module.ResolveMethod(BitConverter.ToInt32(il, i + 6), b.GetGenericArguments(), null).Name == "FindInChild")
+                            names.Add(b.Module.ResolveString(BitConverter.ToInt32(il, i + 1)));
+                    }
+                }
+            return names;
         }
 
         /// <summary>A game script that takes taps (declares an OnClick… handler) and is not a popup window: its prefab is an
@@ -270,7 +346,8 @@ namespace UnityEngine
             }
             if (depth >= MaxDepth) return null;
             // A parent object named alike in several scene scripts (blockParent, popupParent) is the scene's one layer.
-            bool layer = depth == 0 && scope.prefabRoot == null && (isGo || t == typeof(Transform)) && name.EndsWith("Parent");
+            bool layer = depth == 0 && scope.prefabRoot == null && (isGo || t == typeof(Transform)) && name.EndsWith("Parent")
+                && !ownerType.Name.StartsWith("UI_", StringComparison.Ordinal);
             object shared;
             if (layer && scope.parents.TryGetValue(name, out shared))
                 return isGo ? ((Transform)shared).gameObject : shared;

@@ -55,7 +55,7 @@ namespace UnityEngine
             return null;
         }
 
-        static Type FindScript(string name)
+        internal static Type FindScript(string name)
         {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
