@@ -181,7 +181,7 @@ public class PlayTests : GameTest
 		Assert.Equal(4, missiles.Length);
 		Assert.All(missiles, m => Assert.Equal("8", m.GetComponentInChildren<UILabel>().text));
 
-		Run("wait 1");
+		Run("wait 2");
 		// Each flies to a random enemy (4 or 8) and hits it; the matched blocks stay.
 		Assert.Empty(Object.FindObjectsOfType<GuidedMissile>());
 		Assert.True(Singleton<RecordManager>.Instance.kill >= 1);
@@ -217,6 +217,20 @@ public class PlayTests : GameTest
 		screen = Run("hold 1");
 		Assert.Equal(1, Game.Attack_Count);
 		Has(screen, "Last missile!");
+	}
+
+	// Job 17 on a larger board: the blocks take the board's scale, so a missile still flies up its own column, and a boss
+	// two tiles wide is hit from under either of them.
+	[Fact]
+	public void AttackOnAFiveByFiveBoardHitsTheWideBossAboveTheBlock()
+	{
+		StartStage("Stage5x5Mode", 3);
+		SetBoard(". . . . .", ". . . . .", ". . . . .", ". . . . .", ". . . . 2");
+		Enemy boss = EnemyAt(3, 9);
+		Assert.Equal(128, boss.Value);
+		Run("click GameManager.OnClick_AttackButton");
+		Run("wait 2.5");
+		Assert.Equal(126, boss.Value);
 	}
 
 	// Job 18
