@@ -317,8 +317,11 @@ public class Enemy : MonoBehaviour
 		moveCount = 0;
 		hitCount = 0;
 		isWillBeDead = false;
-		shakeObj.transform.localPosition = Vector3.zero;
-		shakeObj.transform.localScale = Vector3.one;
+		if (shakeObj != null)
+		{
+			shakeObj.transform.localPosition = Vector3.zero;
+			shakeObj.transform.localScale = Vector3.one;
+		}
 	}
 
 	/// <summary>
@@ -333,7 +336,10 @@ public class Enemy : MonoBehaviour
 		moveCount = 0;
 		hitCount = 0;
 		isWillBeDead = false;
-		shakeObj.transform.localPosition = Vector3.zero;
+		if (shakeObj != null)
+		{
+			shakeObj.transform.localPosition = Vector3.zero;
+		}
 	}
 
 	/// <summary>
@@ -365,6 +371,9 @@ public class Enemy : MonoBehaviour
 		hitCount++;
 		curState = State.Hit;
 		SceneSingleton<UIManager>.Instance.Damage(DamageFontPosition, -damage);
+		// Completes an earlier hit's shake first, so the camera is back at its place before this
+		// shake starts from there.
+		Utility.MainCamera.DOKill(true);
 		Vector3 orgPos = Utility.MainCamera.transform.position;
 		
 		// Shakes the camera on every hit, including the killing blow.
@@ -400,6 +409,9 @@ public class Enemy : MonoBehaviour
 		}
 		else if (Value <= 0)
 		{
+			// Finishes a running hit flash first, so its end callback cannot set Idle or hide the
+			// glow during the death.
+			hitSequence.Kill(true);
 			curState = State.Dead;
 			isWillBeDead = true;
 
@@ -435,7 +447,7 @@ public class Enemy : MonoBehaviour
 				Root.DOKill(true);
 				Root.localScale = Vector3.one;
 				Root.DOShakeScale(0.5f, 1, 40, 90f)
-					.SetTarget(this)
+					.SetId(this)
 					.OnComplete(() =>
 					{
 						Root.localScale = Vector3.one;
@@ -537,9 +549,10 @@ public class Enemy : MonoBehaviour
 		glow.alpha = 0;
 		// Uses SetId rather than SetTarget, so Reset's kill by target may not stop this fade-in.
 		DOTween.To(() => { return glow.alpha; }, a => glow.alpha = a, 1, 0.15f).SetId(this).Play();
-		// Unlike other calls, this does not check SelfAnimator for null, so a normal enemy without
-		// an Animator would throw here.
-		SelfAnimator.Play("Stop");
+		if (SelfAnimator != null)
+		{
+			SelfAnimator.Play("Stop");
+		}
 
 		var yellow = new Color(255 / 255f, 241 / 255f, 82 / 255f);
 		var blue = new Color(29 / 255f, 66 / 255f, 255 / 255f);
@@ -561,7 +574,7 @@ public class Enemy : MonoBehaviour
 		Root.localScale = Vector3.one;
 		yield return null;
 		Root.DOShakeScale(0.3f, 0.5f, 30, 90f)
-			.SetTarget(this)
+			.SetId(this)
 			.OnComplete(() =>
 			{
 				Root.localScale = Vector3.one;

@@ -95,6 +95,7 @@ public class EnemyManagerCore : MonoBehaviour {
             {
                 var tile = dict_enemyTiles[ location ];
                 tile.SetEnemy( enemy );
+                enemy.SetTile( tile );
 
 
                 var enemy_transform = enemy.transform;
@@ -158,9 +159,9 @@ public class EnemyManagerCore : MonoBehaviour {
                 enemy.mWave = 0;
                 enemyList.Add(enemy);
 
-                // An enemy spans Count_Of_Tile_Occupying tiles to the right of its location. Every
-                // covered tile records it, but only the first one places the transform and becomes
-                // the enemy's tile.
+                // An enemy spans Count_Of_Tile_Occupying tiles to the right of its location. The
+                // first one records it on every covered tile (SetEnemy), places the transform and
+                // becomes the enemy's tile.
                 for (int j = 0; j < enemy.Enemy_Data.Count_Of_Tile_Occupying; j++)
                 {
                     Vector2 another_location = new Vector2(location.x + j, location.y);
@@ -169,10 +170,10 @@ public class EnemyManagerCore : MonoBehaviour {
                     {
                         var tile = dict_enemyTiles[another_location];
 
-                        tile.SetEnemy(enemy);
-
                         if (j == 0)
                         {
+                            tile.SetEnemy(enemy);
+
                             var enemy_transform = enemy.transform;
                             enemy_transform.SetParent(transform);
                             enemy_transform.localScale = Vector3.one;
@@ -566,8 +567,8 @@ public class EnemyManagerCore : MonoBehaviour {
 
         yield return waitEnemyMove;
 
-        // These flags are never reset inside the loop. After the first enemy hits a special tile,
-        // every later enemy breaks after checking its first tile.
+        // These flags pick the wait below: set once any enemy hits a special tile. Each enemy
+        // takes the effect of its own first special tile only.
         bool isMove         = false;
         bool isTeleport     = false;
         bool isValueUp      = false;
@@ -615,7 +616,7 @@ public class EnemyManagerCore : MonoBehaviour {
                         break;
                 }
 
-                if( isMove || isTeleport || isValueUp )
+                if( tile.Current_Type != EnemyTile.TileType.Normal )
                 {
                     break;
                 }

@@ -145,15 +145,15 @@ public class EnemyTile : MonoBehaviour
 		var width = enemy.Enemy_Data.Count_Of_Tile_Occupying;
 		if (width > 1 && aroundRightTile != null)
 		{
-			aroundRightTile.SetEnemy(enemy);
+			aroundRightTile.currentEnemy = enemy;
 
 			if (width > 2 && aroundRightTile.aroundRightTile != null)
 			{
-				aroundRightTile.aroundRightTile.SetEnemy(enemy);
+				aroundRightTile.aroundRightTile.currentEnemy = enemy;
 
 				if (width > 3 && aroundRightTile.aroundRightTile.aroundRightTile != null)
 				{
-					aroundRightTile.aroundRightTile.aroundRightTile.SetEnemy(enemy);
+					aroundRightTile.aroundRightTile.aroundRightTile.currentEnemy = enemy;
 				}
 			}
 		}

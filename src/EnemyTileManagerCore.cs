@@ -240,8 +240,12 @@ public class EnemyTileManagerCore : MonoBehaviour {
 			EnemyTile moveTile = enemyMoveTileList[i];
 			Vector2 targetLocation = moveTile.targetLocation;
 			Debug.Log(moveTile.location + targetLocation);
-			// Null when location plus offset falls outside the grid.
+			// Null when location plus offset falls outside the grid; the tile is then left Normal.
 			moveTile.targetTile = GetEnemyTile(moveTile.location + targetLocation);
+			if (moveTile.targetTile == null)
+			{
+				moveTile.SetTileType(EnemyTile.TileType.Normal, 0);
+			}
 			//setting angle
 			if (targetLocation.x > 0 && targetLocation.y > 0)
 			{
@@ -285,6 +289,12 @@ public class EnemyTileManagerCore : MonoBehaviour {
 			// Teleports link both ways: the destination tile becomes a Teleport pointing back at
 			// the source.
 			EnemyTile teleportTile2 = GetEnemyTile(targetLocation);
+			// A target outside the grid leaves the tile Normal, as entries outside it are skipped.
+			if (teleportTile2 == null)
+			{
+				teleportTile1.SetTileType(EnemyTile.TileType.Normal, 0);
+				continue;
+			}
 			teleportTile1.targetTile = teleportTile2;
 			teleportTile2.SetTileType(EnemyTile.TileType.Teleport, 0);
 			teleportTile2.targetTile = teleportTile1;

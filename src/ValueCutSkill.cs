@@ -41,7 +41,7 @@ public class ValueCutSkill : EnemySkill
 
     private void OnDisable()
     {
-        // Kills only the tweens targeted at this object, such as the glow fades.
+        // Kills only the tweens targeted at this object, such as the glow fades and the light shake.
         DOTween.Kill(this);
         Reset();
     }
@@ -50,8 +50,8 @@ public class ValueCutSkill : EnemySkill
 
     public override void Play()
     {
-        // The light shake loops forever until ValueCut pauses it.
-        cameraShake = Utility.MainCamera.DOShakePosition(0.3f, 10f, 20, 90f, false).SetLoops(-1, LoopType.Incremental);
+        // The light shake loops forever until ValueCut kills it.
+        cameraShake = Utility.MainCamera.DOShakePosition(0.3f, 10f, 20, 90f, false).SetLoops(-1, LoopType.Incremental).SetTarget(this);
         GameSceneSound.Instance.playSound(EGameSceneSound.ValueCutSkill_Appear);
         SelfAnimator.Play("AppearNCut");
     }
@@ -119,7 +119,7 @@ public class ValueCutSkill : EnemySkill
     public void ValueCut()
     {
         GameSceneSound.Instance.playSound(EGameSceneSound.ValueCutSkill_Cut);
-        cameraShake.Pause();
+        cameraShake.Kill();
         Utility.MainCamera.DOShakePosition(0.8f, 80f, 50);
         // Walks every row of the target column.
         for(int i = 0; i < SceneSingleton<TileManager>.Instance.TILE_COUNT_Y; i++)
