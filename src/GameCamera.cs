@@ -39,6 +39,8 @@ public class GameCamera : BaseObject
 	private void BlurOn()
 	{
 		var blur = SelfComponent<BlurOptimized>();
+		// A fade-out still running would disable the blur when it ends, under the popup now open.
+		DOTween.Kill("BlurOff");
 		blur.enabled = true;
 
 		// Blur is enabled first so the size tween is visible; the 0.3 s tween runs up to a size of

@@ -150,7 +150,11 @@ public class GameCameraManager : SceneSingleton<GameCameraManager>
 
 	private void On_Popup_Close(Notification notification)
 	{
-		NGUICamera.enabled = true;
+		// Input stays off while any popup is still open; it returns only when the last one closes.
+		if (SceneSingleton<PopupManager>.Instance.GetActivePopupCount() <= 0)
+		{
+			NGUICamera.enabled = true;
+		}
 	}
 
 	#endregion

@@ -50,7 +50,6 @@ public class GameScenePopupUIManager : MonoBehaviour
             notificationCenter.AddObserver( On_AdsManager_Ads_WatchFinished , Message.AdsManager_Ads_WatchFinished );
             notificationCenter.AddObserver( On_On_Puase , Message.On_Puase );
             notificationCenter.AddObserver( On_Create_Subcription_Popup , Message.Create_Subscription_Popup );
-            // RemoveObserver in OnDestroy does not remove this full subscription observer.
             notificationCenter.AddObserver( On_Create_Subcription_Full_Popup , Message.Create_Subscription_Full_Popup );
         }
     }
@@ -68,6 +67,7 @@ public class GameScenePopupUIManager : MonoBehaviour
             notificationCenter.RemoveObserver( On_AdsManager_Ads_WatchFinished );
             notificationCenter.RemoveObserver( On_On_Puase );
             notificationCenter.RemoveObserver( On_Create_Subcription_Popup );
+            notificationCenter.RemoveObserver( On_Create_Subcription_Full_Popup );
         }
     }
 

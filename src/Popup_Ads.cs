@@ -15,6 +15,7 @@ public class Popup_Ads : ScalingPopupBase
 	
     private void Awake()
 	{
+        base.Awake();
         // WaitForSeconds objects are cached and reused every loop to avoid allocating each frame
         // cycle.
         waitSlideAnim = new WaitForSeconds(0.15f);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 
 /// <summary>
@@ -66,8 +67,8 @@ public class Popup_AdsReward : MonoBehaviour
     {
         string[] param2 = param.Split(',');
         UISprite sprite = Utility.FindInChild(param2[0], transform).GetComponent<UISprite>();
-        float delay = float.Parse(param2[1]);
-        sprite.alpha = float.Parse(param2[2]);
+        float delay = float.Parse(param2[1], CultureInfo.InvariantCulture);
+        sprite.alpha = float.Parse(param2[2], CultureInfo.InvariantCulture);
 
         DOTween.To(() => sprite.alpha, a => sprite.alpha = a, 0f, delay);
     }

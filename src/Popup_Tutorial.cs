@@ -147,6 +147,7 @@ public class Popup_Tutorial : AlphaPopupBase
 	private void OnDragEnd()
 	{
 		dragCurrentPos = Vector2.zero;
+		bSetDragStartPos = false;
 		bCanDrag = true;
 	}
 

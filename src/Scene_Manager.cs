@@ -11,6 +11,8 @@ public class Scene_Manager : Singleton<Scene_Manager>
 
     private eSceneType NextState = eSceneType.None;
 
+    private eSceneType LoadingState = eSceneType.None;
+
     private float StackTime = 0f;
 
     private bool IsAsyc = true;
@@ -41,19 +43,20 @@ public class Scene_Manager : Singleton<Scene_Manager>
     /// </summary>
     void Update()
     {
-        // While an async load is running, every other request waits; a new LoadScene call only
-        // replaces NextState.
+        // While an async load is running, every other request waits in NextState and is loaded
+        // after it; a request for the scene being loaded is served by that load.
         if (Operation != null)
         {
             StackTime += Time.deltaTime;
             if (Operation.isDone == true)
             {
-                // NextState must still hold the target here, so it is reset only after the scene
-                // is marked current.
-                CurrentState = NextState;
+                CurrentState = LoadingState;
                 ComplateLoad(CurrentState);
                 Operation = null;
-                NextState = eSceneType.None;
+                if (NextState == CurrentState)
+                {
+                    NextState = eSceneType.None;
+                }
             }
             else
             {
@@ -75,6 +78,7 @@ public class Scene_Manager : Singleton<Scene_Manager>
                 // The enum name is used as the scene name, so each eSceneType value must match a
                 // scene in the build.
                 Operation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(NextState.ToString("F"));
+                LoadingState = NextState;
                 StackTime = 0f;
             }
             else

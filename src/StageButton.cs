@@ -42,6 +42,7 @@ public class StageButton : BaseObject
 	{
 		check.gameObject.SetActive(false);
 		star.gameObject.SetActive(false);
+		this.SelfComponent<BoxCollider2D>().enabled = true;
 
 		bg.color = Color.white;
 		number.color = Color.white;

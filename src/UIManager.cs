@@ -179,13 +179,18 @@ public class UIManager : SceneSingleton<UIManager>
     private IEnumerator SequenceDamage(GameObject target)
     {
         // Re-reads the target's position for each popup, so the numbers follow an enemy that
-        // moves; a destroyed target would throw here.
+        // moves; once the target is destroyed the rest show where it was last seen.
         var list = forSequenceDamageDict[target];
+        Vector3 targetPosition = target.transform.position;
 
         while(list.Count > 0)
         {
             UI_Damage damage = list[0];
-            damage.transform.position = GetUIPosition(target.transform.position);
+            if (target != null)
+            {
+                targetPosition = target.transform.position;
+            }
+            damage.transform.position = GetUIPosition(targetPosition);
 
             if(activeDamageList.Count > 0)
             {

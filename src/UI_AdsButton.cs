@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using DG.Tweening;
 
 public class UI_AdsButton : MonoBehaviour {
@@ -78,6 +79,7 @@ public class UI_AdsButton : MonoBehaviour {
                 localize.key = "no_ads";
                 bLoding = false;
             } else {
+                bLoding = true;
                 AdsManager.Instance.LoadAd("ItemRewardVideo");
             }
         }
@@ -91,8 +93,8 @@ public class UI_AdsButton : MonoBehaviour {
         string[] args = param.Split( new char[] { ',' } );
 
         UISprite sprite = Utility.FindInChild(args[0], transform).GetComponent<UISprite>();
-        float duration = float.Parse(args[1]);
-        sprite.alpha = float.Parse(args[2]);
+        float duration = float.Parse(args[1], CultureInfo.InvariantCulture);
+        sprite.alpha = float.Parse(args[2], CultureInfo.InvariantCulture);
 
         DOTween.To(() => { return sprite.alpha; },
                    (float a) => { sprite.alpha = a; }, 0, duration);

@@ -38,7 +38,7 @@ public class UI_ModeSelect : BaseObject
                 DOTween.To(() => SelfComponent<UIPanel>().alpha, delegate (float a)
                 {
                     SelfComponent<UIPanel>().alpha = a;
-                }, 0f, 0.55f).OnComplete(delegate
+                }, 0f, 0.55f).SetId("ModeSelectFadeOut").OnComplete(delegate
                 {
                     gameObject.SetActive(false);
                 });
@@ -53,6 +53,8 @@ public class UI_ModeSelect : BaseObject
         {
             if (Singleton<FlowManager>.Instance.Current_Flow == eFlow.ModeSelect)
             {
+                // A fade-out still running would hide the panel again when it ends.
+                DOTween.Kill("ModeSelectFadeOut");
                 // Must be activated before the fade-in, otherwise the panel would be raised to
                 // alpha 1 while still hidden.
                 gameObject.SetActive(true);

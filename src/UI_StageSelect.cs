@@ -66,6 +66,7 @@ public class UI_StageSelect : BaseObject
         {
             nc.RemoveObserver(On_Popup_Open);
             nc.RemoveObserver(On_Popup_Close);
+            nc.RemoveObserver(On_Update_Subscription_State);
             nc.RemoveObserver(On_AdsManager_Ads_WatchFinished);
         }
     }

@@ -315,8 +315,34 @@ public class ExtrasTests : GameTest
 		Assert.True(blur.enabled);
 		Assert.Equal(7f, blur.blurSize);
 		Assert.False(Camera.main.GetComponent<UICamera>().enabled);
+
+		// An image tutorial over the options: closing it leaves the touch off while the options stay open.
+		Run("click Popup_Option.OnClick_Tutorial");
+		Run("click IMAGE_LONGTOUCH.OnClick_TutorialButton");
+		Run("click Popup_Tutorial.OnClick_GotIt");
+		Assert.False(Camera.main.GetComponent<UICamera>().enabled);
+		Run("click Popup_Option.OnClick_TutorialBackButton");
+		Run("wait 1");
+
 		Run("click Popup_Option.OnClick_Close");
 		Assert.False(blur.enabled);
 		Assert.True(Camera.main.GetComponent<UICamera>().enabled);
+	}
+
+	[Fact]
+	public void BlurStaysWhenAPopupOpensWhileTheLastOneFadesOut()
+	{
+		Run("click Popup_Subscription_Full.OnClick_Close");
+		BlurOptimized blur = Camera.main.GetComponent<BlurOptimized>();
+		Run("click GameSceneFlowManager.OnClick_ComingSoon");
+		Assert.True(blur.enabled);
+
+		// The back key closes the message (0.25 s); coming soon is tapped again before the blur's 0.3 s fade-out ends.
+		Host.PressKey(KeyCode.Escape);
+		Host.RunSeconds(0.4f);
+		SceneSingleton<GameSceneFlowManager>.Instance.OnClick_ComingSoon();
+		Assert.Contains("popups: Popup_Message", Run("wait 1"));
+		Assert.True(blur.enabled);
+		Assert.Equal(7f, blur.blurSize);
 	}
 }

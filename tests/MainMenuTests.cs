@@ -112,6 +112,22 @@ public class MainMenuTests : GameTest
 	}
 
 	[Fact]
+	public void ASceneAskedForWhileAnotherLoadsIsLoadedAfterIt()
+	{
+		CloseLaunchPopup();
+		Run("click GameSceneFlowManager.OnClick_Stage4x4Mode");
+		Run("stage 1");
+		// Main is asked for, and Game again while Main still loads: Game follows it.
+		Scene_Manager scenes = Singleton<Scene_Manager>.Instance;
+		scenes.LoadScene(eSceneType.Main);
+		Host.RunFrames(1);
+		scenes.LoadScene(eSceneType.Game);
+		string screen = Run("wait 1");
+		Assert.Contains("== scene: Game", screen);
+		Assert.Equal(eSceneType.Game, scenes.CURRENT_SCENE);
+	}
+
+	[Fact]
 	public void SubscriptionStageOpensThePopupAndAdStageUnlocksAfterTheAd()
 	{
 		CloseLaunchPopup();
@@ -338,6 +354,19 @@ public class MainMenuTests : GameTest
 		Assert.Equal("Korean", Localization.language);
 		Assert.False(OptionManager.sharedManager.bgm);
 		Assert.False(OptionManager.sharedManager.sfx);
+	}
+
+	[Fact]
+	public void OptionsClosedRightAfterOpeningBringTheModePanelBack()
+	{
+		CloseLaunchPopup();
+		// The back key a moment after the tap, before the mode panel's 0.55 s fade-out ends.
+		Object.FindObjectOfType<UI_Pause>().OnClick_Pause();
+		Host.RunSeconds(0.1f);
+		string screen = Run("back");
+		Assert.Contains("popups: -", screen);
+		Assert.Contains("panels: UI_ModeSelect\n", screen);
+		Assert.Equal(1f, Object.FindObjectOfType<UI_ModeSelect>().GetComponent<UIPanel>().alpha);
 	}
 
 	[Fact]
