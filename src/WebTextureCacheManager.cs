@@ -56,12 +56,15 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 	}
 
 	/// <summary>
-	/// Drops queued downloads without answering their callbacks, whose lists stay in
-	/// dicRequestTexture, so a later request for such a URL only joins the list and never starts a
-	/// download.
+	/// Drops queued downloads and their callback lists without answering them, so a later request
+	/// for such a URL starts a new download.
 	/// </summary>
 	public void RemoveWaitingJob()
 	{
+		foreach(string url in waitingJobList)
+		{
+			dicRequestTexture.Remove(url);
+		}
 		waitingJobList.Clear();
 	}
 
@@ -75,10 +78,12 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 
 	public void GetTexture(string url, WebTextureCacheCallback callback)
 	{
-		// A null callback skips the memory hit and falls through to the disk or download path.
-		if(dicTextureCache.ContainsKey(url) && callback != null)
+		// A null callback only fills the cache: it gets nothing, and a URL already in memory needs
+		// nothing more.
+		if(dicTextureCache.ContainsKey(url))
 		{
-			callback(dicTextureCache[url]);
+			if(callback != null)
+				callback(dicTextureCache[url]);
 			return;
 		}
 
@@ -127,16 +132,22 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 		WWW www = new WWW(url);
 		yield return www;
 
+		// Each read of www.texture makes a new texture, so it is read once and shared.
+		Texture2D texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
+
 		if(dicRequestTexture.ContainsKey(url))
 		{
 			List<WebTextureCacheCallback> requestList = dicRequestTexture[url];
 			foreach(WebTextureCacheCallback callback in requestList)
 			{
+				// A null callback only asked to fill the cache.
+				if(callback == null)
+					continue;
 				// On error every waiting callback receives null rather than a texture.
 				if(!string.IsNullOrEmpty(www.error))
 					callback(null);
 				else 
-					callback(www.texture);
+					callback(texture);
 			}
 			requestList.Clear();
 			dicRequestTexture.Remove(url);
@@ -145,11 +156,12 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 		// Only successful downloads are cached in memory and written to disk.
 		if(string.IsNullOrEmpty(www.error))
 		{
-			addTexture(url, www.texture);
+			addTexture(url, texture);
 
 			string filename = MD5Sum(url);
-			SaveFile(www.texture, filename);
+			SaveFile(texture, filename);
 		}
+		www.Dispose();
 
 		CurrentCoroutineCount--;
 		
@@ -200,20 +212,24 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 		WWW www = new WWW("file://" + path);
 		yield return www;
 
+		// As for a download, a failed read gives callbacks null and caches nothing.
+		Texture2D texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
+
 		if(dicRequestTexture.ContainsKey(key))
 		{
 			List<WebTextureCacheCallback> requestList = dicRequestTexture[key];
 			foreach(WebTextureCacheCallback delCallback in requestList)
 			{
-				// A file load has no error check, so callbacks get whatever texture the WWW
-				// produced.
-				delCallback(www.texture);
+				if(delCallback != null)
+					delCallback(texture);
 			}
 			requestList.Clear();
 			dicRequestTexture.Remove(key);
 		}
 
-		addTexture(key, www.texture);
+		if(texture != null)
+			addTexture(key, texture);
+		www.Dispose();
 	
 		CurrentLoadingCoroutineCount--;
 		

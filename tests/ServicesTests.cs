@@ -220,6 +220,8 @@ public class ServicesTests : GameTest
 			Assert.True(Pump(() => fromDisk != null));
 			Assert.Equal(5, fromDisk.height);
 			Assert.Equal(1, server.Requests);
+			manager.GetTexture(url, t => fromMemory = t);
+			Assert.Same(fromDisk, fromMemory);
 
 			// Five new images: three downloads run, two wait their turn.
 			server.Gate.Reset();
@@ -232,6 +234,24 @@ public class ServicesTests : GameTest
 			Assert.True(Pump(() => done.Count == 5, 10000));
 			Assert.All(done, t => Assert.Equal(3, t.width));
 			Assert.Equal(6, server.Requests);
+
+			// A request without a callback only fills the cache; one joining it still gets the image.
+			Texture2D joined = null;
+			manager.GetTexture(server.Url + "c.png", null);
+			manager.GetTexture(server.Url + "c.png", t => joined = t);
+			Assert.True(Pump(() => joined != null));
+
+			// Queued downloads dropped: asked again, such an image is downloaded.
+			server.Gate.Reset();
+			done.Clear();
+			for (int i = 0; i < 4; i++) manager.GetTexture(server.Url + "d" + i + ".png", t => done.Add(t));
+			Assert.True(Pump(() => server.Active == 3));
+			manager.RemoveWaitingJob();
+			server.Gate.Set();
+			Assert.True(Pump(() => done.Count == 3));
+			manager.GetTexture(server.Url + "d3.png", t => done.Add(t));
+			Assert.True(Pump(() => done.Count == 4));
+			Assert.Equal(3, done[3].width);
 
 			bool failed = false;
 			manager.GetTexture(server.Url + "missing.png", t => failed = t == null);

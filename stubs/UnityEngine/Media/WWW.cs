@@ -14,7 +14,6 @@ namespace UnityEngine
         volatile bool done;
         byte[] m_Bytes;
         string m_Error;
-        Texture2D m_Texture;
 
         public WWW(string url)
         {
@@ -47,18 +46,16 @@ namespace UnityEngine
         // Null on success, a message on failure or a non-2xx answer.
         public string error { get { return done ? m_Error : null; } }
 
-        // A texture of the downloaded image's size (null while loading or after an error).
+        // A texture of the downloaded image's size (null while loading or after an error); as in Unity, each read
+        // makes a new texture.
         public Texture2D texture
         {
             get
             {
                 if (!done || m_Bytes == null) return null;
-                if (m_Texture == null)
-                {
-                    m_Texture = new Texture2D(2, 2);
-                    m_Texture.LoadImage(m_Bytes);
-                }
-                return m_Texture;
+                Texture2D t = new Texture2D(2, 2);
+                t.LoadImage(m_Bytes);
+                return t;
             }
         }
 
