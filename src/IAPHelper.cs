@@ -185,6 +185,7 @@ public class IAPHelper : MonoBehaviour, IStoreListener
         if (!BuyProductID(_skuKey))
         {
             _listener.PurchaseFailed(_skuKey);
+            SceneSingleton<LoadingUIPannel>.Instance.Hide();
         }
     }
 
@@ -246,6 +247,11 @@ public class IAPHelper : MonoBehaviour, IStoreListener
     public void RestorePurchase()
     {
         SceneSingleton<LoadingUIPannel>.Instance.Show();
+        if (!IsInitialized())
+        {
+            OnTransactionsRestored(false);
+            return;
+        }
         m_StoreExtensionProvider.GetExtension<IAppleExtensions>().RestoreTransactions(OnTransactionsRestored);
     }
 
@@ -478,6 +484,13 @@ public class IAPHelper : MonoBehaviour, IStoreListener
     public void OnInitializeFailed(InitializationFailureReason error)
     {
         Debug.Log("OnInitializeFailed InitializationFailureReason : " + error);
+
+        while (waitingListenerQueue.Count > 0)
+        {
+            IIAPHelperListener listener = waitingListenerQueue.Dequeue();
+
+            listener.RequestFailed();
+        }
     }
 
     /// <summary>

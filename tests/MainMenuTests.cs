@@ -289,6 +289,28 @@ public class MainMenuTests : GameTest
 	}
 
 	[Fact]
+	public void StoreThatCannotStartTellsThePopupAndLeavesNoOverlay()
+	{
+		// A new player's first launch while the store can't be reached (another, empty data folder).
+		StandInStore.Reachable = false;
+		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(DataDir, "offline"));
+		Relaunch();
+		Assert.False(IAPHelper.Instance.IsInitialized());
+		Assert.Contains("popups: Popup_Subscription_Full", Screen());
+		Assert.Contains("RequestFailed", Host.Log);
+		GameObject loading = SceneSingleton<LoadingUIPannel>.Instance.loadingObject;
+
+		Run("click Popup_Subscription_Full.OnClick_RestorePurchase");
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("[Exception]"));
+		Assert.False(loading.activeSelf);
+
+		Assert.Contains("popups: -", Run("click Popup_Subscription_Full.OnClick_Purchase"));
+		Assert.False(loading.activeSelf);
+		Assert.Empty(StandInStore.PurchaseRequests);
+		Assert.False(UserDataManager.Instance.IsSubscriptionUser);
+	}
+
+	[Fact]
 	public void SubscriberSeesEveryUnclearedStageOpen()
 	{
 		StandInStore.GrantForTest(Week, System.TimeSpan.FromDays(7));

@@ -3,6 +3,7 @@ namespace UnityEngine.Purchasing
 {
     public enum InitializationFailureReason
     {
+        PurchasingUnavailable,
         NoProductsAvailable,
     }
 }

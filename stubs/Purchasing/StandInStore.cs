@@ -2,7 +2,8 @@
 // acting as a Google Play store whose user pays for nothing. It starts with the products the ConfigurationBuilder
 // lists (price $0.99 USD, no receipts); every purchase answers OnPurchaseFailed(UserCancelled) and a restore finds
 // what the account owns (nothing). Answers come on a later engine frame. Only a test's own call
-// (GrantForTest) makes the account own a product; nothing in the game or the example calls it.
+// (GrantForTest) makes the account own a product; nothing in the game or the example calls it. A test may also make
+// the store unreachable (Reachable = false), as without network or billing: the next start fails.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -27,6 +28,9 @@ namespace UnityEngine.Purchasing
         private static readonly List<string> purchaseRequests = new List<string>();
         private static int transactionCount;
 
+        /// <summary>False: the store can't be reached, so a start answers OnInitializeFailed(PurchasingUnavailable).</summary>
+        public static bool Reachable = true;
+
         private readonly IStoreListener listener;
         private readonly List<Product> productList = new List<Product>();
 
@@ -49,7 +53,9 @@ namespace UnityEngine.Purchasing
             var store = new StandInStore(listener, builder);
             Defer(() =>
             {
-                if (store.productList.Count == 0)
+                if (!Reachable)
+                    listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
+                else if (store.productList.Count == 0)
                     listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
                 else
                     listener.OnInitialized(store, store);
@@ -166,11 +172,12 @@ namespace UnityEngine.Purchasing
         /// <summary>Product ids of every InitiatePurchase so far.</summary>
         public static IReadOnlyList<string> PurchaseRequests { get { return purchaseRequests; } }
 
-        /// <summary>Empties the account, the request list and any pending answer.</summary>
+        /// <summary>Empties the account, the request list and any pending answer; the store is reachable.</summary>
         public static void ResetForTest()
         {
             owned.Clear();
             purchaseRequests.Clear();
+            Reachable = true;
             pending.Clear();
         }
 
