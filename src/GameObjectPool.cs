@@ -128,14 +128,15 @@ public class GameObjectPool
 		}
 		else
 		{
+			ComponentDict.Remove(pooled);
 			GameObject.Destroy(pooled);
 		}
 	}
 
 	/// <summary>
-	/// Destroys only idle pooled objects; objects currently in use stay alive and will be destroyed
-	/// rather than pooled when returned, since their pool is gone. The component cache is not
-	/// cleared.
+	/// Destroys only idle pooled objects, with their component cache entries; objects currently in
+	/// use stay alive and will be destroyed rather than pooled when returned, since their pool is
+	/// gone.
 	/// </summary>
 	public static void Clear()
 	{
@@ -146,6 +147,7 @@ public class GameObjectPool
 				GameObject go = pool.Dequeue();
 				if (null != go)
 				{
+					ComponentDict.Remove(go);
 					GameObject.Destroy(go);
 				}
 			}

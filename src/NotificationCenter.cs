@@ -388,7 +388,8 @@ public class NotificationCenter : SceneSingleton<NotificationCenter> {
 				// in this same loop if its time has come.
 				ProcessNotification(delaying.notification);
 				
-				delayings.RemoveAt(i);
+				// Removed by reference: an observer may have purged the list meanwhile.
+				delayings.Remove(delaying);
 				i--;
 			}
 		}

@@ -33,14 +33,15 @@ public class RecordManager : Singleton<RecordManager> {
     public RawStageData rawStageData;
 
     /// <summary>
-    /// Subscribes only four handlers; the hit, missile-start and game-start handlers in this class
-    /// are never registered here, so hitMissileCnt and totalDamage stay at zero through this path.
+    /// The missile-start and game-start handlers in this class are not registered here; hits are
+    /// counted by Enemy.Hit itself.
     /// </summary>
     public void AddObserver() {
 
         NotificationCenter center = SceneSingleton<NotificationCenter>.Instance;
         if (center != null) {
             center.AddObserver(On_Enemy_Dead, Message.Enemy_Dead);
+            center.AddObserver(On_Enemy_Hit, Message.Enemy_Hit);
             center.AddObserver(On_GameManager_GameReset, Message.GameManager_GameReset);
             center.AddObserver(On_MissileObject_Fire, Message.MissileObject_Fire);
             center.AddObserver(On_BlockManager_BlockMoveStart, Message.BlockManager_BlockMoveStart);
@@ -52,6 +53,7 @@ public class RecordManager : Singleton<RecordManager> {
         NotificationCenter center = SceneSingleton<NotificationCenter>.Instance;
         if (center != null) {
             center.RemoveObserver(On_Enemy_Dead);
+            center.RemoveObserver(On_Enemy_Hit);
             center.RemoveObserver(On_GameManager_GameReset);
             center.RemoveObserver(On_MissileObject_Fire);
             center.RemoveObserver(On_BlockManager_BlockMoveStart);
@@ -77,7 +79,7 @@ public class RecordManager : Singleton<RecordManager> {
     }
 
     //이것만 쓸줄알고 모든것을 Clear로 초기화를 해버림 
-    public void Clear() {
+    public void Clear(bool removeObserver = true) {
 
         kill = 0;
         totalFireMissileCnt = 0;
@@ -85,9 +87,11 @@ public class RecordManager : Singleton<RecordManager> {
         totalDamage = 0;
         normalMissileFireCnt = 0;
         blockMoveCnt = 0;
-        // Clearing also unsubscribes, so after a game reset no further events are counted until
-        // AddObserver is called again.
-        RemoveObserver();
+        // Clearing also unsubscribes unless told not to, so no further events are counted until
+        // AddObserver is called again; a game reset keeps counting.
+        if (removeObserver) {
+            RemoveObserver();
+        }
     }
 
     void On_Enemy_Dead(Notification notification) {
@@ -122,16 +126,15 @@ public class RecordManager : Singleton<RecordManager> {
         //피버 타임에는 기록이 추가되지 않는다.
         if(SceneSingleton<GameManager>.Instance.CurrentState != eGameState.FeverTime) {
             // Expects userInfo to hold an int under "damage"; a missing key or another boxed type
-            // throws.
+            // throws. The hit itself is already counted by Enemy.Hit.
             int damage = (int)notification.userInfo["damage"];
-            hitMissileCnt++;
             totalDamage += damage;
         }
         
     }
 
     void On_GameManager_GameReset(Notification notification) {
-        Clear();
+        Clear(false);
     }
 
     /// <summary>

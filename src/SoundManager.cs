@@ -107,14 +107,15 @@ public class SoundManager : SceneSingleton<SoundManager>
                 SelfAudioSource.PlayOneShot(sfx._audio, sfx._volume);
             }
 
-            // A looping clip replays through the shared source, stopping any other loop on it; Add
-            // throws if the same clip is already looping.
+            // A looping clip replays through the shared source, stopping any other loop on it; the
+            // same clip asked again keeps a single entry.
             if (SelfAudioSource != null && sfx._loop == true)
             {
+                SelfAudioSource.clip = sfx._audio;
                 SelfAudioSource.loop = sfx._loop;
                 SelfAudioSource.Stop();
                 SelfAudioSource.Play();
-                currentLoopSFXdic.Add(sfx._audio, SelfAudioSource);
+                currentLoopSFXdic[sfx._audio] = SelfAudioSource;
             }
 
             listSFX.Remove(sfx);

@@ -202,6 +202,7 @@ public class ExtrasTests : GameTest
 		Assert.Equal(5, records.totalFireMissileCnt);
 		Assert.Equal(3, records.hitMissileCnt);
 		Assert.Equal(60f, records.GetMissileAccuracy(), 3);
+		Assert.Equal(6f, records.totalDamage);   // each hit's full damage, also past the enemy's HP
 		Assert.Equal(0, records.normalMissileFireCnt);
 
 		// A restart starts the count again; leaving the Game scene clears it.
