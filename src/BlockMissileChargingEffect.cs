@@ -69,11 +69,11 @@ public class BlockMissileChargingEffect : MonoBehaviour
     private void On_AttackButton_OnClick(Notification notification)
     {
         // On attack the effect grows and fades over 0.3 s, then resets itself and returns to the
-        // pool.
+        // pool; SetTarget(this) lets a Reset before then kill it.
         var sq = DOTween.Sequence();
         valueLabel.gameObject.SetActive(false);
         sq.Append(transform.DOScale(1.2f, 0.3f).SetEase(Ease.OutSine))
             .Join(DOTween.To(()=> sprite.alpha, (float a) => sprite.alpha = a, 0f, 0.3f))
-            .OnComplete(Reset).Play();
+            .SetTarget(this).OnComplete(Reset).Play();
     }
 }

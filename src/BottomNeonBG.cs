@@ -81,13 +81,15 @@ public class BottomNeonBG : MonoBehaviour
 
 	private void On_Input_PressEnd(Notification notification)
 	{
-		// Release, attack and fever-off start a new tween without calling Reset, so it can overlap
-		// one still running.
+		// Release, attack and fever-off fade back from the current colour without calling Reset;
+		// the running fade is killed first, so a longer one cannot outlive the fade back.
+		colorTween.Kill();
 		colorTween = DOTween.To(() => SelfSprite.color, (color) => SelfSprite.color = color, orgColor, 0.3f);
 	}
 
 	private void On_AttackButton_OnClick( Notification notification )
 	{
+		colorTween.Kill();
 		colorTween = DOTween.To(() => SelfSprite.color, (color) => SelfSprite.color = color, orgColor, 0.3f);
 	}
 
@@ -98,6 +100,7 @@ public class BottomNeonBG : MonoBehaviour
 	}
 	private void On_FeverTime_Off(Notification notification)
 	{
+		colorTween.Kill();
 		colorTween = DOTween.To(() => SelfSprite.color, (color) => SelfSprite.color = color, orgColor, 0.3f);
 	}
 }

@@ -211,7 +211,7 @@ public class EffectManager : SceneSingleton<EffectManager>
 
     public void PlayEnemyDestroyParticle(Vector3 position, bool isBoss = false)
     {
-        var effect = GameObjectPool.Instantiate<ParticleSystem>(missileExplosionParticle.gameObject);
+        var effect = GameObjectPool.Instantiate<ParticleSystem>(enemyDestroyParticle.gameObject);
         effect.transform.SetParent(effectParent);
         if (!isBoss)
         {
@@ -224,6 +224,8 @@ public class EffectManager : SceneSingleton<EffectManager>
         }
 
         effect.transform.position = position;
+        // Back to the pool once its longest particle can have died, as the missile explosion does.
+        StartCoroutine(WaitNDestroy(effect.gameObject, effect.main.startLifetime.constantMax));
     }
 
     public void PlayBlockMissileChargingEffect(Block block, float duration)

@@ -104,8 +104,9 @@ public class FeverTimeEffect : MonoBehaviour
         tapGlow.gameObject.SetActive(false);
         tapGlow2.gameObject.SetActive(false);
 
-        // Slides the banner 500 units down over one second and only then returns it to the pool.
-        transform.DOLocalMoveY(transform.localPosition.y - 500.0f, 1.0f).OnComplete(() =>
+        // Slides the banner 500 units down over one second and only then returns it to the pool;
+        // the id lets a reset in between kill the slide.
+        transform.DOLocalMoveY(transform.localPosition.y - 500.0f, 1.0f).SetId("FeverTimeEffect").OnComplete(() =>
         {
             GameObjectPool.Destroy(gameObject);
         });

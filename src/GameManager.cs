@@ -257,9 +257,9 @@ public class GameManager : SceneSingleton<GameManager>
 		// Turn counts down to the enemy attack. When it reaches 0 it is refilled from
 		// enemyAttackTurn, so with enemyAttackTurn 3 the enemies act on every third call.
 		Turn--;
-		// Only exactly 0 triggers the attack. A Turn already at 0 before this call (NextWave and
-		// GameReset set it to 0) becomes -1 and keeps falling without attacking.
-		if (Turn == 0)
+		// Reaching 0 triggers the attack. A Turn already at 0 before this call (NextWave and
+		// GameReset set it to 0) becomes -1, which attacks and refills as well.
+		if (Turn <= 0)
 		{
 			if (CurrentGameMode == eGameMode.Normal)
 			{

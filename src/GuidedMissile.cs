@@ -169,8 +169,10 @@ public class GuidedMissile : MonoBehaviour
             .SetLookAt(0.01f, forwardDirection: Vector3.forward, up: Vector3.right)
             .SetEase(Ease.InSine).SetTarget(this).OnComplete(() => {
                 // The hit is applied here rather than by collision, so the target is hit once on
-                // arrival.
-                mTarget.Hit(mValue);
+                // arrival; as in the fever variant, only an active target takes it.
+                if (mTarget.gameObject.activeSelf) {
+                    mTarget.Hit(mValue);
+                }
                 GameSceneSound.Instance.playSound(EGameSceneSound.MissileExplosion);
                 SceneSingleton<EffectManager>.Instance.PlayMissileExplosionParticle(this.transform.position);
                 SceneSingleton<MissileManager>.Instance.RemoveMissile(this.gameObject);

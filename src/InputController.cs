@@ -100,11 +100,14 @@ public class InputController : SceneSingleton<InputController>
 	void Update()
 	{
 		// A hit within one unit of the UI camera means the cursor is over UI, so the frame is
-		// skipped and every state keeps last frame's value.
+		// skipped and every state keeps last frame's value, but for the ends (SkipFrame).
 		Ray uiRay = uiCameraCameraComponent.ScreenPointToRay(Input.mousePosition);
 		RaycastHit uiHit = new RaycastHit();
 		if(Physics.Raycast(uiRay, out uiHit, 1))
+		{
+			SkipFrame();
 			return;
+		}
 
 		Ray mRay = camera.ScreenPointToRay(Input.mousePosition);
 		// The second argument is the ray length, 256 units, not a layer mask.
@@ -114,9 +117,12 @@ public class InputController : SceneSingleton<InputController>
 		if(hits.Length > 0)
 		{
 			RaycastHit mRaycastHit = GetCloseRaycastHit (hits);
-			// A UI-layer hit in front also skips the frame, leaving states unchanged.
+			// A UI-layer hit in front also skips the frame, leaving states unchanged but for the ends.
 			if(mRaycastHit.collider.gameObject.layer == LayerMask.NameToLayer("UI"))
+			{
+				SkipFrame();
 				return;
+			}
 			currentHitPoint = mRaycastHit.point;
 			currentHit = mRaycastHit;
 			if(currentHit.collider != null)
@@ -268,12 +274,13 @@ public class InputController : SceneSingleton<InputController>
 			camera.orthographicSize += 0.5f;
 		}
 
-		if(leftState == EInputState.BEGIN)
+		// Read from the button itself: leftState moves only over a hit, which is never empty space.
+		if(Input.GetMouseButtonDown(0))
 		{
 			mPosition = Input.mousePosition;
 
 		}
-		else if(leftState == EInputState.DRAG)
+		else if(Input.GetMouseButton(0))
 		{
 			Vector3 _ds = mPosition - Input.mousePosition;
 			if(LeftHitObject == null)
@@ -300,6 +307,26 @@ public class InputController : SceneSingleton<InputController>
 		}
 
 		return hit;
+	}
+
+	/// <summary>
+	/// On a frame skipped over UI, END and DRAG_END still last one frame, and a release still
+	/// ends the press (its end point stays the last one over the world).
+	/// </summary>
+	private void SkipFrame()
+	{
+		SkipState(ref postLeftState, ref leftState, 0);
+		SkipState(ref postRightState, ref rightState, 1);
+	}
+
+	private void SkipState(ref EInputState postState, ref EInputState state, int button)
+	{
+		if(state == EInputState.END || state == EInputState.DRAG_END)
+			ChangeState(ref postState, ref state, EInputState.NONE);
+		else if(Input.GetMouseButtonUp(button) && (state == EInputState.BEGIN || state == EInputState.STAY))
+			ChangeState(ref postState, ref state, EInputState.END);
+		else if(Input.GetMouseButtonUp(button) && state == EInputState.DRAG)
+			ChangeState(ref postState, ref state, EInputState.DRAG_END);
 	}
 
 	/// <summary>

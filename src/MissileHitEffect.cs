@@ -49,8 +49,12 @@ public class MissileHitEffect : MonoBehaviour
             yield return waitAnim;
         }
 
-        // The last frame is never hidden here and is still active when the object goes back to the
-        // pool.
+        // The last frame is hidden too, as Awake does not run again when the pool hands the object
+        // out next time.
+        if (preSprite != null)
+        {
+            preSprite.gameObject.SetActive(false);
+        }
         GameObjectPool.Destroy(gameObject);
     }
 }

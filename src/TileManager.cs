@@ -293,8 +293,10 @@ public class TileManager : SceneSingleton<TileManager>
 		if (currentBlock != null && targetBlock != null)
 		{
 			// Blocks that already hold the stage's MaxBlockValue never merge. This caps growth;
-			// for example, two 64s give mergeValue 128 unless 64 is the cap.
-			if (targetBlock.Num == currentBlock.Num && currentBlock.Num != GameManager.Instance.stageData.MaxBlockValue)
+			// for example, two 64s give mergeValue 128 unless 64 is the cap. As in
+			// CheckGameOverCondition, equal magnitudes merge when at least one block is positive.
+			if (Mathf.Abs(targetBlock.Num) == Mathf.Abs(currentBlock.Num) && (targetBlock.Num > 0 || currentBlock.Num > 0)
+				&& currentBlock.Num != GameManager.Instance.stageData.MaxBlockValue)
 			{
 				mergeValue = targetBlock.Num * 2;
 
@@ -886,18 +888,18 @@ public class TileManager : SceneSingleton<TileManager>
 
 			yield return new WaitForSeconds(0.4f);
 
-			if (enemyList == null || enemyList.Count <= 0)
-				yield break;
-
 			// 유도탄 이펙트가 비활성화 된 후, 목표 에너미를 설정하면서 유도탄 발사
 			for (int j = 0; j < fireTiles.Count; ++j)
 			{
 				Tile fireTile = fireTiles[j];
 				// Each block picks its own random target, so several missiles may go to the same
-				// enemy.
-				int rand = Random.Range(0, enemyList.Count);
-				Enemy targetEnemy = enemyList[rand];
-				SceneSingleton<MissileManager>.Instance.FireGuidedMissile(fireTile.CurrentBlock, targetEnemy);
+				// enemy. With every enemy dead by now none fires, but the effect still goes off.
+				if (enemyList.Count > 0)
+				{
+					int rand = Random.Range(0, enemyList.Count);
+					Enemy targetEnemy = enemyList[rand];
+					SceneSingleton<MissileManager>.Instance.FireGuidedMissile(fireTile.CurrentBlock, targetEnemy);
+				}
 
 				// 이펙트 비활성화
 				Block block = fireTile.CurrentBlock;

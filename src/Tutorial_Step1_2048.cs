@@ -61,8 +61,8 @@ public class Tutorial_Step1_2048 : BaseTutorial
     }
 
     /// <summary>
-    /// curStep is still the step just played, as the move-ended handler advances it; Step.End falls
-    /// through and spawns nothing.
+    /// curStep is still the step just played, as the move-ended handler advances it; after the
+    /// scripted swipes (Step.End) a random tile gets the block, as in the last step.
     /// </summary>
     public override void CreateBlock()
     {
@@ -78,6 +78,7 @@ public class Tutorial_Step1_2048 : BaseTutorial
                 SceneSingleton<BlockManager>.Instance.CreateBlockToRandomTile();
                 break;
             case Step.Step4_DragUp:
+            case Step.End:
                 SceneSingleton<BlockManager>.Instance.CreateBlockToRandomTile();
                 break;
         }

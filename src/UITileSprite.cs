@@ -23,8 +23,8 @@ public partial class UITileSprite : UISprite
 	/// </summary>
 	void SetRect()
 	{
-		// With an empty list these sentinels remain, giving coordsMin 100000, coordsMax -100000
-		// and a negative tile count.
+		// With an empty list these sentinels remain, giving coordsMin 100000 and coordsMax
+		// -100000; tileCount then keeps its value (SetTileCount's, or Clear's zero).
 		int min_x = 100000;
 		int max_x = -100000;
 		
@@ -49,8 +49,11 @@ public partial class UITileSprite : UISprite
 		coordsMin.x = min_x;
 		coordsMin.y = min_y;
 		
-		tileCount.x = (max_x - min_x) + 1;
-		tileCount.y = (max_y - min_y) + 1;
+		if (tileSpriteDataList.Count > 0)
+		{
+			tileCount.x = (max_x - min_x) + 1;
+			tileCount.y = (max_y - min_y) + 1;
+		}
 		
 		tileRect.width = width * tileCount.x;
 		tileRect.height = height * tileCount.y;

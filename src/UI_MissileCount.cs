@@ -216,9 +216,9 @@ public class UI_MissileCount : MonoBehaviour
         for(int i = 0; i < mActiveMissiles.Count; i++)
         {
             UISprite sprite = mActiveMissiles[i].GetComponent<UISprite>();
-            // Fades over 1.2 s; with no id on this tween, the DOTween.Kill in Clear does not stop
-            // it, and Clear then sets alpha back to 1.
-            DOTween.To(() => sprite.alpha, (float a) => { sprite.alpha = a; }, 0f, 1.2f);
+            // Fades over 1.2 s; the id lets the DOTween.Kill in Clear stop it before Clear sets
+            // alpha back to 1.
+            DOTween.To(() => sprite.alpha, (float a) => { sprite.alpha = a; }, 0f, 1.2f).SetId("UIMissileCount");
         }
     }
 }

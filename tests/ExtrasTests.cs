@@ -52,6 +52,8 @@ public class ExtrasTests : GameTest
 		return Run("wait 1");
 	}
 
+	static int BoardSum() { return TileManager.Instance.tileList.Sum(t => t.CurrentBlock == null ? 0 : t.CurrentBlock.Num); }
+
 	/// <summary>Press to start, then the intro until play begins.</summary>
 	static string StartPlay()
 	{
@@ -113,6 +115,21 @@ public class ExtrasTests : GameTest
 
 		ExampleHost.Boot();
 		Assert.Equal(eTutorialType.Step2_ComboNFever, UserDataManager.Instance.CurTutorial);
+	}
+
+	// Tutorial 1 after its four scripted swipes: each move still spawns a block until firing opens at the tenth. Merges
+	// keep the sum of the board's numbers; a spawn raises it.
+	[Fact]
+	public void Tutorial1KeepsSpawningBlocksAfterItsScriptedSwipes()
+	{
+		OpenTutorial(1);
+		StartPlay();
+		Run("click Popup_Tutorial.OnClick_GotIt");
+		foreach (string swipe in new[] { "right", "down", "left", "up" }) Run("swipe " + swipe);
+		int sum = BoardSum();
+		Run("swipe down");
+		Run("swipe right");
+		Assert.True(BoardSum() > sum, "no block spawned");
 	}
 
 	[Fact]

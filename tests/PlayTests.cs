@@ -188,6 +188,29 @@ public class PlayTests : GameTest
 		Assert.Equal(new[] { 2, 2, 2, 2 }, Row(0));
 	}
 
+	// Job 16 in infinite mode: the one enemy dies while a second match waits to fire; that match's turn still ends.
+	[Fact]
+	public void AMatchWhoseEnemiesAllDieBeforeItFiresStillEndsTheTurn()
+	{
+		Random.InitState(7);
+		Run("click GameSceneFlowManager.OnClick_InfiniteMode");
+		Run("wait 2");
+		Run("press PressToStart");
+		Run("wait 3");
+		SetBoard(
+			"4 . . .",
+			"4 . . .",
+			"4 . . .",
+			". . 4 .");
+		// The column of 4s fires at the enemy; the next swipe leaves the column, which matches again.
+		Run("swipe left");
+		Run("swipe left");
+		Assert.Empty(EnemyManager.Instance.curCore.enemyList);
+		Assert.Equal(eGameState.Input, Game.CurrentState);
+		Run("swipe up");
+		Assert.Equal(3, Moves);
+	}
+
 	// Job 17
 	[Fact]
 	public void AttackFiresEveryBlockUpItsColumnAndTheLastMissileWarns()
@@ -217,6 +240,25 @@ public class PlayTests : GameTest
 		screen = Run("hold 1");
 		Assert.Equal(1, Game.Attack_Count);
 		Has(screen, "Last missile!");
+	}
+
+	// Job 17: a hold released while the charge effects play their attack, then a new press: its charge effect stays.
+	[Fact]
+	public void APressRightAfterAHoldsVolleyKeepsItsChargeEffect()
+	{
+		StartStage("Stage4x4Mode", 1);
+		SetBoard(". . . .", ". . . .", ". . . .", ". 2 . .");
+		GameObject board = Object.FindObjectOfType<PuzzleInput>().gameObject;
+		UICamera.Press(board, true);
+		for (int i = 0; i < 60 && Game.Attack_Count == 5; i++) Host.Step();
+		Assert.Equal(4, Game.Attack_Count);
+		UICamera.Press(board, false);
+		Host.Step();
+		UICamera.Press(board, true);   // the block spawned after the volley charges
+		Host.RunSeconds(0.25f);
+		BlockMissileChargingEffect charge = Object.FindObjectOfType<BlockMissileChargingEffect>();
+		Assert.NotNull(charge);
+		Assert.Equal(Vector3.one, charge.transform.localScale);
 	}
 
 	// Job 17 on a larger board: the blocks take the board's scale, so a missile still flies up its own column, and a boss

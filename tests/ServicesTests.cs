@@ -343,6 +343,11 @@ public class ServicesTests : GameTest
 		Assert.Equal(40, verts.Count);
 		Assert.Equal(new[] { new Vector3(-40, -30), new Vector3(-40, -20), new Vector3(-30, -20), new Vector3(-30, -30) }, verts.Take(4));
 		Assert.Equal(new Vector2(64 / 512f, 1f), uvs[2]);
+
+		// Cleared: no cell counted, an empty rect at the centre.
+		tiles.Clear();
+		Assert.Equal(Vector2.zero, tiles.tileCount);
+		Assert.Equal(new Rect(0, 0, 0, 0), tiles.tileRect);
 	}
 
 	[Fact]
@@ -393,5 +398,44 @@ public class ServicesTests : GameTest
 		Assert.Equal(0, input.rayHitCount);
 		Assert.Equal(EInputState.NONE, input.rightState);
 		Assert.Null(input.RightHitObject);
+
+		// A collider just before the UI camera, under the screen's right edge, is UI: those frames are skipped, but an END
+		// still lasts one frame, and a press released over UI still ends.
+		Host.SetMouseButton(1, false);
+		GameObject ui = new GameObject("Svc_UI");
+		ui.transform.position = new Vector3(-500 + 0.5625f, 0, -9f);
+		ui.AddComponent<BoxCollider>();
+		Vector3 overUI = new Vector3(720, 640, 0);
+		Host.SetMousePosition(centre);
+		Host.SetMouseButton(0, true);
+		Host.Step();
+		Host.SetMouseButton(0, false);
+		Host.Step();
+		Assert.Equal(EInputState.END, input.leftState);
+		Host.SetMousePosition(overUI);
+		Host.Step();
+		Assert.Equal(EInputState.NONE, input.leftState);
+		Host.SetMousePosition(centre);
+		Host.SetMouseButton(0, true);
+		Host.Step();
+		Host.SetMousePosition(overUI);
+		Host.Step();
+		Assert.Equal(EInputState.BEGIN, input.leftState);
+		Host.SetMouseButton(0, false);
+		Host.Step();
+		Assert.Equal(EInputState.END, input.leftState);
+		Host.Step();
+		Assert.Equal(EInputState.NONE, input.leftState);
+
+		// The editor camera pans while the left button drags over empty space, by the mouse's move times the zoom.
+		Vector3 camera = input.camera.transform.localPosition;
+		Host.SetMousePosition(new Vector3(10, 10, 0));
+		Host.SetMouseButton(0, true);
+		Host.Step();
+		input.EditorCameraControl();
+		Host.SetMousePosition(new Vector3(13, 10, 0));
+		Host.Step();
+		input.EditorCameraControl();
+		Assert.Equal(camera + new Vector3(-3, 0, 0) * input.camera.orthographicSize, input.camera.transform.localPosition);
 	}
 }
