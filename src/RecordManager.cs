@@ -71,7 +71,7 @@ public class RecordManager : Singleton<RecordManager> {
         }
         // Integer-safe ratio as a percentage: 7 hits from 10 fired gives 70. It is clamped to 100
         // because hits can be counted without a matching fire.
-        float final = (float)(hitMissileCnt / (float)(totalFireMissileCnt) * 100);
+        float final = hitMissileCnt / (float)(totalFireMissileCnt) * 100;
         if (final > 100) {
             final = 100;
         }

@@ -25,7 +25,7 @@ public class SceneSingleton<T> : MonoBehaviour where T : UnityEngine.Object
 		if (SceneSingleton<T>.__instance != null && SceneSingleton<T>.__instance == this)
 		{
 			Destroy(SceneSingleton<T>.__instance);
-			__instance = (T)(System.Object)null;
+			__instance = null;
 		}
 	}
 }

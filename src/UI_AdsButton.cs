@@ -36,7 +36,7 @@ public class UI_AdsButton : MonoBehaviour {
     private bool bLoding = false;
 
     void Awake() {
-        NotificationCenter notificationCenter = NotificationCenter.Instance as NotificationCenter;
+        NotificationCenter notificationCenter = NotificationCenter.Instance;
         if (notificationCenter != null) {
             notificationCenter.AddObserver(On_GameManager_PressToStart, Message.GameManager_PressToStart);
             notificationCenter.AddObserver(On_GameManager_ComingSoon, Message.GameManager_ComingSoon);
@@ -47,7 +47,7 @@ public class UI_AdsButton : MonoBehaviour {
     }
 
     void OnDestroy() {
-        NotificationCenter notificationCenter = NotificationCenter.Instance as NotificationCenter;
+        NotificationCenter notificationCenter = NotificationCenter.Instance;
         if (notificationCenter != null) {
             notificationCenter.RemoveObserver(On_GameManager_PressToStart);
             notificationCenter.RemoveObserver(On_GameManager_ComingSoon);

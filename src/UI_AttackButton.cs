@@ -6,7 +6,7 @@ public class UI_AttackButton : MonoBehaviour {
     private UILabel countLabel;
 
     void Awake() {
-        NotificationCenter notificationCenter = NotificationCenter.Instance as NotificationCenter;
+        NotificationCenter notificationCenter = NotificationCenter.Instance;
         if (notificationCenter != null) {
             // Observers added here are never removed, since this class has no OnDestroy.
             notificationCenter.AddObserver(On_GameManager_SetAttackCount, Message.GameManager_SetAttackCount);

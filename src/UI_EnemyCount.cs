@@ -12,7 +12,7 @@ public class UI_EnemyCount : MonoBehaviour {
     /// inactive. Inactive objects receive no OnEnable or Update, but these callbacks still arrive.
     /// </summary>
     void Awake() {
-        NotificationCenter notificationCenter = NotificationCenter.Instance as NotificationCenter;
+        NotificationCenter notificationCenter = NotificationCenter.Instance;
         if (notificationCenter != null) {
             notificationCenter.AddObserver(On_Enemy_Dead, Message.Enemy_Dead);
             notificationCenter.AddObserver(On_GameManager_GameStart, Message.GameManager_GameStart);
@@ -22,7 +22,7 @@ public class UI_EnemyCount : MonoBehaviour {
     }
 
     void OnDestroy() {
-        NotificationCenter notificationCenter = NotificationCenter.Instance as NotificationCenter;
+        NotificationCenter notificationCenter = NotificationCenter.Instance;
         if (notificationCenter != null) {
             notificationCenter.RemoveObserver(On_Enemy_Dead);
             notificationCenter.RemoveObserver(On_GameManager_GameStart);
