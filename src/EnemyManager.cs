@@ -371,8 +371,7 @@ public class EnemyManager : SceneSingleton<EnemyManager>
         List<Enemy> enemyList = curCore.enemyList;
         if (enemyList.Count > 0)
         {
-            Enemy en = enemyList[Random.Range(0, enemyList.Count)];
-            return en;
+            return enemyList[Random.Range(0, enemyList.Count)];
         }
         return null;
     }

@@ -17,8 +17,7 @@ public class HasSkillEnemy : Enemy {
 				return transform;
 			}
 			int randIndex = UnityEngine.Random.Range(0, skillFirePositionList.Count);
-			Transform firPostion = skillFirePositionList[randIndex];
-			return firPostion;
+			return skillFirePositionList[randIndex];
 		}
 	}
 	public List<Transform> AllSkillFirePosition

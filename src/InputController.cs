@@ -340,10 +340,7 @@ public class InputController : SceneSingleton<InputController>
 
 	public static bool GetTouch()
 	{
-		bool res = false;
-
-		res = Input.GetMouseButton(0);
-		return res;
+		return Input.GetMouseButton(0);
 	}
 
 
