@@ -115,8 +115,8 @@ public class BgmSoundManager : SceneSingleton<BgmSoundManager>
 
     public void playBGMWithType(EBgm _b)
     {
-        int count = (int)_b;
-        AudioClip _targetAudio = bgmList[count];
+        int index = (int)_b;
+        AudioClip _targetAudio = bgmList[index];
 
         playBGM(_targetAudio);
     }
@@ -127,8 +127,8 @@ public class BgmSoundManager : SceneSingleton<BgmSoundManager>
     /// </summary>
     public void ChangeBGM(BgmSoundManager.EBgm _b)
     {
-        int count = (int)_b;
-        AudioClip _targetAudio = bgmList[count];
+        int index = (int)_b;
+        AudioClip _targetAudio = bgmList[index];
 
         if (storedBGM != _targetAudio || currentBGM == null)
         {

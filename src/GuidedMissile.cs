@@ -227,12 +227,12 @@ public class GuidedMissile : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D collision)
     {
-        var missile = collision.GetComponent<Enemy>();
+        var enemy = collision.GetComponent<Enemy>();
         // Only the assigned target counts, so passing through other enemies does not detonate the
         // missile.
-        if (missile != null && missile == mTarget)
+        if (enemy != null && enemy == mTarget)
         {
-            missile.Hit(mValue);
+            enemy.Hit(mValue);
             GameSceneSound.Instance.playSound(EGameSceneSound.MissileExplosion);
             SceneSingleton<EffectManager>.Instance.PlayMissileExplosionParticle(this.transform.position);
             SceneSingleton<MissileManager>.Instance.RemoveMissile(this.gameObject);

@@ -67,10 +67,10 @@ public class Popup_AdsReward : MonoBehaviour
     {
         string[] param2 = param.Split(',');
         UISprite sprite = Utility.FindInChild(param2[0], transform).GetComponent<UISprite>();
-        float delay = float.Parse(param2[1], CultureInfo.InvariantCulture);
+        float duration = float.Parse(param2[1], CultureInfo.InvariantCulture);
         sprite.alpha = float.Parse(param2[2], CultureInfo.InvariantCulture);
 
-        DOTween.To(() => sprite.alpha, a => sprite.alpha = a, 0f, delay);
+        DOTween.To(() => sprite.alpha, a => sprite.alpha = a, 0f, duration);
     }
 
     private bool alreadyGet;

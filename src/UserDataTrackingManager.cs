@@ -173,7 +173,7 @@ public class UserDataTrackingManager : SceneSingleton<UserDataTrackingManager> {
         return false;
     }
 
-    public List<string> GetUnlocWaitingkModeList()
+    public List<string> GetUnlockWaitingModeList()
     {
         return unlockWaitingModeList;
     }
