@@ -175,7 +175,7 @@ public class FeverTimeEffect : MonoBehaviour
                 tapGlow.gameObject.SetActive(true);
                 tapGlow.transform.localScale = Vector3.zero;
                 tapGlow.alpha = 0.8f;
-            }).SetId("FeverTimeEffect"); ;
+            }).SetId("FeverTimeEffect");
 
         // 두번째 표식
         yield return waitTapGlowAnim;
@@ -197,6 +197,6 @@ public class FeverTimeEffect : MonoBehaviour
                 tapGlow2.gameObject.SetActive(true);
                 tapGlow2.transform.localScale = Vector3.zero;
                 tapGlow2.alpha = 0.8f;
-            }).SetId("FeverTimeEffect"); ;
+            }).SetId("FeverTimeEffect");
     }
 }

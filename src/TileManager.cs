@@ -402,8 +402,7 @@ public class TileManager : SceneSingleton<TileManager>
 
 						// A block may merge into the cell just past its stop only if that cell is
 						// claimed and has not merged yet. This keeps each cell to one merge per
-						// move, so 2,2,4 sliding right gives 2 and 8? No: it gives 4 and 4, and
-						// never 8.
+						// move, so 2,2,4 sliding right gives 4 and 4, and never 8.
 						if (dict.ContainsKey(new Vector2(j + 1, tile.location.y)) && !mergeValueDict.ContainsKey(new Vector2(j + 1, tile.location.y)))
 						{
 							List<Block> blockGroup = dict[new Vector2(j + 1, tile.location.y)];
